@@ -1,0 +1,436 @@
+using UnityEngine;
+
+public class EffectSystem : MonoBehaviour
+{
+    protected static EffectSystem m_instance;
+
+    public GameObject m_combineEffPrefabPlant;
+    public GameObject m_combineEffPrefabMine;
+    public GameObject m_combineEffPrefabAlien;
+    public GameObject m_combineEffPrefabBug;
+
+    public GameObject m_powerUpEffPrefabFertilizer;
+    public GameObject m_powerUpEffPrefabConverter;
+    public GameObject m_powerUpEffPrefabBotsKiller;
+    public GameObject m_powerUpEffPrefabBlaster;
+    public GameObject m_powerUpEffPrefabFruit;
+
+    public GameObject m_fastPacePowerUpEffPrefabFruit;
+    public GameObject m_fastPacePrefabEnergyTail;
+    public GameObject m_fastPacePrefabBreakStone;
+    public GameObject m_fastPacePrefabGold;
+    public GameObject m_fastPacePrefabScore;
+    public GameObject m_fastPacePrefabMaxAlienWording;
+
+    public GameObject m_collectItemPrefab;
+    public GameObject m_warpEnablePrefab;
+    public GameObject m_warpEnableXPrefab;
+
+    public GameObject m_endGamePrefab;
+    public GameObject m_maxAlienHenShinPrefab;
+    public GameObject m_maxAlienFlyTailPrefab;
+
+    public GameObject m_fastPaceLevelUp;
+
+    public ComboEffects m_comboEffects;
+
+    public FadeInOutObject m_showTouchAnyway;
+
+    private void init()
+    {
+        this.m_comboEffects.gameObject.SetActive(false);
+        this.m_comboEffects.gameObject.GetComponent<TexturePacking>().loadTexture();
+
+        this.m_showTouchAnyway.gameObject.SetActive(false);
+    }
+
+    public static EffectSystem getInstance()
+    {
+        if (m_instance == null)
+        {
+            GameObject hPrefab = Resources.Load("Prefab/EffectSystem") as GameObject;
+            GameObject hObject = (GameObject)Instantiate(hPrefab);
+            hObject.name = "EffectSystem";
+            DontDestroyOnLoad(hObject);
+            m_instance = hObject.GetComponent<EffectSystem>();
+            m_instance.init();
+            return m_instance;
+        }
+        return m_instance;
+    }
+
+    public static bool isInstanceReady()
+    {
+        return m_instance != null;
+    }
+
+    public static void addEndGameEffects()
+    {
+        if (m_instance == null)
+        {
+            return;
+        }
+
+        m_instance.addEndGameSparklesEffects();
+    }
+    
+    public static void setComboEffects(int _combo)
+    {
+        if (m_instance == null)
+        {
+            return;
+        }
+
+        m_instance.m_comboEffects.setComboCount(_combo);
+        m_instance.m_comboEffects.startAnimate();
+    }
+
+    public static void showViewMyHiveEffects()
+    {
+        if (m_instance == null)
+        {
+            return;
+        }
+
+        m_instance.m_showTouchAnyway.gameObject.SetActive(true);
+        m_instance.m_showTouchAnyway.startAnimate(null, null, 0.8f, 1.0f, 0.5f, false);
+    }
+
+    public static void hideViewMyHiveEffects()
+    {
+        if (m_instance == null)
+        {
+            return;
+        }
+
+        if (m_instance.m_showTouchAnyway.gameObject.activeInHierarchy)
+        {
+            iTween.Stop(m_instance.m_showTouchAnyway.gameObject);
+            m_instance.m_showTouchAnyway.reset();
+        }
+    }
+
+    public static GameObject addCollectItemEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_collectItemPrefab) as GameObject;
+        hPrefab.name = "collectEff";
+        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addMaxAlienEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_maxAlienHenShinPrefab) as GameObject;
+        hPrefab.name = "henshinEff";
+        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addMaxAlienFlyEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_maxAlienFlyTailPrefab) as GameObject;
+        hPrefab.name = "flyEff";
+        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addFastPaceEnergyEffect(Vector3 _startPos, Vector3 _endPos)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabEnergyTail) as GameObject;
+        hPrefab.name = "fpEnergyEff";
+        hPrefab.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        _endPos.z = 45.0f;
+        iTween.MoveTo(hPrefab, _endPos, 1.0f);
+
+        return hPrefab;
+    }
+
+    public static GameObject addFastPaceScoreEffect(Vector3 _startPos, Vector3 _endPos)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabScore) as GameObject;
+        hPrefab.name = "fpScoreEff";
+        hPrefab.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        _endPos.z = 45.0f;
+        iTween.MoveTo(hPrefab, _endPos, 1.0f);
+
+        return hPrefab;
+    }
+
+    public static GameObject addFastPaceGoldEffect(Vector3 _startPos, Vector3 _endPos)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabGold) as GameObject;
+        hPrefab.name = "fpGoldEff";
+        hPrefab.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        _endPos.z = 45.0f;
+        iTween.MoveTo(hPrefab, _endPos, 0.6f);
+
+        return hPrefab;
+    }
+
+    public static GameObject addFastPaceMaxAlienWordingEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabMaxAlienWording) as GameObject;
+        hPrefab.name = "fpMaxAlienEff";
+        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addWarpEnableEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_warpEnablePrefab) as GameObject;
+        hPrefab.name = "WarpEnableEff";
+        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addWarpEnableXEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_warpEnableXPrefab) as GameObject;
+        hPrefab.name = "WarpEnableXEff";
+        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addFertilizerPowerUpEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabFertilizer) as GameObject;
+        hPrefab.name = "fertEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addMagicFruitPowerUpEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabFruit) as GameObject;
+        hPrefab.name = "fruitEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        return hPrefab;
+    }
+
+    public static GameObject addFastPaceMagicFruitPowerUpEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPacePowerUpEffPrefabFruit) as GameObject;
+        hPrefab.name = "magicEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        return hPrefab;
+    }
+
+    public static GameObject addConverterPowerUpEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabConverter) as GameObject;
+        hPrefab.name = "convertEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addBlasterEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabBlaster) as GameObject;
+        hPrefab.name = "blasterEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addFPBreakStoneEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabBreakStone) as GameObject;
+        hPrefab.name = "fpBreakStoneEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addBotsKillerEffect(int x, int y)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabBotsKiller) as GameObject;
+        hPrefab.name = "botsKillEff";
+        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addCombineEffect(TileScript.CELL_TYPE _type, Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.getUpgradeTileCombinedPrefab(_type)) as GameObject;
+        hPrefab.name = "combineEff";
+        _position.z = _position.z - 1.0f;
+        hPrefab.transform.position = _position;
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    public static GameObject addFastPaceLevelUpEffect(Vector3 _position)
+    {
+        if (m_instance == null)
+        {
+            return null;
+        }
+
+        GameObject hPrefab = Instantiate(m_instance.m_fastPaceLevelUp) as GameObject;
+        hPrefab.name = "lvlUpEff";
+        _position.z = 45.0f;
+        hPrefab.transform.position = _position;
+
+        hPrefab.transform.parent = m_instance.transform;
+
+        return hPrefab;
+    }
+
+    protected void addEndGameSparklesEffects()
+    {
+        GameObject hPrefab = Instantiate(this.m_endGamePrefab) as GameObject;
+        hPrefab.name = "endGameSparklesEff";
+        hPrefab.transform.parent = m_instance.transform;
+    }
+
+    protected GameObject getUpgradeTileCombinedPrefab(TileScript.CELL_TYPE _type)
+    {
+        if (_type >= TileScript.CELL_TYPE.ALIEN_BLUE && _type <= TileScript.CELL_TYPE.ALIEN_RED)
+        {
+            return this.m_combineEffPrefabAlien;
+        }
+        else if ((_type >= TileScript.CELL_TYPE.BUG_LADYBUG && _type <= TileScript.CELL_TYPE.BUG_SPIDER) || _type == TileScript.CELL_TYPE.COMBINED_FREEZEDBUG)
+        {
+            return this.m_combineEffPrefabBug;
+        }
+        else if (_type >= TileScript.CELL_TYPE.PLANT_FLOWER && _type <= TileScript.CELL_TYPE.PLANT_SKULL)
+        {
+            return this.m_combineEffPrefabPlant;
+        }
+        else if (_type == TileScript.CELL_TYPE.MINE_DAY || _type == TileScript.CELL_TYPE.COMBINED_MINED)
+        {
+            return this.m_combineEffPrefabMine;
+        }
+
+        return this.m_combineEffPrefabAlien;
+    }
+}
