@@ -45,7 +45,7 @@ public class HighestAlienPanel : MonoBehaviour
         }
 
         PopUpMaxAlien _theMaxAlienPop = PopUpManager.getInstance().stackPop(GlobalDefination.PopType.POP_MAX_ALIEN_REWARD) as PopUpMaxAlien;    
-        _theMaxAlienPop.setAlienDetail(_maxLevelAlien);
+        _theMaxAlienPop.setAlienDetail(_maxLevelAlien, false, true);
         _theMaxAlienPop.setAppearingCallback(onMaxAlienAppeared);
         _theMaxAlienPop.setTheCallback(onMaxAlienAdded);
         

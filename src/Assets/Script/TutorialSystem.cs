@@ -338,7 +338,7 @@ public class TutorialSystem : MonoBehaviour
             return true;
         }
         else if (!PlayerSystem.getInstance().getSetting().isFPPowerUpsIntroRun &&
-            FastPaceBackEnd.Instance.ActivePowerUpId != POWERUP_ID.NONE)
+            FastPaceBackEnd.Instance.ActivePowerUpId != PowerSelection.NONE)
         {
             TutorialSystem.getInstance().setupFPPowerUpTutorial();
             return true;
@@ -753,6 +753,11 @@ public class TutorialSystem : MonoBehaviour
             }
             m_tileEffectList.Clear();
         }
+    }
+
+    public void onTutorialStepFinish()
+    {
+        onTutorialStepFinish(true);
     }
 
     public void onTutorialStepFinish(bool _yes = true)

@@ -960,7 +960,7 @@ public class BoardSystem : BaseBoardSystem
               m_tileData[processPos.x, processPos.y].script.setTypeToEmpty();
 								m_unUsedObjects.Add (m_tileData [processPos.x, processPos.y].obj);
 						m_movementScript.addNewMoveData(new MoveData(m_tileData[processPos.x, processPos.y].obj, Util.getTilePosAt(m_startClickedTile.x, 
-						m_startClickedTile.y,m_tileDepth),TILE_COMBINE_TIME,0,false,GlobalDefination.MoveType.DEFAULT,noSound: true));
+						m_startClickedTile.y,m_tileDepth),TILE_COMBINE_TIME,0,false,GlobalDefination.MoveType.DEFAULT,Audio.NONE));
 								m_tileData [processPos.x, processPos.y].clearTile ();
 						}
 				
@@ -1332,7 +1332,7 @@ public class BoardSystem : BaseBoardSystem
 										m_unUsedObjects.Add (m_tileData [i, j].obj);
 										m_tileData [i, j].script.setTypeToEmpty ();
 										m_movementScript.addNewMoveData (new MoveData (m_tileData [i, j].obj, Util.getTilePosAt(m_tileData [i, j].combineTileLoc.x, 
-											m_tileData [i, j].combineTileLoc.y, m_tileData[i,j].objPos.z), TILE_COMBINE_TIME, 0, false, GlobalDefination.MoveType.DEFAULT,noSound: true));
+											m_tileData [i, j].combineTileLoc.y, m_tileData[i,j].objPos.z), TILE_COMBINE_TIME, 0, false, GlobalDefination.MoveType.DEFAULT,Audio.NONE));
 										m_tileData [i, j].clearTile ();
 								} else {
 						MonoSingleton<AudioManager>.Instance.PlaySoundEffect(m_tileData[i, j].script.combineSoundId());

@@ -158,7 +158,7 @@ public class PopUpShop : PopUpBase
 				PluginAgent.Instance.callDialogBox(string.Empty, StringTable.getString(244), StringTable.getString(49), null, false);
 			}
 		}
-		else if (shopEntryById.m_itemPriceType == RewardType.SOFT && !PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, shopEntryById.m_itemPriceAmount))
+		else if (shopEntryById.m_itemPriceType == ShopPriceType.SOFT && !PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, shopEntryById.m_itemPriceAmount))
 		{
 			PopUpConfirmation popUpConfirmation = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_CONFIRMATION) as PopUpConfirmation;
 			popUpConfirmation.setTheCallback(onConfirmGotoGoldTab);
@@ -230,7 +230,7 @@ public class PopUpShop : PopUpBase
 		if (_ok)
 		{
 			ShopEntry shopEntryById = ShopSystem.getInstance().getShopEntryById(m_currentSelectedId);
-			if (shopEntryById.m_itemPriceType == RewardType.SOFT)
+			if (shopEntryById.m_itemPriceType == ShopPriceType.SOFT)
 			{
 				PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, -shopEntryById.m_itemPriceAmount);
 				LuckyPackEntry[] array = null;
@@ -413,7 +413,7 @@ public class PopUpShop : PopUpBase
 
 	private void onInAppPurchasedFinished(ShopEntry _shopEntry)
 	{
-		if (_shopEntry.m_itemType == ShopTag.GOLD)
+		if (_shopEntry.m_itemType == ShopItemType.PRODUCT)
 		{
 			int num = _shopEntry.m_itemAmount;
 			if (_shopEntry.m_itemId == ItemID.GOLD)

@@ -402,7 +402,7 @@ public class ButtonShopEntry : ButtonBasic
 				
 				if (_servicesBought)
 				{
-					m_removeAdsLayer.renderer.material.color = GlobalDefination.DIM_COLOR;
+					m_removeAdsLayer.renderer.material.color = new Color(0.5f, 0.5f, 0.5f);
 
 					if (m_infoButton != null)
 					{

@@ -414,15 +414,15 @@ public class EffectSystem : MonoBehaviour
 
     protected GameObject getUpgradeTileCombinedPrefab(TileScript.CELL_TYPE _type)
     {
-        if (_type >= TileScript.CELL_TYPE.ALIEN_BLUE && _type <= TileScript.CELL_TYPE.ALIEN_RED)
+        if (_type >= TileScript.CELL_TYPE.ALIEN_01 && _type <= TileScript.CELL_TYPE.ALIEN_08)
         {
             return this.m_combineEffPrefabAlien;
         }
-        else if ((_type >= TileScript.CELL_TYPE.BUG_LADYBUG && _type <= TileScript.CELL_TYPE.BUG_SPIDER) || _type == TileScript.CELL_TYPE.COMBINED_FREEZEDBUG)
+        else if ((_type >= TileScript.CELL_TYPE.BUG_DAY_UP && _type <= TileScript.CELL_TYPE.BUG_FREEZE) || _type == TileScript.CELL_TYPE.COMBINED_FREEZEDBUG)
         {
             return this.m_combineEffPrefabBug;
         }
-        else if (_type >= TileScript.CELL_TYPE.PLANT_FLOWER && _type <= TileScript.CELL_TYPE.PLANT_SKULL)
+        else if (_type >= TileScript.CELL_TYPE.FRUIT_01 && _type <= TileScript.CELL_TYPE.FRUIT_05)
         {
             return this.m_combineEffPrefabPlant;
         }

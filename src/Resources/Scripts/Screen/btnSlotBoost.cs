@@ -42,7 +42,7 @@ public class btnSlotBoost : ButtonBasic
 	
 	public override void onMouseUp ()
 	{
-		if ( !m_animating && messagee != null && message != GlobalDefination.Message.MSG_NONE )
+		if ( !m_animating && messagee != null && message != GlobalDefination.ControllerAction.NONE )
 		{
 			messagee.SendMessage ( message.ToString (), m_index );
 			AudioManager.Instance.PlaySoundEffect ( m_clickId );

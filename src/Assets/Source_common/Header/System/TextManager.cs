@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using GameData;
 using SystemInterface;
 
-public class StringTable
+public partial class StringTable
 {
 	protected static string[] m_stringTable;
 	protected static List<string> m_Strings;

@@ -330,7 +330,7 @@ public class PlayerMetaData {
 	}
 
 	
-	public int getAchievementCounter(GlobalDefination.AchievementType _achvType, string _secondType){
+	public int getAchievementCounter(GlobalDefination.AchievementType _achvType, string _secondType = ""){
 		int _achvIndex = findAchievementIndex(_achvType, _secondType);
 
 		if (_achvIndex != -1) {
@@ -341,7 +341,7 @@ public class PlayerMetaData {
 		}
 	}
 	
-	public void addIntoAchievement(GlobalDefination.AchievementType _achvType, string _secondType, int _amount){
+	public void addIntoAchievement(GlobalDefination.AchievementType _achvType, string _secondType = "", int _amount = 1){
 		
 		int _achvIndex = findAchievementIndex(_achvType, _secondType);
 		

@@ -6,7 +6,7 @@ public class btnBoost : ButtonBasic
 
 	public override void onMouseUp()
 	{
-		if (messagee != null && message != MESSAGE.NONE)
+		if (messagee != null && message != GlobalDefination.ControllerAction.NONE)
 		{
 			messagee.SendMessage(message.ToString(), m_index);
 			AudioManager.Instance.PlaySoundEffect(m_clickId);

@@ -1,0 +1,61 @@
+using UnityEngine;
+
+// A textured quad: its texture is set by name, from a TexturePacking sheet above it when that sheet has the name.
+public class BasicSpriteSetup : MonoBehaviour
+{
+	public string m_textureName;
+
+	public Renderer m_renderer { get; private set; }
+	public Transform m_transform { get; private set; }
+	public MeshFilter m_filter { get; private set; }
+
+	protected void Awake()
+	{
+		m_renderer = gameObject.renderer;
+		m_transform = gameObject.transform;
+		m_filter = gameObject.GetComponent<MeshFilter>();
+
+		if (!string.IsNullOrEmpty(m_textureName))
+		{
+			setTextureByName(m_textureName);
+		}
+
+		readyBasicSpriteSetup();
+	}
+
+	protected virtual void readyBasicSpriteSetup()
+	{
+	}
+
+	public void setTexture(Texture2D _texture)
+	{
+		gameObject.renderer.material.mainTexture = _texture;
+	}
+
+	public void setTextureByName(string _name)
+	{
+		for (Transform t = gameObject.transform; t != null; t = t.parent)
+		{
+			TexturePacking packing = t.GetComponent<TexturePacking>();
+			Vector2[] uvs = (packing != null) ? packing.getUVs(_name) : null;
+			if (uvs != null)
+			{
+				setTexture(packing.m_texture);
+				gameObject.GetComponent<MeshFilter>().mesh.uv = uvs;
+				return;
+			}
+		}
+
+		setTexture(Util.getTextureByName(_name));
+	}
+
+	public void unloadTexture()
+	{
+		Texture texture = gameObject.renderer.material.mainTexture;
+		gameObject.renderer.material.mainTexture = null;
+		if (texture != null)
+		{
+			Resources.UnloadAsset(texture);
+		}
+	}
+}

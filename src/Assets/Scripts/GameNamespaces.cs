@@ -1,0 +1,5 @@
+// namespaces that first-commit files import but nothing declares
+namespace GameData {}
+namespace GameModule {}
+namespace SystemInterface {}
+namespace Hermes {}

@@ -1,0 +1,102 @@
+// Named lines of Language/en/stringtable.txt. They follow the numbered lines 0..256:
+// 257-259 StringEnum, 260 ID, 261-331 StringTableString; each value is its line number.
+public partial class StringTable
+{
+	public enum StringEnum
+	{
+		FASTPACE_SELECT_POWERUP = 257,
+		NOT_ENOUGH_TICKET,
+		NOT_ENOUGH_GOLD_,
+	}
+
+	public enum ID
+	{
+		BUTTON_MAX = 260,
+	}
+
+	public static string getString(ID _id)
+	{
+		return getString((int)_id);
+	}
+
+	public static string getString(StringTableString _id)
+	{
+		return getString((int)_id);
+	}
+}
+
+// top level: BoostSystem names it without StringTable.
+public enum StringTableString
+{
+	HIVE_BOOST_1 = 261,
+	HIVE_BOOST_1_DESC,
+	HIVE_BOOST_2,
+	HIVE_BOOST_2_DESC,
+	HIVE_BOOST_3,
+	HIVE_BOOST_3_DESC,
+	HIVE_BOOST_4,
+	HIVE_BOOST_4_DESC,
+	HIVE_BOOST_5,
+	HIVE_BOOST_5_DESC,
+	HIVE_BOOST_6,
+	HIVE_BOOST_6_DESC,
+	HIVE_BOOST_7,
+	HIVE_BOOST_7_DESC,
+	HIVE_BOOST_8,
+	HIVE_BOOST_8_DESC,
+	HIVE_BOOST_MAX,
+	SUPREME_ALIEN_1,
+	SUPREME_ALIEN_2,
+	SUPREME_ALIEN_3,
+	SUPREME_ALIEN_4,
+	SUPREME_ALIEN_5,
+	SUPREME_ALIEN_6,
+	SUPREME_ALIEN_7,
+	SUPREME_ALIEN_8,
+	SUPREME_ALIEN_9,
+	SUPREME_ALIEN_10,
+	SUPREME_ALIEN_11,
+	SUPREME_ALIEN_12,
+	SUPREME_ALIEN_13,
+	SUPREME_ALIEN_14,
+	SUPREME_ALIEN_15,
+	SUPREME_ALIEN_16,
+	SUPREME_ALIEN_17,
+	SUPREME_ALIEN_18,
+	SUPREME_ALIEN_19,
+	SUPREME_ALIEN_20,
+	SUPREME_ALIEN_21,
+	SUPREME_ALIEN_22,
+	SUPREME_ALIEN_23,
+	SUPREME_ALIEN_24,
+	HIVE_B_S_1_DESC,
+	HIVE_B_S_2_DESC,
+	HIVE_B_S_3_DESC,
+	HIVE_B_S_4_DESC,
+	HIVE_B_S_5_DESC,
+	HIVE_B_S_6_DESC,
+	HIVE_B_S_7_DESC,
+	HIVE_B_S_8_DESC,
+	HIVE_B_S_9_DESC,
+	HIVE_B_S_10_DESC,
+	HIVE_B_S_11_DESC,
+	HIVE_B_S_12_DESC,
+	HIVE_B_S_13_DESC,
+	HIVE_B_S_14_DESC,
+	HIVE_B_S_15_DESC,
+	HIVE_B_S_16_DESC,
+	HIVE_B_S_17_DESC,
+	HIVE_B_S_18_DESC,
+	HIVE_B_S_19_DESC,
+	HIVE_B_S_20_DESC,
+	HIVE_B_S_21_DESC,
+	HIVE_B_S_22_DESC,
+	HIVE_B_S_23_DESC,
+	HIVE_B_S_24_DESC,
+	HIVE_B_S_VAR_J,
+	HIVE_B_S_VAR_M,
+	HIVE_B_S_VAR_G,
+	HIVE_B_S_VAR_T,
+	HIVE_B_S_VAR_D,
+	HIVE_B_S_NEXT_LVL,
+}
