@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using Xunit;
+
+// The start (splash to main menu), the main menu, Options and the Back key, driven through the host's commands.
+public class StartTest
+{
+	private const string START = "wait 4";
+
+	private static object player(GameRun _run)
+	{
+		return _run.call("PlayerSystem", "getInstance");
+	}
+
+	private static int gold(GameRun _run)
+	{
+		object inventory = GameRun.invoke(player(_run), "getInventory");
+		return (int)GameRun.invoke(inventory, "getItemAmount", Enum.Parse(_run.type("ItemID"), "GOLD"));
+	}
+
+	[Fact]
+	public void startReachesTheMainMenuWithTheSaveLoaded()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START, "show");
+		Assert.Contains("scene MAIN_MENU", output);
+		Assert.Contains("Buttons/Play*", output);
+		Assert.True((bool)run.call("TutorialSystem", "isInstanceReady"));
+		int before = gold(run);
+		object inventory = GameRun.invoke(player(run), "getInventory");
+		GameRun.invoke(inventory, "addItemAmount", Enum.Parse(run.type("ItemID"), "GOLD"), 1234);
+		GameRun.invoke(inventory, "Save");
+		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+
+		run = run.restart();
+		string restarted = run.cmd(START, "show");
+		Assert.Contains("scene MAIN_MENU", restarted);
+		Assert.Equal(before + 1234, gold(run));
+		Assert.DoesNotContain("Exception", output + restarted);
+	}
+
+	[Fact]
+	public void playShowsTheModesAndBackReturns()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START, "tap Play", "wait 1.5", "show");
+		Assert.Contains("BgFront/Hive*", output);
+		Assert.DoesNotContain("Buttons/Play", output);
+		string back = run.cmd("tap Back", "wait 1.5", "show", "tap Hive");
+		Assert.Contains("Buttons/Play*", back);
+		Assert.Contains("Hive is off the screen", back);
+		string locked = run.cmd("tap Play", "wait 1.5", "tap Blitz", "show");
+		Assert.Contains("pop POP_INFORMATION", locked);
+		Assert.Contains("PLAY A HIVE GAME FIRST", locked);
+		Assert.DoesNotContain("Exception", output + back + locked);
+	}
+
+	[Fact]
+	public void optionsTogglesSoundOffAndOn()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START, "tap Options", "tap Sound", "show");
+		Assert.Contains("Sound* [opt_sound_off]", output);
+		Assert.Contains("SoundSet\ti\t0", File.ReadAllText(Path.Combine(run.m_folder, "prefs.txt")));
+		output += run.cmd("tap Sound", "show", "tap Help", "wait 0.5", "tap Next", "show");
+		Assert.Contains("Sound* [opt_sound_on]", output);
+		Assert.Contains("SoundSet\ti\t1", File.ReadAllText(Path.Combine(run.m_folder, "prefs.txt")));
+		Assert.Contains("Page* [help_page_2]", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void backClosesThePopThenAsksToQuit()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START, "tap Options", "tap Credit", "wait 0.5", "show");
+		Assert.Contains("pop POP_CREDIT", output);
+		Assert.Contains("Version 1.0", output);
+		string back = run.cmd("key escape", "wait 0.5", "show");
+		Assert.Contains("pop POP_OPTION", back);
+		Assert.DoesNotContain("POP_CREDIT", back);
+		back += run.cmd("key escape", "key escape", "show");
+		Assert.Contains("dialog \"\" \"Quit Alien Hive?\" [Yes] [No]", back);
+		back += run.cmd("answer yes");
+		Assert.True((bool)run.call("UnityEngine.EngineHost", "QuitRequested"));
+		Assert.DoesNotContain("Exception", output + back);
+	}
+}
