@@ -3,7 +3,7 @@ using GlobalDefination;
 
 // The prefabs the game loads with Resources.Load("Prefab/..."). Pop-ups lie in front of the scene (z -50), their mask
 // behind them (z -40); the camera is at z -100 and the scene at z 0 and beyond.
-public static class Prefabs
+public static partial class Prefabs
 {
 	public static void register()
 	{
@@ -115,5 +115,15 @@ public static class Prefabs
 			gplay.m_leaderButton = Build.popButton(_t, "Leaderboards", 70, -80, ControllerAction.onOptLeaderboard, "opt_leaderboards");
 			gplay.m_doneButton = Build.popButton(_t, "Done", 0, -160, ControllerAction.closeThePop, "btn_done");
 		});
+		hive();
+		blitz();
+		shop();
+		tutorial();
 	}
+
+	// the prefabs of the other jobs, each in the file of the issue that needs them
+	static partial void hive();
+	static partial void blitz();
+	static partial void shop();
+	static partial void tutorial();
 }

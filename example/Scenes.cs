@@ -5,7 +5,7 @@ using GlobalDefination;
 
 // The levels, by build index (the order of GlobalDefination.Scene), with the objects and inspector fields the code uses.
 // Every level has its Main Camera (orthographic, z -100; CameraScript fits it to the screen, about 320 x 533 world units).
-public static class Scenes
+public static partial class Scenes
 {
 	public static void build(int _level)
 	{
@@ -21,8 +21,30 @@ public static class Scenes
 		case Scene.MAIN_MENU:
 			mainMenu();
 			break;
+		case Scene.IN_GAME:
+			inGame();
+			break;
+		case Scene.BEGIN_GAME:
+			beginGame();
+			break;
+		case Scene.ALIENS_COLLECTION:
+			aliensCollection();
+			break;
+		case Scene.FASTPACE_SELECTION:
+			fastPaceSelection();
+			break;
+		case Scene.FASTPACE_MODE:
+			fastPaceMode();
+			break;
 		}
 	}
+
+	// the other levels, each in the file of the issue that fills it
+	static partial void inGame();
+	static partial void beginGame();
+	static partial void aliensCollection();
+	static partial void fastPaceSelection();
+	static partial void fastPaceMode();
 
 	private static void splash()
 	{
