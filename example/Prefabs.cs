@@ -119,6 +119,7 @@ public static partial class Prefabs
 		blitz();
 		shop();
 		tutorial();
+		menus();
 	}
 
 	// the prefabs of the other jobs, each in the file of the issue that needs them
@@ -126,4 +127,5 @@ public static partial class Prefabs
 	static partial void blitz();
 	static partial void shop();
 	static partial void tutorial();
+	static partial void menus();
 }
