@@ -40,6 +40,7 @@ namespace GlobalDefination
 		POP_SHOP_NOT_ENOUGH_SPARK,
 		POP_TUTORIAL_BIG_POP,
 		POP_TUTORIAL_SMALL_POP,
+		POP_LEVEL_UP,
 	}
 
 	public enum PopInsertType
@@ -122,6 +123,8 @@ namespace GlobalDefination
 		onFastPaceActivePower,
 		// hive play
 		onUiPanelItemClick,
+		onUiPanelWarpClick,
+		onUiPanelGoldClick,
 	}
 
 	public enum BoardStatus
