@@ -967,6 +967,7 @@ public class PlayerSetting
     public void incrementRate5StarPopCount()
     {
         m_rate5StarSysPopCount += 1;
+        m_isAnythingChange = true;
     }
 
     public int Rate5StarPopCount { get { return m_rate5StarSysPopCount; } }

@@ -133,7 +133,7 @@ public class achievementEntry
 				{
 					GameAgent.Instance.submitIncrementAchievement(m_achievementEvents[i].m_achievementEventId
 						, _addedAmount);
-				}else{
+				}else if(_progress >= 1.0f){
 					GameAgent.Instance.submitAchievement(m_achievementEvents[i].m_achievementEventId );
 				}
 			}

@@ -313,7 +313,7 @@ public class PlayerInventory
 		//skip gold
 		for(int i=0; i < m_inviData.Count; i++)
 		{
-			if(m_inviData[i].m_itemId == ItemID.GOLD)
+			if(m_inviData[i].m_itemId == ItemID.GOLD || m_inviData[i].m_itemId == ItemID.FP_ENTRY || m_inviData[i].m_itemId == ItemID.FP_EXENTRY)
 			{
 				continue;
 			}

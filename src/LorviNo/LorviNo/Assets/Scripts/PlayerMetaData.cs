@@ -84,7 +84,7 @@ public class PlayerMetaData {
 					break;
 					
 				case 3:
-					if( _dataComponent.Length <= 3 ) {
+					if( _dataComponent.Length <= 4 ) {
 						this.reset();
 						break;
 					}

@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The player's data through the host: saves that survive a restart, Google Play sign-in and the cloud copy.
+public class PlayerDataHostTest
+{
+	private const string START = "wait 4";
+	private static readonly string[] KEYS = { "aDateh", "default_hSI", "default_hSU", "default_hMD", "default_hSS", "default_hSP" };
+
+	private static object part(GameRun _run, string _getter)
+	{
+		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _getter);
+	}
+
+	private static object value(GameRun _run, string _type, string _name)
+	{
+		return Enum.Parse(_run.type(_type), _name);
+	}
+
+	private static int gold(GameRun _run)
+	{
+		return (int)GameRun.invoke(part(_run, "getInventory"), "getItemAmount", value(_run, "ItemID", "GOLD"));
+	}
+
+	// gold earned in a game, saved at its end and uploaded; returns the cloud copy
+	private static string earnGold(GameRun _run, int _amount)
+	{
+		GameRun.invoke(part(_run, "getInventory"), "addItemAmount", value(_run, "ItemID", "GOLD"), _amount);
+		GameRun.invoke(_run.call("PlayerSystem", "getInstance"), "saveEndGame");
+		_run.cmd("frames 5");
+		return File.ReadAllText(Path.Combine(_run.m_folder, "googleplay", "0.sav"));
+	}
+
+	// another device's copy in the cloud (saved game 0 or the legacy state), saved a day after this one; returns the dialog that offers it
+	private static string putNewerCloudCopy(GameRun _run, string _copy, string _file = "0.sav")
+	{
+		long newer = long.Parse(_run.prefs("aDateh")) + TimeSpan.TicksPerDay;
+		File.WriteAllText(Path.Combine(_run.m_folder, "googleplay", _file), Regex.Replace(_copy, "aDateh=[0-9]*", "aDateh=" + newer));
+		return "dialog \"\" \"A newer saved game from " + new DateTime(newer).ToString("dd MMM yyyy") + " was found online. Load it? The progress on this device will be replaced.\" [Load] [Keep current]";
+	}
+
+	[Fact]
+	public void everyPartRoundTripsThroughARestartOfTheHost()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START);
+		GameRun.invoke(part(run, "getInventory"), "addItemAmount", value(run, "ItemID", "GOLD"), 777);
+		GameRun.invoke(part(run, "getSetting"), "setMagnetOn");
+		GameRun.invoke(part(run, "getMetaData"), "addIntoAchievement", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), "", 3);
+		GameRun.invoke(part(run, "getHighScores"), "addNewScore", 4321);
+		Array tiles = Array.CreateInstance(run.type("TileScript+CELL_TYPE"), 36);
+		tiles.SetValue(value(run, "TileScript+CELL_TYPE", "ALIEN_05"), 7);
+		GameRun.invoke(part(run, "getGameData"), "setTiles", tiles);
+		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveTutorial");
+		int earned = gold(run);
+		string[] saved = KEYS.Select(run.prefs).ToArray();
+
+		run = run.restart();
+		output += run.cmd(START);
+		Assert.Equal(saved, KEYS.Select(run.prefs));
+		Assert.True(long.Parse(saved[0]) > 0);
+		Assert.Equal(earned, gold(run));
+		Assert.True((bool)GameRun.invoke(part(run, "getSetting"), "isMagnetOn"));
+		Assert.Equal(3, GameRun.invoke(part(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), ""));
+		Assert.Equal(4321, GameRun.invoke(((Array)GameRun.invoke(part(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
+		Assert.Equal(string.Join(",", tiles.Cast<object>()), string.Join(",", ((Array)GameRun.invoke(part(run, "getGameData"), "getTiles")).Cast<object>()));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void signingInThroughThePopUpOffersANewerCloudCopyAndYesLoadsIt()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START);
+		string other = earnGold(run, 5000);
+		earnGold(run, -4900);
+		string signedOut = run.cmd("tap GooglePlay", "wait 0.5", "tap Connect", "show");
+		string dialog = putNewerCloudCopy(run, other);
+		string offered = run.cmd("tap Connect", "wait 1", "show");
+		string loaded = run.cmd("answer yes", "wait 2", "show", "tap Achievements", "tap Leaderboards");
+
+		Assert.Contains("POP_GPLAY_SETTING/Player \"Not connected\"", signedOut);
+		Assert.Contains(dialog, offered);
+		Assert.Contains("POP_GPLAY_SETTING/Player \"Player\"", loaded);
+		Assert.Contains("scene MAIN_MENU", loaded);
+		Assert.Equal(5000, gold(run));
+		Assert.Contains("default_hSI=" + run.prefs("default_hSI") + "$", other);
+		Assert.EndsWith("ui achievements\nui leaderboards\n", File.ReadAllText(Path.Combine(run.m_folder, "googleplay", "reports.txt")));
+		Assert.DoesNotContain("Exception", output + signedOut + offered + loaded);
+	}
+
+	[Fact]
+	public void noKeepsAndUploadsTheLocalCopyAndResumingAsksAgainForTheLegacyState()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START);
+		string other = earnGold(run, 5000);
+		earnGold(run, -4900);
+		string dialog = putNewerCloudCopy(run, other);
+		string local = run.prefs("aDateh");
+
+		run = run.restart();
+		StringWriter log = new StringWriter();
+		run.type("UnityEngine.EngineHost").GetField("LogWriter").SetValue(null, log);
+		string offered = run.cmd(START, "show");
+		string kept = run.cmd("answer no", "wait 3", "show");
+		string uploaded = File.ReadAllText(Path.Combine(run.m_folder, "googleplay", "0.sav"));
+		Assert.Contains(dialog, offered);
+		Assert.Contains("scene MAIN_MENU", kept);
+		Assert.Equal(100, gold(run));
+		Assert.Contains("aDateh=" + local + "$", uploaded);
+		Assert.Contains("Save Game Success!", log.ToString());
+
+		File.Delete(Path.Combine(run.m_folder, "googleplay", "0.sav"));
+		dialog = putNewerCloudCopy(run, other, "state0.dat");
+		run.call("UnityEngine.EngineHost", "Pause", true);
+		run.call("UnityEngine.EngineHost", "Pause", false);
+		string resumed = run.cmd("wait 1", "show");
+		Assert.Contains(dialog, resumed);
+		run.cmd("answer yes", "wait 2");
+		Assert.Equal(5000, gold(run));
+		Assert.DoesNotContain("Exception", output + log);
+	}
+}
