@@ -60,6 +60,7 @@ public static partial class Prefabs
 			option.m_soundToggleButton = Build.toggle(_t, "Sound", -70, 130, ControllerAction.onOptToggleSound, "opt_sound");
 			option.m_musicToggleButton = Build.toggle(_t, "Music", 70, 130, ControllerAction.onOptToggleMusic, "opt_music");
 			Build.popButton(_t, "HighScore", 0, 70, ControllerAction.onOptHighScore, "opt_highscore");
+			Build.popButton(_t, "Collection", 100, 70, ControllerAction.onOptAliensCollection, "opt_aliens_collection");
 			Build.popButton(_t, "Help", 0, 20, ControllerAction.onOptHelp, "opt_help");
 			Build.popButton(_t, "Credit", 0, -30, ControllerAction.onOptCredit, "opt_credit");
 			Build.popButton(_t, "Restore", 0, -80, ControllerAction.onOptRestore, "opt_restore");

@@ -41,6 +41,8 @@ namespace GlobalDefination
 		POP_TUTORIAL_BIG_POP,
 		POP_TUTORIAL_SMALL_POP,
 		POP_LEVEL_UP,
+		POP_MAX_ALIEN,
+		POP_BOOST_INFO,
 	}
 
 	public enum PopInsertType
@@ -125,6 +127,12 @@ namespace GlobalDefination
 		onUiPanelItemClick,
 		onUiPanelWarpClick,
 		onUiPanelGoldClick,
+		// aliens collection, hive begin game
+		onAliensCollectionClick,
+		onAliensCollectionBack,
+		onBeginGameSlotClick,
+		onBeginGameBoostClick,
+		onBeginGameRoll,
 	}
 
 	public enum BoardStatus

@@ -143,7 +143,7 @@ public class MainMenu : MonoBehaviour
 
 				l_boost[2] = HiveBoostId.NONE;
 				l_boost[3] = HiveBoostId.NONE;
-                PlayerSystem.getInstance().getGameData().resetHiveBoostsVars();
+                PlayerSystem.getInstance().getGameData().resetHiveBoostsVars(l_boost);
                 GameSystem.changeScene(GlobalDefination.Scene.IN_GAME, 0.5f, 0.5f);
             }
         }

@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using Xunit;
+
+// The aliens collection, the Hive begin-game boost roll and the high-score pop, driven through the host's commands.
+public class MenusTest
+{
+	private const string START = "wait 4";
+
+	private static object player(GameRun _run, string _part)
+	{
+		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
+	}
+
+	private static object value(GameRun _run, string _type, string _name)
+	{
+		return Enum.Parse(_run.type(_type), _name);
+	}
+
+	private static void save(GameRun _run)
+	{
+		GameRun.invoke(_run.call("PlayerSaveSystem", "getInstance"), "Save");
+	}
+
+	[Fact]
+	public void collectionShowsFoundAliensAndSilhouettesAndBackLeaves()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		object meta = player(run, "getMetaData");
+		foreach (string alien in new[] { "ALIEN_EVOLVE_1", "ALIEN_EVOLVE_1", "ALIEN_EVOLVE_3" })
+		{
+			GameRun.invoke(meta, "addGeneratedAlienType", value(run, "SupremeScript+SUPREME_TYPE", alien));
+		}
+		string output = run.cmd("tap Options", "tap Collection", "wait 2", "show");
+		Assert.Contains("scene ALIENS_COLLECTION", output);
+		Assert.Contains("ALIEN_EVOLVE_1/Count \"2\"", output);
+		Assert.Contains("ALIEN_EVOLVE_3/Count \"1\"", output);
+		Assert.DoesNotContain("ALIEN_EVOLVE_2/Count", output);
+		Assert.Equal(24, output.Split('\n').Count(_l => _l.Contains("/Name \"")));
+
+		string card = run.cmd("tap ALIEN_EVOLVE_2", "wait 1", "show");
+		Assert.Contains("pop POP_MAX_ALIEN", card);
+		Assert.Matches("Description \"Find .+ to learn more.\"", card);
+		Assert.DoesNotContain("Lvl:", card);
+		card += run.cmd("tap Done", "wait 1", "tap ALIEN_EVOLVE_1", "wait 1", "show");
+		Assert.Contains("Level \"Lvl: 2\"", card);
+
+		string back = run.cmd("tap Done", "wait 1", "tap Back", "wait 2", "show");
+		Assert.Contains("scene MAIN_MENU", back);
+		back += run.cmd("tap Options", "tap Collection", "wait 2");
+		run.call("AliensCollection", "setEndGameHappen");
+		string escape = run.cmd("key escape", "wait 2", "show");
+		Assert.Contains("scene MAIN_MENU", escape);
+		Assert.False((bool)run.call("AliensCollection", "isEndGameHappens"));
+		Assert.DoesNotContain("Exception", output + card + back + escape);
+	}
+
+	[Fact]
+	public void beginGameRollsDistinctBoostsAndPlayTakesThemIntoTheGame()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START, "tap Play", "wait 1.5", "tap Hive");
+		object game = player(run, "getGameData");
+		Assert.True((bool)GameRun.invoke(game, "isHiveBoostsEnable", value(run, "HiveBoostId", "Boost_04")));
+		Assert.True((bool)GameRun.invoke(game, "isHiveBoostsEnable", value(run, "HiveBoostId", "Boost_05")));
+
+		object setting = player(run, "getSetting");
+		GameRun.invoke(setting, "setBasicTutorialDone");
+		GameRun.invoke(setting, "setFPActivatedRun");
+		GameRun.invoke(setting, "setPowerUpIntroTutorialDone");
+		GameRun.invoke(setting, "Save");
+		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), "", 2);
+		GameRun.invoke(player(run, "getMetaData"), "addGeneratedAlienType", value(run, "SupremeScript+SUPREME_TYPE", "ALIEN_EVOLVE_1"));
+		GameRun.invoke(player(run, "getInventory"), "addItemAmount", value(run, "ItemID", "GOLD"), 1000);
+		GameRun.invoke(player(run, "getInventory"), "Save");
+		save(run);
+		run = run.restart();
+
+		string output = run.cmd(START, "tap Play", "wait 1.5", "tap Hive", "wait 5", "show");
+		Assert.Contains("scene BEGIN_GAME", output);
+		object begin = run.call("BeginGame", "m_instance");
+		Array boosts = (Array)GameRun.invoke(begin, "m_boosts");
+		string[] names = boosts.Cast<object>().Select(_b => _b.ToString()).ToArray();
+		Assert.Equal(4, names.Distinct().Count());
+		Assert.DoesNotContain("NONE", names);
+		Assert.Equal("Supreme_01", names[0]);
+		Assert.Contains("Name0 \"SUPREME ALIEN 1\"", output);
+		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isHiveBoostRolled"));
+
+		int gold = (int)GameRun.invoke(player(run, "getInventory"), "getItemAmount", value(run, "ItemID", "GOLD"));
+		string reroll = run.cmd("tap Slot0", "tap Roll", "wait 5", "show");
+		Assert.Contains("Slot0/Lock [slot_locked]", reroll);
+		Assert.Equal(gold - 500, (int)GameRun.invoke(player(run, "getInventory"), "getItemAmount", value(run, "ItemID", "GOLD")));
+		names = ((Array)GameRun.invoke(begin, "m_boosts")).Cast<object>().Select(_b => _b.ToString()).ToArray();
+		Assert.Equal("Supreme_01", names[0]);
+		Assert.Equal(4, names.Distinct().Count());
+
+		string play = run.cmd("tap Play", "wait 2", "show");
+		Assert.Contains("scene IN_GAME", play);
+		game = player(run, "getGameData");
+		foreach (string name in names)
+		{
+			Assert.True((bool)GameRun.invoke(game, "isHiveBoostsEnable", value(run, "HiveBoostId", name)));
+		}
+		object vars = GameRun.invoke(game, "getHiveBoostVars", value(run, "HiveBoostId", "Supreme_01"));
+		Assert.Equal(30, (int)GameRun.invoke(vars, "m_intVar1"));
+		Assert.DoesNotContain("Exception", output + reroll + play);
+	}
+
+	[Fact]
+	public void highScorePopListsTheSavedScoresInOrder()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		object scores = player(run, "getHighScores");
+		foreach (int score in new[] { 1200, 5000, 300 })
+		{
+			GameRun.invoke(scores, "addNewScore", score);
+		}
+		GameRun.invoke(scores, "Save");
+		save(run);
+		run = run.restart();
+
+		string output = run.cmd(START, "tap Options", "tap HighScore", "wait 1", "show");
+		Assert.Contains("pop POP_HIGHSCORE", output);
+		int first = output.IndexOf("Score1/Score \"5,000\"");
+		int second = output.IndexOf("Score2/Score \"1,200\"");
+		int third = output.IndexOf("Score3/Score \"300\"");
+		Assert.True(first >= 0 && second > first && third > second, output);
+		Assert.Contains("Score4/Score \"-\"", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+}
