@@ -83,6 +83,21 @@ public class Host
 			case "quit":
 				EngineHost.Quit();
 				break;
+			case "pause":
+			case "resume":
+				EngineHost.Pause(words[0] == "pause");
+				EngineHost.Frame();
+				break;
+			case "notification":
+				// the player taps the scheduled notification: the game comes back to the front, opened with its action
+				if (PluginAgent.openFromNotification() == null)
+				{
+					m_out.WriteLine("no notification is scheduled");
+					break;
+				}
+				EngineHost.Pause(false);
+				EngineHost.Frame();
+				break;
 			default:
 				m_out.WriteLine("unknown command: " + words[0]);
 				break;
@@ -182,10 +197,25 @@ public class Host
 		{
 			text.AppendLine("dialog \"" + dialog.m_title + "\" \"" + dialog.m_message + "\" [" + dialog.m_yesButton + "]" + (dialog.m_noButton != null ? " [" + dialog.m_noButton + "]" : ""));
 		}
+		BaseBoardSystem board = (BaseBoardSystem)UnityEngine.Object.FindObjectOfType(typeof(BaseBoardSystem));
+		if (board != null && board.TileDataMap != null)
+		{
+			text.AppendLine("board");
+			for (int y = 0; y < 6; ++y)
+			{
+				string[] row = new string[6];
+				for (int x = 0; x < 6; ++x)
+				{
+					TileData tile = board.TileDataMap[x, y];
+					row[x] = tile.type + (tile.script != null && tile.script.isFrozen ? "(frozen)" : "");
+				}
+				text.AppendLine("  " + string.Join(" ", row));
+			}
+		}
 		foreach (GameObject go in EngineHost.SceneObjects)
 		{
 			Renderer look = go.renderer;
-			if (!go.activeInHierarchy || look != null && !look.enabled || !onScreen(go, true))
+			if (!go.activeInHierarchy || look != null && !look.enabled || !onScreen(go, true) || go.GetComponent<TileScript>() != null)
 			{
 				continue;
 			}

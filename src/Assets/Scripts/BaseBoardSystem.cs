@@ -89,6 +89,12 @@ public class BaseBoardSystem : MonoBehaviour
 
 	public static bool m_emergencyClickStatus;
 
+	// the live board (null before it is made), for the host to show
+	public TileData[,] TileDataMap
+	{
+		get { return m_tileData; }
+	}
+
 	public GameObject m_tileInstancePrefab;
 	public BasicSpriteSetup m_bgObject;
 	public DropSystem m_dropScript;

@@ -268,6 +268,11 @@ public class GameSystem : MonoBehaviour
 		}
 		else
 		{
+			// opened from the notification while in the background: the gift, as at a start from it
+			if(m_currentScene != GlobalDefination.Scene.SPLASH_SCREEN)
+			{
+				checkNotMoney();
+			}
 			PluginAgent.Instance.clearNotification();
 		}
 	}
@@ -305,6 +310,7 @@ public class GameSystem : MonoBehaviour
 
 			PlayerSystem.getInstance().getSetting().setPauseToZero();
 			PlayerSystem.getInstance().getSetting().Save();
+			PlayerSystem.getInstance().getInventory().Save();
 			PlayerSaveSystem.getInstance().Save();
 		}	
 	}

@@ -141,7 +141,7 @@ public class PopUpShop : PopUpBase
 		ShopEntry shopEntryById = ShopSystem.getInstance().getShopEntryById(_shopId);
 		if (shopEntryById.m_shopId == ShopId.GOLD_FREEGOLD)
 		{
-			PopUpFreeGold popUpFreeGold = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_FREEGOLD) as PopUpFreeGold;
+			PopUpFreeGold popUpFreeGold = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_FREEGOLD, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpFreeGold;
 			popUpFreeGold.setTheCallback(onFinishPurchase);
 		}
 		else if (shopEntryById.m_shopId == ShopId.ITEM_FPTICKET_FREE)
@@ -160,7 +160,7 @@ public class PopUpShop : PopUpBase
 		}
 		else if (shopEntryById.m_itemPriceType == ShopPriceType.SOFT && !PlayerSystem.getInstance().getInventory().isItemEnough(ItemID.GOLD, shopEntryById.m_itemPriceAmount))
 		{
-			PopUpConfirmation popUpConfirmation = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_CONFIRMATION) as PopUpConfirmation;
+			PopUpConfirmation popUpConfirmation = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_CONFIRMATION, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpConfirmation;
 			popUpConfirmation.setTheCallback(onConfirmGotoGoldTab);
 			string text = StringTable.getString(62);
 			popUpConfirmation.setTextMessage(text.ToUpper());

@@ -82,7 +82,8 @@ public class PopUpManager : MonoBehaviour
 	
 	public void terminateAllPop()
 	{
-		for (int a = 0; a < m_popList.Count; ++a)
+		// from the last: closing one takes it out of the list
+		for (int a = m_popList.Count - 1; a >= 0; --a)
 		{
 			m_popList[a].closeThePopImmediately();
 		}

@@ -170,10 +170,14 @@ public class ShopSystem : MonoBehaviour
 		m_shopDataLoading = false;
 		m_shopDataLoaded = true;
 		
-		PopUpShop shopPop = PopUpManager.getInstance().getPopUpByType( PopType.POP_SHOP ) as PopUpShop;
-		if( shopPop != null )
+		// every open shop, whatever its PopType
+		foreach( Transform pop in PopUpManager.getInstance().transform )
 		{
-			shopPop.updateAllCashProductPrice();
+			PopUpShop shopPop = pop.GetComponent<PopUpShop>();
+			if( shopPop != null )
+			{
+				shopPop.updateAllCashProductPrice();
+			}
 		}
 	}
 	

@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The shop with gold, cash purchases and restore through the billing stand-in, free gold and the notification gift,
+// driven through the host's commands.
+public class ShopTest
+{
+	private const string START = "wait 4";
+	private static readonly string[] STORE = { START, "tap Play", "wait 1.5", "tap Store", "wait 1" };
+	private static readonly string[] POWER_ITEMS = { "FRUIT", "FORK", "SHUFFLE", "K_BUG", "G_PLANT", "CONVERTER" };
+
+	private static object part(GameRun _run, string _part)
+	{
+		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
+	}
+
+	private static object value(GameRun _run, string _type, string _name)
+	{
+		return Enum.Parse(_run.type(_type), _name);
+	}
+
+	private static int amount(GameRun _run, string _item)
+	{
+		return (int)GameRun.invoke(part(_run, "getInventory"), "getItemAmount", value(_run, "ItemID", _item));
+	}
+
+	// a player past the basic tutorial (so the shop saves), with _gold gold and the per-game buy limits, started again
+	private static GameRun player(int _gold)
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		object setting = part(run, "getSetting");
+		GameRun.invoke(setting, "setBasicTutorialDone");
+		GameRun.invoke(setting, "Save");
+		GameRun.invoke(run.call("ShopSystem", "getInstance"), "newGameSetShop");
+		GameRun.invoke(part(run, "getInventory"), "addItemAmount", value(run, "ItemID", "GOLD"), _gold);
+		GameRun.invoke(part(run, "getInventory"), "Save");
+		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		return run.restart();
+	}
+
+	private static GameRun restarted(GameRun _run)
+	{
+		GameRun run = _run.restart();
+		run.cmd(START);
+		return run;
+	}
+
+	[Fact]
+	public void buyingWithGoldTakesThePriceAddsTheItemCountsTheLimitDownAndSaves()
+	{
+		GameRun run = player(5000);
+		string output = run.cmd(STORE) + run.cmd("tap ITEM_1", "show");
+		Assert.Contains("TabItems/ITEM_1/Buy [shop_buy]", output);
+		Assert.Contains("ITEM_1/Limit \"5\"", output);
+		int fruit = amount(run, "FRUIT");
+		string bought = run.cmd("tap ITEM_1", "show");
+		Assert.Equal(2000, amount(run, "GOLD"));
+		Assert.Equal(fruit + 3, amount(run, "FRUIT"));
+		Assert.Contains("ITEM_1/Limit \"4\"", bought);
+		Assert.Contains("LuckyPop/Content2 [end_bns_fruit]", bought);
+		Assert.Contains("ITEM_1:5", run.prefs("default_hSI"));
+		run.cmd("tap BtnDone", "wait 1");
+		Assert.Contains("ITEM_1:4", run.prefs("default_hSI"));
+
+		run = restarted(run);
+		Assert.Equal(2000, amount(run, "GOLD"));
+		Assert.Equal(fruit + 3, amount(run, "FRUIT"));
+		Assert.DoesNotContain("Exception", output + bought);
+	}
+
+	[Fact]
+	public void aLuckyPackAddsItsDrawnItemsAndTooLittleGoldOffersTheGoldTab()
+	{
+		GameRun run = player(1500);
+		string output = run.cmd(STORE);
+		int[] before = POWER_ITEMS.Select(_item => amount(run, _item)).ToArray();
+		output += run.cmd("tap ITEM_LUCKYPACK", "tap ITEM_LUCKYPACK", "show");
+		int[] drawn = POWER_ITEMS.Select((_item, _i) => amount(run, _item) - before[_i]).ToArray();
+		Assert.Equal(100, amount(run, "GOLD"));
+		Assert.Equal(3, drawn.Count(_d => _d == 1));
+		Assert.Equal(3, drawn.Sum());
+		Assert.Equal(3, Regex.Matches(output, "LuckyPop/Content\\d \\[end_bns_").Count);
+
+		string offer = run.cmd("tap ITEM_2", "wait 1", "show");
+		Assert.Contains("NOT ENOUGH GOLD. GET MORE GOLD?", offer);
+		offer += run.cmd("tap Btn_yes", "wait 1", "show");
+		Assert.Contains("TabGold/GOLD_1*", offer);
+		Assert.DoesNotContain("Exception", output + offer);
+	}
+
+	[Fact]
+	public void aCashPurchaseIsRefusedByTheBillingStandInUnlessTheTestSetsItToSucceed()
+	{
+		GameRun run = player(0);
+		string output = run.cmd(STORE) + run.cmd("tap TabGold", "tap GOLD_1", "tap GOLD_1", "wait 1", "show");
+		Assert.Contains("GOLD_1/Price \"$0.99\"", output);
+		Assert.Contains("dialog \"Error\" \"Payment not completed.\" [OK]", output);
+		Assert.Equal(0, amount(run, "GOLD"));
+
+		run.cmd("answer yes");
+		run.call("IAPAgent", "setPurchaseResultForTest", "com.evmevan.alienhive.goldpurchase1", true);
+		string paid = run.cmd("tap GOLD_1", "tap GOLD_1", "wait 1", "show");
+		Assert.DoesNotContain("dialog", paid);
+		Assert.Contains("LuckyPop/Amount/Text \"5,000\"", paid);
+		Assert.Equal(5000, amount(run, "GOLD"));
+
+		run = restarted(run);
+		Assert.Equal(5000, amount(run, "GOLD"));
+		Assert.DoesNotContain("Exception", output + paid);
+	}
+
+	[Fact]
+	public void pricesReachTheOpenShopOnceTheProductsLoad()
+	{
+		GameRun run = new GameRun();
+		object shop = GameRun.invoke(run.call("PopUpManager", "getInstance"), "openPop",
+			value(run, "GlobalDefination.PopType", "POP_SHOP_NOT_ENOUGH_GOLD"), value(run, "GlobalDefination.PopInsertType", "QUEUE"));
+		GameRun.invoke(shop, "setShopTabType", value(run, "GlobalDefination.ShopTabType", "GOLD"));
+		Assert.Contains("GOLD_5/Price \"...\"", run.show());
+		Assert.Contains("GOLD_5/Price \"$19.99\"", run.cmd("frames 3", "show"));
+	}
+
+	[Fact]
+	public void restoreGrantsTheServicesTheStoreReturnsAndSaves()
+	{
+		GameRun run = player(0);
+		string output = run.cmd(START, "tap Options", "tap Restore", "wait 1", "show");
+		Assert.Contains("\"No purchases to restore.\"", output);
+		run.cmd("answer yes");
+		run.call("IAPAgent", "setPurchaseResultForTest", "com.evmevan.alienhive.magnet", true);
+		run.call("IAPAgent", "setPurchaseResultForTest", "com.evmevan.alienhive.energyamp", true);
+		output += run.cmd("tap Restore", "wait 1", "show", "answer yes", "tap Done", "wait 1");
+		Assert.Contains("\"Your purchases have been restored.\"", output);
+
+		run = restarted(run);
+		object setting = part(run, "getSetting");
+		Assert.True((bool)GameRun.invoke(setting, "isMagnetOn"));
+		Assert.True((bool)GameRun.invoke(setting, "isEnergyBoosterOn"));
+		Assert.False((bool)GameRun.invoke(setting, "isGoldBoosterOn"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void eachSocialFreeGoldPaysOnceAndTheVideoIsNotAvailable()
+	{
+		GameRun run = player(0);
+		string output = run.cmd(STORE) + run.cmd("tap TabGold", "tap GOLD_FREEGOLD", "wait 1", "tap Facebook");
+		Assert.Equal(500, amount(run, "GOLD"));
+		Assert.Equal("fb://profile/000000000000000", run.call("UnityEngine.EngineHost", "LastOpenedUrl"));
+		output += run.cmd("tap Facebook", "tap Twitter", "tap Youtube", "show");
+		Assert.Equal(1500, amount(run, "GOLD"));
+		Assert.Equal("http://www.youtube.com/user/Evmevan", run.call("UnityEngine.EngineHost", "LastOpenedUrl"));
+		Assert.Contains("POP_FREEGOLD/Twitter [", output);
+
+		string video = run.cmd("tap Video", "show", "answer yes", "key escape", "wait 1", "show");
+		Assert.Contains("\"No video available right now. Please try again later.\"", video);
+		Assert.Contains("pop POP_MENU_STORE", video);
+		Assert.DoesNotContain("POP_FREEGOLD", video.Substring(video.LastIndexOf("scene")));
+
+		run = restarted(run);
+		string again = run.cmd("tap Play", "wait 1.5", "tap Store", "wait 1", "tap TabGold", "tap GOLD_FREEGOLD", "wait 1", "tap Facebook", "show");
+		Assert.Contains("POP_FREEGOLD/Facebook [", again);
+		Assert.Equal(1500, amount(run, "GOLD"));
+		Assert.DoesNotContain("Exception", output + video + again);
+	}
+
+	[Fact]
+	public void theNotificationOpenedGivesTheGiftOnce()
+	{
+		GameRun run = player(0);
+		string output = run.cmd(START, "notification", "pause");
+		Assert.Contains("no notification is scheduled", output);
+		output += run.cmd("notification", "wait 1", "show");
+		Match gift = Regex.Match(output, "\"WELCOME BACK! HERE IS (\\d+) GOLD FOR YOU.\"");
+		Assert.True(gift.Success, output);
+		int gold = int.Parse(gift.Groups[1].Value);
+		Assert.InRange(gold, 300, 499);
+		Assert.Equal(gold, amount(run, "GOLD"));
+
+		string later = run.cmd("tap Btn_yes", "notification", "pause", "resume", "notification", "wait 1", "show");
+		Assert.Equal(2, Regex.Matches(later, "no notification is scheduled").Count);
+		Assert.DoesNotContain("pop ", later);
+		run = restarted(run);
+		Assert.Equal(gold, amount(run, "GOLD"));
+		Assert.DoesNotContain("Exception", output + later);
+	}
+}
