@@ -121,6 +121,7 @@ public static partial class Prefabs
 		shop();
 		tutorial();
 		menus();
+		endGame();
 	}
 
 	// the prefabs of the other jobs, each in the file of the issue that needs them
@@ -129,4 +130,5 @@ public static partial class Prefabs
 	static partial void shop();
 	static partial void tutorial();
 	static partial void menus();
+	static partial void endGame();
 }
