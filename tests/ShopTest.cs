@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -186,5 +187,26 @@ public class ShopTest
 		run = restarted(run);
 		Assert.Equal(gold, amount(run, "GOLD"));
 		Assert.DoesNotContain("Exception", output + later);
+	}
+
+	[Fact]
+	public void fromTheSecondGameOnAdsAreRequestedUnlessAServiceIsOwned()
+	{
+		GameRun run = player(0);
+		run.cmd(START);
+		object meta = part(run, "getMetaData");
+		GameRun.invoke(meta, "addIntoAchievement", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), "", 2);
+		GameRun.invoke(meta, "Save");
+		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		run = restarted(run);
+		System.Collections.Generic.List<string> requests = (List<string>)GameRun.invoke(run.call("AdmobAgent", "get_Instance"), "m_requests");
+		Assert.Contains("banner ADMOB_BANNER_UNIT_ID", requests);
+
+		GameRun.invoke(part(run, "getSetting"), "setMagnetOn");
+		GameRun.invoke(part(run, "getSetting"), "Save");
+		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		run = restarted(run);
+		requests = (List<string>)GameRun.invoke(run.call("AdmobAgent", "get_Instance"), "m_requests");
+		Assert.DoesNotContain("banner ADMOB_BANNER_UNIT_ID", requests);
 	}
 }
