@@ -64,6 +64,7 @@ public class ButtonBasic : BasicSpriteSetup
 	{
 		setAvailable(true);
 		m_renderer.material.color = new Color(1, 1, 1);
+		m_isDisabled = false;
 	}
 
 	public void setButtonEnabled(bool _enable)

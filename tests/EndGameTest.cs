@@ -1,0 +1,161 @@
+using System;
+using Xunit;
+
+// The end of a Hive game: the second chance, the rewards and their save, Continue to the collection, the Facebook share.
+public class EndGameTest
+{
+	// ALIEN_04, 05, 06 on row 3 beside the blank; fruit and mines that never touch their like
+	private const string BOARD =
+		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
+		"MINE_DAY FRUIT_01 MINE_DAY ALIEN_02 MINE_DAY FRUIT_01 " +
+		"FRUIT_01 MINE_DAY FRUIT_01 ALIEN_01 FRUIT_01 MINE_DAY " +
+		"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_02 FRUIT_01 " +
+		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
+		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
+	// (0,3) toward the blank: the last energy spent, nothing combines
+	private const string SLIDE = "drag -115 -23 -69 -23";
+
+	private static object player(GameRun _run, string _part)
+	{
+		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
+	}
+
+	// a player after _games games with _gold gold, in a saved Hive game at level 3 with 1234 points, 1 energy left of 100
+	private static GameRun lastMove(int _games, int _gold)
+	{
+		GameRun run = new GameRun();
+		run.cmd("wait 4");
+		object setting = player(run, "getSetting");
+		foreach (string done in new[] { "setBasicTutorialDone", "setNaughtyBotsTutorialDone", "setEnergy1TutorialDone", "setEnergy2TutorialDone",
+			"setWarpFillTutorialDone", "setWarpTutorialDone", "setPowerUpIntroTutorialDone", "setFPActivatedRun" })
+		{
+			GameRun.invoke(setting, done);
+		}
+		GameRun.invoke(setting, "Save");
+		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", _games);
+		object gold = Enum.Parse(run.type("ItemID"), "GOLD");
+		object inventory = player(run, "getInventory");
+		GameRun.invoke(inventory, "addItemAmount", gold, _gold - (int)GameRun.invoke(inventory, "getItemAmount", gold));
+		object game = player(run, "getGameData");
+		string[] data = ((string)GameRun.invoke(game, "getDataString")).Split(';');
+		data[1] = "1234";
+		data[3] = "3";
+		data[4] = "1";
+		data[5] = "99";
+		GameRun.invoke(game, "readDataString", string.Join(";", data));
+		Type cell = run.type("TileScript+CELL_TYPE");
+		string[] names = BOARD.Replace(".", "BLANK_SLOT").Split(' ');
+		Array tiles = Array.CreateInstance(cell, 36);
+		for (int i = 0; i < 36; ++i)
+		{
+			tiles.SetValue(Enum.Parse(cell, names[i]), i);
+		}
+		GameRun.invoke(game, "setTiles", tiles);
+		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveEachTurn");
+		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		run = run.restart();
+		run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2");
+		return run;
+	}
+
+	private static int gold(GameRun _run)
+	{
+		return (int)GameRun.invoke(player(_run, "getInventory"), "getItemAmount", Enum.Parse(_run.type("ItemID"), "GOLD"));
+	}
+
+	// the fourth game: the second chance refused, the rewards shown (and the rate prompt after this first best, answered Later)
+	private static GameRun refusedEnd(out string _output)
+	{
+		GameRun run = lastMove(3, 100);
+		_output = run.cmd(SLIDE, "wait 5", "tap Btn_no", "wait 6", "show");
+		_output += run.cmd("answer no");
+		return run;
+	}
+
+	[Fact]
+	public void theFirstGameEndsWithItsRewardsSaved()
+	{
+		GameRun run = lastMove(0, 100);
+		string output = run.cmd(SLIDE, "wait 5", "show");
+		Assert.Contains("pop POP_TUTORIAL_BIG_POP", output);
+		output += run.cmd("tap Btn_continue", "wait 2", "show");
+		foreach (string seen in new[] { "pop POP_ENDGAME", "POP_ENDGAME/Score \"1,234\"", "POP_ENDGAME/BestResult [", "HiveLevelGold \"300\"",
+			"Alien4Gold \"40\"", "Alien5Gold \"120\"", "Alien6Gold \"360\"", "EnergyGold \"100\"", "TotalGold \"920\"" })
+		{
+			Assert.Contains(seen, output);
+		}
+		Assert.DoesNotContain("PowerItem0", output);
+		run = run.restart();
+		output += run.cmd("wait 4");
+		Assert.Equal(1020, gold(run));
+		Assert.Equal(1234, GameRun.member(run.type("PlayerHighScore+highScoreEntry"), ((Array)GameRun.invoke(player(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
+		Assert.Equal(1, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), ""));
+		Assert.Equal("", run.prefs("default_hSP"));
+		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isThisAlienTypeUnlock", Enum.Parse(run.type("TileScript+CELL_TYPE"), "ALIEN_06")));
+		Assert.Equal(1, GameRun.invoke(player(run, "getInventory"), "getItemAmount", Enum.Parse(run.type("ItemID"), "K_BUG")));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void theSecondChanceTakes5000GoldForEnergyOrOpensTheShop()
+	{
+		GameRun run = lastMove(2, 6000);
+		string output = run.cmd(SLIDE, "wait 5", "show");
+		Assert.Contains("POP_CONFIRMATION/Text \"OUT OF ENERGY! PAY 5000 GOLD FOR 50 MORE ENERGY?\"", output);
+		string taken = run.cmd("tap Btn_yes", "wait 2", "show");
+		Assert.DoesNotContain("pop ", taken);
+		Assert.Contains("EnergyText \"50\"", taken);
+		Assert.Equal(1000, gold(run));
+
+		run = lastMove(2, 100);
+		string shop = run.cmd(SLIDE, "wait 5", "tap Btn_yes", "wait 2", "show");
+		Assert.Contains("pop POP_SHOP_NOT_ENOUGH_GOLD", shop);
+		Assert.Contains("TabGold* [tab_gold_on]", shop);
+		string again = run.cmd("tap BtnDone", "wait 2", "show");
+		Assert.Contains("pop POP_CONFIRMATION", again);
+		Assert.DoesNotContain("Exception", output + taken + shop + again);
+	}
+
+	[Fact]
+	public void continueGoesToTheCollectionAfterTheRewards()
+	{
+		GameRun run = refusedEnd(out string output);
+		Assert.Contains("dialog \"\" \"Enjoying Alien Hive? Please rate us 5 stars!\" [Rate now] [Later]", output);
+		Assert.Contains("POP_ENDGAME/PowerItem0 [", output);
+		string away = run.cmd("tap ViewMyHive", "wait 1", "show");
+		Assert.DoesNotContain("POP_ENDGAME/Score", away);
+		string back = run.cmd("tap Mask", "wait 1", "show");
+		Assert.Contains("POP_ENDGAME/Score", back);
+		string collection = run.cmd("tap Continue", "wait 3", "show");
+		Assert.Contains("scene ALIENS_COLLECTION", collection);
+		string menu = run.cmd("key escape", "wait 3", "show");
+		Assert.Contains("scene MAIN_MENU", menu);
+		Assert.DoesNotContain("Exception", output + away + back + collection + menu);
+	}
+
+	[Fact]
+	public void aHiveSharePays300GoldOncePosted()
+	{
+		GameRun run = refusedEnd(out string output);
+		// the session ends before the picture goes: the error, and the pop comes back with its buttons lit
+		run.cmd("tap Share", "frames 2");
+		run.call("Prime31.FacebookAndroid", "logout");
+		string failed = run.cmd("wait 3", "show");
+		Assert.Contains("dialog \"Error\" \"Facebook request failed. Please try again.\" [OK]", failed);
+		failed += run.cmd("answer yes", "wait 2", "show");
+		Assert.Contains("POP_ENDGAME/Share*", failed);
+		object share = run.call("UnityEngine.GameObject", "Find", "PopUpManager/POP_ENDGAME/Share");
+		Assert.Equal(1f, GameRun.invoke(GameRun.invoke(GameRun.invoke(GameRun.invoke(share, "renderer"), "material"), "color"), "r"));
+		Assert.Equal(1020, gold(run));
+
+		string posted = run.cmd("tap Share", "wait 3", "show");
+		Assert.Contains("dialog \"\" \"Thanks for sharing! You got 300 gold.\" [OK]", posted);
+		Assert.Equal(1320, gold(run));
+		byte[] png = System.IO.File.ReadAllBytes(System.IO.Path.Combine(run.m_folder, "facebook", "post_001.png"));
+		Assert.Equal(480, png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19]);
+		posted += run.cmd("answer yes", "wait 3", "show");
+		Assert.Contains("scene ALIENS_COLLECTION", posted);
+		Assert.Equal(1320, gold(run));
+		Assert.DoesNotContain("Exception", output + failed + posted);
+	}
+}
