@@ -80,7 +80,7 @@ public static partial class Scenes
 		warp.m_btnActive = under(warp, Build.quad(null, "WarpActive", 0, -228, 60, 60, null, -3));
 		warp.m_btnActive.SetActive(false);
 		warp.m_warpText = under(warp, Build.text(null, "WarpText", 0, -228).gameObject).GetComponent<TextMesh>();
-		warp.m_maxWarpText = under(warp, Build.text(null, "MaxWarpText", 0, -250).gameObject).GetComponent<TextMesh>();
+		warp.m_maxWarpText = under(warp, Build.text(null, "MaxWarpText", 0, -208).gameObject).GetComponent<TextMesh>();
 		warp.m_warpTextNormalColor = Color.white;
 		warp.m_warpTextXColor = Color.yellow;
 		warp.m_fillTextureName = "wormhole_fill";
@@ -143,6 +143,7 @@ public static partial class Prefabs
 		GameObject effect = Build.prefab("Prefab/Effect", _root => { });
 		effects.m_combineEffPrefabPlant = effects.m_combineEffPrefabMine = effects.m_combineEffPrefabAlien = effects.m_combineEffPrefabBug = effect;
 		effects.m_warpEnablePrefab = effects.m_warpEnableXPrefab = effects.m_maxAlienHenShinPrefab = effects.m_maxAlienFlyTailPrefab = effects.m_endGamePrefab = effect;
+		effects.m_powerUpEffPrefabFertilizer = effects.m_powerUpEffPrefabConverter = effects.m_powerUpEffPrefabBotsKiller = effects.m_powerUpEffPrefabBlaster = effects.m_powerUpEffPrefabFruit = effect;
 
 		Build.pop(PopType.POP_LEVEL_UP, typeof(PopUpLevelUp), (_pop, _t) =>
 		{
@@ -156,6 +157,25 @@ public static partial class Prefabs
 			level.m_yPosAlone = 20;
 			Build.popButton(_t, "Btn_yes", 0, -140, ControllerAction.onConfirmationYes, "btn_ok");
 		});
+
+		// "none left: to the shop?" and "open the wormhole? cost: gold, energy"
+		foreach (PopType type in new[] { PopType.POP_NOT_ENOUGH_CONFIRMATION, PopType.POP_BUYWARP_CONFIRMATION })
+		{
+			bool warp = type == PopType.POP_BUYWARP_CONFIRMATION;
+			Build.pop(type, warp ? typeof(PopUpBuyWormholeConfirmation) : typeof(PopUpConfirmation), (_pop, _t) =>
+			{
+				((PopUpConfirmation)_pop).m_textMesh = Build.text(_t, "Text", 0, 60);
+				if (warp)
+				{
+					PopUpBuyWormholeConfirmation buy = (PopUpBuyWormholeConfirmation)_pop;
+					buy.m_popTextLine2 = Build.text(_t, "Text2", 0, 20);
+					buy.m_goldText = Build.text(_t, "GoldCost", -40, -20);
+					buy.m_energyText = Build.text(_t, "EnergyCost", 40, -20);
+				}
+				Build.popButton(_t, "Btn_yes", -70, -140, ControllerAction.onConfirmationYes, "btn_yes");
+				Build.popButton(_t, "Btn_no", 70, -140, ControllerAction.onConfirmationNo, "btn_no");
+			});
+		}
 
 		Build.pop(PopType.POP_MAX_ALIEN_REWARD, typeof(PopUpMaxAlien), (_pop, _t) =>
 		{

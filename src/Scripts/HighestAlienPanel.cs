@@ -107,7 +107,7 @@ public class HighestAlienPanel : MonoBehaviour
                 }
                 else
                 {
-                    m_moveSystem.addNewMoveData(new MoveData(_tempStruct.m_script.gameObject, getPositionByLocation(_tempStruct.m_row, _tempStruct.m_column), 0.4f), out _tempStruct.m_moveIndex);
+                    m_moveSystem.addNewMoveData(new MoveData(_tempStruct.m_script.gameObject, getPositionByLocation(_tempStruct.m_row, _tempStruct.m_column), 0.4f, 0f, false), out _tempStruct.m_moveIndex);
                 }
 
                 m_maxAlienList[i] = _tempStruct;

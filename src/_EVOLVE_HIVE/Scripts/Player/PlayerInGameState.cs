@@ -51,7 +51,7 @@ public class PlayerInGameState
 
 	public void init()
 	{
-		newGame();
+		newGame(false);
 		string stored = PlayerSaveSystem.getInstance().getStringData(Key, string.Empty);
 		if (stored == string.Empty)
 		{
@@ -61,7 +61,7 @@ public class PlayerInGameState
 		if (vals.Length != 3 || vals[0] != VERSION.ToString() || !Util.verifyMd5Hash(vals[1], vals[2]) || !readDataString(vals[1]))
 		{
 			UnityEngine.Debug.LogError("Player Game Data damaged, cleared");
-			newGame();
+			newGame(false);
 			clearSaveData();
 			return;
 		}
@@ -87,8 +87,13 @@ public class PlayerInGameState
 		PlayerSaveSystem.getInstance().deleteKey(Key);
 	}
 
-	public void newGame()
+	// _newShopLimits: a new game starts the shop's per-game buy limits again (loading keeps the saved ones)
+	public void newGame(bool _newShopLimits = true)
 	{
+		if (_newShopLimits)
+		{
+			ShopSystem.getInstance().newGameSetShop();
+		}
 		HasSaveGame = false;
 		m_tiles = new TileScript.CELL_TYPE[36];
 		m_score = 0;

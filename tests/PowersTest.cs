@@ -1,0 +1,245 @@
+using System;
+using Xunit;
+
+// Hive powers from the player's side: the power items, the wormhole, the magnet and the supreme aliens.
+public class PowersTest
+{
+	// row 3: ALIEN_04 05 06, the blank at (3,3), ALIEN_02 and FRUIT_01; ALIEN_02 at (3,1) and (3,2) make a pair
+	private const string BOARD =
+		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
+		"MINE_DAY FRUIT_01 MINE_DAY ALIEN_02 MINE_DAY FRUIT_01 " +
+		"FRUIT_01 MINE_DAY FRUIT_01 ALIEN_02 FRUIT_01 MINE_DAY " +
+		"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_02 FRUIT_01 " +
+		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
+		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
+	// rows 2 and 4 match nothing near them, so a wrapped row 3 combines nothing; ALIEN_05 at (1,3) and (5,0)
+	private const string WARP_BOARD =
+		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 ALIEN_05 " +
+		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 " +
+		"FRUIT_02 FRUIT_03 FRUIT_02 FRUIT_03 FRUIT_02 FRUIT_03 " +
+		"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_02 FRUIT_01 " +
+		"FRUIT_03 FRUIT_02 FRUIT_03 FRUIT_02 FRUIT_03 FRUIT_02 " +
+		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
+	private static readonly string[] ITEMS = { "FRUIT", "FORK", "K_BUG", "SHUFFLE", "CONVERTER", "G_PLANT" };
+
+	private static object player(GameRun _run, string _part)
+	{
+		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
+	}
+
+	// world place of the board cell (x,y)
+	private static string cell(int _x, int _y)
+	{
+		return (-115 + 46 * _x) + " " + (115 - 46 * _y);
+	}
+
+	// a player past the tips of a Hive game (second game on), with _items ("FRUIT 2 FORK 1"), in a game on _board
+	// ("." the blank) whose saved fields _fields ("6=29": field 6 set to 29) are changed; _magnet: the magnet is owned
+	private static GameRun startGame(string _board, string _items = "", string _fields = "", bool _magnet = false)
+	{
+		GameRun run = new GameRun();
+		run.cmd("wait 4");
+		object setting = player(run, "getSetting");
+		foreach (string done in new[] { "setBasicTutorialDone", "setNaughtyBotsTutorialDone", "setPowerUpIntroTutorialDone", "setPowerUpUsed1TutorialDone",
+			"setPowerUpUsed2TutorialDone", "setWarpFillTutorialDone", "setWarpTutorialDone", "setEnergy1TutorialDone", "setEnergy2TutorialDone", "setMagnetTutorialRun", "setFPActivatedRun" })
+		{
+			GameRun.invoke(setting, done);
+		}
+		Type item = run.type("ItemID");
+		foreach (string id in ITEMS)
+		{
+			GameRun.invoke(setting, "setPowerUpItemIntroTutorialDone", Enum.Parse(item, id));
+		}
+		if (_magnet)
+		{
+			GameRun.invoke(setting, "setMagnetOn");
+		}
+		GameRun.invoke(setting, "Save");
+		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", 1);
+		string[] amounts = _items.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		for (int i = 0; i + 1 < amounts.Length; i += 2)
+		{
+			GameRun.invoke(player(run, "getInventory"), "addItemAmount", Enum.Parse(item, amounts[i]), int.Parse(amounts[i + 1]));
+		}
+		object game = player(run, "getGameData");
+		string[] data = ((string)GameRun.invoke(game, "getDataString")).Split(';');
+		foreach (string field in _fields.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+		{
+			data[int.Parse(field.Split('=')[0])] = field.Split('=')[1];
+		}
+		GameRun.invoke(game, "readDataString", string.Join(";", data));
+		Type cellType = run.type("TileScript+CELL_TYPE");
+		string[] names = _board.Replace(".", "BLANK_SLOT").Split(' ');
+		Array tiles = Array.CreateInstance(cellType, 36);
+		for (int i = 0; i < 36; ++i)
+		{
+			tiles.SetValue(Enum.Parse(cellType, names[i]), i);
+		}
+		GameRun.invoke(game, "setTiles", tiles);
+		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveEachTurn");
+		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		run = run.restart();
+		run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2");
+		return run;
+	}
+
+	// the board that the last show printed: [y][x]
+	private static string[][] board(string _show)
+	{
+		string[] lines = _show.Split('\n');
+		int at = Array.LastIndexOf(lines, "board");
+		string[][] rows = new string[6][];
+		for (int y = 0; y < 6; ++y)
+		{
+			rows[y] = lines[at + 1 + y].Trim().Split(' ');
+		}
+		return rows;
+	}
+
+	private static int count(string[][] _board, string _type)
+	{
+		int n = 0;
+		foreach (string[] row in _board)
+		{
+			n += Array.FindAll(row, c => c == _type).Length;
+		}
+		return n;
+	}
+
+	private static int amount(GameRun _run, string _item)
+	{
+		return (int)GameRun.invoke(player(_run, "getInventory"), "getItemAmount", Enum.Parse(_run.type("ItemID"), _item));
+	}
+
+	private static string sorted(string[][] _board)
+	{
+		string[] all = string.Join(" ", Array.ConvertAll(_board, r => string.Join(" ", r))).Split(' ');
+		Array.Sort(all);
+		return string.Join(" ", all);
+	}
+
+	[Fact]
+	public void fruitMergesAPairAndLeavesOneFruitLessSaved()
+	{
+		GameRun run = startGame(BOARD, "FRUIT 2");
+		int before = amount(run, "FRUIT");
+		string output = run.cmd("drag -125 -172 " + cell(3, 2), "wait 1", "show");
+		Assert.Contains("pop POP_CONFIRMATION", output);
+		Assert.Contains("POP_CONFIRMATION/Text \"MAGIC FRUIT?\"", output);
+		output += run.cmd("tap Btn_yes", "wait 4", "show");
+		string[][] cells = board(output);
+		Assert.Equal("ALIEN_03", cells[2][3]);
+		Assert.Equal(1, count(cells, "ALIEN_02"));
+		Assert.Contains("FRUITAmount \"" + (before - 1) + "\"", output);
+		Assert.DoesNotContain("Exception", output);
+		run = run.restart();
+		run.cmd("wait 4");
+		Assert.Equal(before - 1, amount(run, "FRUIT"));
+	}
+
+	[Fact]
+	public void forkRemovesTheTile()
+	{
+		GameRun run = startGame(BOARD, "FORK 1");
+		string output = run.cmd("drag -75 -172 " + cell(0, 3), "wait 1", "tap Btn_yes", "wait 4", "show");
+		Assert.Equal(0, count(board(output), "ALIEN_04"));
+		Assert.Equal(0, amount(run, "FORK"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void shuffleKeepsTheSameTilesInOtherPlaces()
+	{
+		GameRun run = startGame(BOARD, "SHUFFLE 1");
+		string[][] before = board(run.show());
+		string output = run.cmd("tap SHUFFLE", "wait 1", "tap Btn_yes", "show");
+		string[][] after = board(output);
+		Assert.Equal(sorted(before), sorted(after));
+		Assert.NotEqual(string.Join(" ", Array.ConvertAll(before, r => string.Join(" ", r))), string.Join(" ", Array.ConvertAll(after, r => string.Join(" ", r))));
+		output += run.cmd("wait 4", "show");
+		Assert.Equal(1, count(board(output), "BLANK_SLOT"));
+		Assert.Equal(0, amount(run, "SHUFFLE"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void aFullWarpBarTurnsTheWormholeOnAndAMoveWrapsARow()
+	{
+		GameRun run = startGame(WARP_BOARD, "", "6=29");
+		string output = run.cmd("drag -115 -23 -69 -23", "wait 3", "show");
+		Assert.Contains("Warp/WarpActive", output);
+		output += run.cmd("tap Warp", "wait 2", "show");
+		Assert.Contains("WarpText \"10\"", output);
+		output += run.cmd("drag " + cell(1, 3) + " " + cell(2, 3), "wait 3", "show");
+		Assert.Equal(new[] { "FRUIT_01", "BLANK_SLOT", "ALIEN_04", "ALIEN_05", "ALIEN_06", "ALIEN_02" }, board(output)[3]);
+		Assert.Contains("WarpText \"9\"", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void theMagnetPullsTilesOfTheTappedTypeNextToTheTarget()
+	{
+		GameRun run = startGame(WARP_BOARD, "", "7=10 8=True", true);
+		string output = run.cmd("wait 1", "drag 0 -228 " + cell(1, 3), "wait 3", "show");
+		string[][] cells = board(output);
+		Assert.Equal("ALIEN_05", cells[3][1]);
+		Assert.Equal(2, count(cells, "ALIEN_05"));
+		Assert.True(cells[2][1] == "ALIEN_05" || cells[4][1] == "ALIEN_05" || cells[3][0] == "ALIEN_05" || cells[3][2] == "ALIEN_05");
+		Assert.Contains("WarpText \"8\"", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	// the boost level BoostSystem keeps for a supreme alien
+	private static int boostLevel(GameRun _run, string _supreme)
+	{
+		foreach (object boost in (System.Collections.IEnumerable)GameRun.invoke(_run.call("BoostSystem", "Instance"), "m_hiveBoosts"))
+		{
+			if (GameRun.invoke(boost, "m_sType").ToString() == _supreme)
+			{
+				return (int)GameRun.invoke(boost, "m_level");
+			}
+		}
+		return -1;
+	}
+
+	[Fact]
+	public void anAlien08AtTheTopRecordsANewSupremeAlien()
+	{
+		GameRun run = startGame(BOARD.Replace("ALIEN_02", "ALIEN_07"));
+		Assert.Equal(0, boostLevel(run, "ALIEN_EVOLVE_1"));
+		string output = run.cmd("drag 69 -23 23 -23", "wait 5", "show");
+		Assert.Contains("pop POP_MAX_ALIEN_REWARD", output);
+		Assert.Contains("POP_MAX_ALIEN_REWARD/Name \"Supreme Alien 1\"", output);
+		Assert.Contains("POP_MAX_ALIEN_REWARD/Description \"", output);
+		Assert.Contains("POP_MAX_ALIEN_REWARD/Boost \"", output);
+		Assert.Contains("HighestAlienPanel/MaxAlien-0", output);
+		Assert.Equal(0, count(board(output), "ALIEN_07"));
+		object meta = player(run, "getMetaData");
+		Type achievement = run.type("GlobalDefination.AchievementType");
+		Assert.Equal(1, (int)GameRun.invoke(meta, "getAchievementCounter", Enum.Parse(achievement, "ALIEN_SPECIES"), ""));
+		Assert.Equal(1, (int)GameRun.invoke(meta, "getAchievementCounter", Enum.Parse(achievement, "EVOLVE"), "ALIEN_EVOLVE_1"));
+		Assert.Equal(1, boostLevel(run, "ALIEN_EVOLVE_1"));
+		// closed: the warp opens full, in its supreme-alien look; a resumed game shows the alien on its shelf
+		output += run.cmd("tap Btn_ok", "wait 3", "show");
+		Assert.Contains("Warp/WarpText \"20\"", output);
+		Assert.Contains("Warp/MaxWarpText \"MAX\"", output);
+		Assert.Contains("Warp* [wormhole_ui_bg_x]", output);
+		run = run.restart();
+		output += run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2", "show");
+		Assert.Contains("HighestAlienPanel/MaxAlien-0", output.Substring(output.LastIndexOf("scene")));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void decliningTheConfirmationKeepsTheItem()
+	{
+		GameRun run = startGame(BOARD, "FRUIT 2");
+		string saved = run.prefs("default_hSI");
+		string before = run.show();
+		string output = run.cmd("drag -125 -172 " + cell(3, 2), "wait 1", "tap Btn_no", "wait 2", "show");
+		Assert.Equal(2, amount(run, "FRUIT"));
+		Assert.Equal(board(before), board(output));
+		Assert.Equal(saved, run.prefs("default_hSI"));
+		Assert.DoesNotContain("Exception", output);
+	}
+}
