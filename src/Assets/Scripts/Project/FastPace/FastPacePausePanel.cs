@@ -53,7 +53,7 @@ public class FastPacePausePanel : MonoBehaviour
 		{
 			BaseBoardSystem.m_emergencyClickStatus = false;
 		}
-		StartCoroutine(hideThePanel());
+		StartCoroutine("hideThePanel");
 	}
 	
 	void onOptToggleSound()
