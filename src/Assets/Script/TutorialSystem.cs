@@ -194,7 +194,7 @@ public class TutorialSystem : MonoBehaviour
     {
         if (m_instance != null)
         {
-            DestroyObject(m_instance.gameObject);
+            m_instance.clearTutorial();
         }
     }
 
@@ -698,6 +698,7 @@ public class TutorialSystem : MonoBehaviour
         if (m_uiPanel != null &&
             m_uiPanel.isLevelUping)
         {
+            m_tutorialStatus = TutorialStatus.PENDING_IN_GAME;
             return;
         }
 
@@ -1343,7 +1344,7 @@ public class TutorialSystem : MonoBehaviour
      * */
     IEnumerator BLANK_INIT_TUTORIAL()
     {
-        if(PopUpManager.getInstance().hasPopStack() || !BaseBoardSystem.isAvailableForInput)
+        if(PopUpManager.getInstance().hasPopStack() || !BaseBoardSystem.isAvailableForInput || Input.GetMouseButtonUp(0))
         {
             yield return null;
         }

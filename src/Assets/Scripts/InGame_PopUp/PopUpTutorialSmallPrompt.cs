@@ -37,6 +37,11 @@ public class PopUpTutorialSmallPrompt : PopUpBase
 		}
 	}
 
+	public override void onBackPressed()
+	{
+		onTutorialContinueClick();
+	}
+
 	public void setTextMessage(string _str)
 	{
 		if ((bool)m_textMesh)
@@ -60,7 +65,7 @@ public class PopUpTutorialSmallPrompt : PopUpBase
 	public void rePositionContinueButton()
 	{
 		GameObject gameObject = base.gameObject.transform.Find("Btn_continue").gameObject;
-		gameObject.transform.position = new Vector3(0f, 0f - m_popBg.transform.localScale.y / 2f + gameObject.transform.localScale.y / 2f + 10f, -1f);
+		gameObject.transform.position = new Vector3(0f, 0f - m_popBg.transform.localScale.y / 2f + gameObject.transform.localScale.y / 2f + 10f, gameObject.transform.position.z);
 	}
 
 	public void destroyContinueButton()
