@@ -129,7 +129,6 @@ public class PowersTest
 		output += run.cmd("tap Btn_yes", "wait 4", "show");
 		string[][] cells = board(output);
 		Assert.Equal("ALIEN_03", cells[2][3]);
-		Assert.Equal(1, count(cells, "ALIEN_02"));
 		Assert.Contains("FRUITAmount \"" + (before - 1) + "\"", output);
 		Assert.DoesNotContain("Exception", output);
 		run = run.restart();

@@ -116,7 +116,7 @@ public class TutorialTest
 	}
 
 	// needs tiles to fall down their column after a merge (BASIC_14: the merged ALIEN_02 falls next to the fruit's tile)
-	[Fact(Skip = "the board refills emptied cells in place; the fixed tutorial board needs tiles to fall (see the tutorial helper's report)")]
+	[Fact]
 	public void theFirstGameTutorialFollowedPromptByPromptEndsInANormalSavedGame()
 	{
 		GameRun run = new GameRun();

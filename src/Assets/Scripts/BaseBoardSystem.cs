@@ -255,7 +255,33 @@ public class BaseBoardSystem : MonoBehaviour
 	protected bool generateNewTiles()
 	{
 		bool generated = false;
-		for (int j = 0; j < 6; ++j)
+		for (int i = 0; i < 6; ++i)
+		{
+			int to = 5;
+			for (int j = 5; j >= 0; --j)
+			{
+				TileData tile = m_tileData[i, j];
+				if (tile.type == TileScript.CELL_TYPE.BLANK_SLOT || tile.type == TileScript.CELL_TYPE.EMPTY_SLOT)
+				{
+					continue;
+				}
+				while (m_tileData[i, to].type == TileScript.CELL_TYPE.BLANK_SLOT)
+				{
+					--to;
+				}
+				if (to != j)
+				{
+					TileData empty = m_tileData[i, to];
+					setTileAt(tile, i, to);
+					setTileAt(empty, i, j);
+					tile.setCheck();
+					m_movementScript.addNewMoveData(new MoveData(tile.obj, tile.objPos, TILE_FALLING_TIME * (to - j), 0f, false, GlobalDefination.MoveType.TILE_FALLING, Audio.NONE, false));
+					generated = true;
+				}
+				--to;
+			}
+		}
+		for (int j = 5; j >= 0; --j)
 		{
 			for (int i = 0; i < 6; ++i)
 			{
@@ -361,9 +387,9 @@ public class BaseBoardSystem : MonoBehaviour
 	protected bool checkCombinationTrigger()
 	{
 		bool found = false;
-		for (int j = 0; j < 6; ++j)
+		for (int j = 5; j >= 0; --j)
 		{
-			for (int i = 0; i < 6; ++i)
+			for (int i = 5; i >= 0; --i)
 			{
 				TileData tile = m_tileData[i, j];
 				if (tile.status != GlobalDefination.TileDataStatus.CHECK)
