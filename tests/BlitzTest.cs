@@ -1,24 +1,10 @@
 using System;
 using Xunit;
+using static Player;
 
 // Blitz from the main menu: the selection screen, the timed game, pause, time up, the second chance and the results.
 public class BlitzTest
 {
-	private static object player(GameRun _run, string _part)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
-	}
-
-	private static object item(GameRun _run, string _name)
-	{
-		return Enum.Parse(_run.type("ItemID"), _name);
-	}
-
-	private static int amount(GameRun _run, string _item)
-	{
-		return (int)GameRun.invoke(player(_run, "getInventory"), "getItemAmount", item(_run, _item));
-	}
-
 	private static object backEnd(GameRun _run)
 	{
 		return _run.call("FastPaceBackEnd", "Instance");
@@ -30,50 +16,16 @@ public class BlitzTest
 	{
 		GameRun run = new GameRun();
 		run.cmd("wait 4");
-		object setting = player(run, "getSetting");
-		foreach (string done in new[] { "setBasicTutorialDone", "setFPActivatedRun", "setFPIntroRun", "setFPPowerUpsIntroRun" })
+		GameRun.invoke(player(run, "getSetting"), "setPunishmentTimer", DateTime.UtcNow.Ticks);
+		setFlags(run, "setBasicTutorialDone", "setFPActivatedRun", "setFPIntroRun", "setFPPowerUpsIntroRun");
+		addAchievement(run, "GAMECOUNT", 1);
+		addAchievement(run, "FP_GAMECOUNT", _blitzGames);
+		foreach (var (name, wanted) in new[] { ("GOLD", _gold), ("FP_ENTRY", _sparks), ("FP_EXENTRY", 0) })
 		{
-			GameRun.invoke(setting, done);
+			addItem(run, name, wanted - amount(run, name));
 		}
-		GameRun.invoke(setting, "setPunishmentTimer", DateTime.UtcNow.Ticks);
-		GameRun.invoke(setting, "Save");
-		object meta = player(run, "getMetaData");
-		Type achievement = run.type("GlobalDefination.AchievementType");
-		GameRun.invoke(meta, "addIntoAchievement", Enum.Parse(achievement, "GAMECOUNT"), "", 1);
-		GameRun.invoke(meta, "addIntoAchievement", Enum.Parse(achievement, "FP_GAMECOUNT"), "", _blitzGames);
-		object inventory = player(run, "getInventory");
-		foreach (var (name, value) in new[] { ("GOLD", _gold), ("FP_ENTRY", _sparks), ("FP_EXENTRY", 0) })
-		{
-			GameRun.invoke(inventory, "addItemAmount", item(run, name), value - amount(run, name));
-		}
-		GameRun.invoke(inventory, "Save");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
-		run = run.restart();
-		run.cmd("wait 4", "tap Play", "wait 1.5", "tap Blitz", "wait 2");
-		return run;
-	}
-
-	// the board that the last show printed: [y][x]
-	private static string[][] board(string _show)
-	{
-		string[] lines = _show.Split('\n');
-		int at = Array.LastIndexOf(lines, "board");
-		string[][] rows = new string[6][];
-		for (int y = 0; y < 6; ++y)
-		{
-			rows[y] = lines[at + 1 + y].Trim().Split(' ');
-		}
-		return rows;
-	}
-
-	private static int count(string[][] _board, string _type)
-	{
-		int n = 0;
-		foreach (string[] row in _board)
-		{
-			n += Array.FindAll(row, _c => _c == _type).Length;
-		}
-		return n;
+		GameRun.invoke(player(run, "getInventory"), "Save");
+		return restartInto(run, "Blitz");
 	}
 
 	// row _line (column, if _column) slid _k cells right (down), wrapping round
@@ -97,8 +49,7 @@ public class BlitzTest
 	// the drag that makes that slide: from the first cell of the line, _k cells on
 	private static string drag(int _line, int _k, bool _column)
 	{
-		int at = _column ? -115 + 46 * _line : 115 - 46 * _line;
-		return _column ? "drag " + at + " 115 " + at + " " + (115 - 46 * _k) : "drag -115 " + at + " " + (-115 + 46 * _k) + " " + at;
+		return "drag " + (_column ? cell(_line, 0) + " " + cell(_line, _k) : cell(0, _line) + " " + cell(_k, _line));
 	}
 
 	// three or more equal tiles touching (a dealt board has none)
@@ -263,8 +214,7 @@ public class BlitzTest
 
 		run = run.restart();
 		run.cmd("wait 4");
-		Type achievement = run.type("GlobalDefination.AchievementType");
-		Assert.Equal(1, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", Enum.Parse(achievement, "FP_GAMECOUNT"), ""));
+		Assert.Equal(1, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "FP_GAMECOUNT"), ""));
 		Assert.Equal(score, GameRun.invoke(player(run, "getHighScores"), "StrFPBestScore"));
 		Assert.Equal(1000 + int.Parse(gold.Replace(",", "")) + 2000, amount(run, "GOLD"));
 		Assert.DoesNotContain("Exception", output);

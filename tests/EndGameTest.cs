@@ -1,66 +1,26 @@
 using System;
 using Xunit;
+using static Player;
 
 // The end of a Hive game: the second chance, the rewards and their save, Continue to the collection, the Facebook share.
 public class EndGameTest
 {
-	// ALIEN_04, 05, 06 on row 3 beside the blank; fruit and mines that never touch their like
-	private const string BOARD =
-		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
-		"MINE_DAY FRUIT_01 MINE_DAY ALIEN_02 MINE_DAY FRUIT_01 " +
-		"FRUIT_01 MINE_DAY FRUIT_01 ALIEN_01 FRUIT_01 MINE_DAY " +
-		"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_02 FRUIT_01 " +
-		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
-		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
+	// the shared board with ALIEN_01 at (3,2): ALIEN_04, 05, 06 on row 3 beside the blank, nothing merges
+	private static readonly string BOARD = Player.BOARD.Replace("FRUIT_01 ALIEN_02 FRUIT_01", "FRUIT_01 ALIEN_01 FRUIT_01");
 	// (0,3) toward the blank: the last energy spent, nothing combines
 	private const string SLIDE = "drag -115 -23 -69 -23";
-
-	private static object player(GameRun _run, string _part)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
-	}
 
 	// a player after _games games with _gold gold, in a saved Hive game at level 3 with 1234 points, 1 energy left of 100
 	private static GameRun lastMove(int _games, int _gold)
 	{
 		GameRun run = new GameRun();
 		run.cmd("wait 4");
-		object setting = player(run, "getSetting");
-		foreach (string done in new[] { "setBasicTutorialDone", "setNaughtyBotsTutorialDone", "setEnergy1TutorialDone", "setEnergy2TutorialDone",
-			"setWarpFillTutorialDone", "setWarpTutorialDone", "setPowerUpIntroTutorialDone", "setFPActivatedRun" })
-		{
-			GameRun.invoke(setting, done);
-		}
-		GameRun.invoke(setting, "Save");
-		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", _games);
-		object gold = Enum.Parse(run.type("ItemID"), "GOLD");
-		object inventory = player(run, "getInventory");
-		GameRun.invoke(inventory, "addItemAmount", gold, _gold - (int)GameRun.invoke(inventory, "getItemAmount", gold));
-		object game = player(run, "getGameData");
-		string[] data = ((string)GameRun.invoke(game, "getDataString")).Split(';');
-		data[1] = "1234";
-		data[3] = "3";
-		data[4] = "1";
-		data[5] = "99";
-		GameRun.invoke(game, "readDataString", string.Join(";", data));
-		Type cell = run.type("TileScript+CELL_TYPE");
-		string[] names = BOARD.Replace(".", "BLANK_SLOT").Split(' ');
-		Array tiles = Array.CreateInstance(cell, 36);
-		for (int i = 0; i < 36; ++i)
-		{
-			tiles.SetValue(Enum.Parse(cell, names[i]), i);
-		}
-		GameRun.invoke(game, "setTiles", tiles);
-		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveEachTurn");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
-		run = run.restart();
-		run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2");
-		return run;
-	}
-
-	private static int gold(GameRun _run)
-	{
-		return (int)GameRun.invoke(player(_run, "getInventory"), "getItemAmount", Enum.Parse(_run.type("ItemID"), "GOLD"));
+		setFlags(run, "setBasicTutorialDone", "setNaughtyBotsTutorialDone", "setEnergy1TutorialDone", "setEnergy2TutorialDone",
+			"setWarpFillTutorialDone", "setWarpTutorialDone", "setPowerUpIntroTutorialDone", "setFPActivatedRun");
+		addAchievement(run, "GAMECOUNT", _games);
+		addItem(run, "GOLD", _gold - gold(run));
+		saveGame(run, BOARD, "1=1234 3=3 4=1 5=99");
+		return restartInto(run, "Hive");
 	}
 
 	// the fourth game: the second chance refused, the rewards shown (and the rate prompt after this first best, answered Later)
@@ -89,10 +49,10 @@ public class EndGameTest
 		output += run.cmd("wait 4");
 		Assert.Equal(1020, gold(run));
 		Assert.Equal(1234, GameRun.member(run.type("PlayerHighScore+highScoreEntry"), ((Array)GameRun.invoke(player(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
-		Assert.Equal(1, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), ""));
+		Assert.Equal(1, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), ""));
 		Assert.Equal("", run.prefs("default_hSP"));
-		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isThisAlienTypeUnlock", Enum.Parse(run.type("TileScript+CELL_TYPE"), "ALIEN_06")));
-		Assert.Equal(1, GameRun.invoke(player(run, "getInventory"), "getItemAmount", Enum.Parse(run.type("ItemID"), "K_BUG")));
+		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isThisAlienTypeUnlock", value(run, "TileScript+CELL_TYPE", "ALIEN_06")));
+		Assert.Equal(1, amount(run, "K_BUG"));
 		Assert.DoesNotContain("Exception", output);
 	}
 

@@ -1,27 +1,11 @@
 using System;
 using System.Linq;
 using Xunit;
+using static Player;
 
 // The aliens collection, the Hive begin-game boost roll and the high-score pop, driven through the host's commands.
 public class MenusTest
 {
-	private const string START = "wait 4";
-
-	private static object player(GameRun _run, string _part)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
-	}
-
-	private static object value(GameRun _run, string _type, string _name)
-	{
-		return Enum.Parse(_run.type(_type), _name);
-	}
-
-	private static void save(GameRun _run)
-	{
-		GameRun.invoke(_run.call("PlayerSaveSystem", "getInstance"), "Save");
-	}
-
 	[Fact]
 	public void collectionShowsFoundAliensAndSilhouettesAndBackLeaves()
 	{
@@ -65,14 +49,10 @@ public class MenusTest
 		Assert.True((bool)GameRun.invoke(game, "isHiveBoostsEnable", value(run, "HiveBoostId", "Boost_04")));
 		Assert.True((bool)GameRun.invoke(game, "isHiveBoostsEnable", value(run, "HiveBoostId", "Boost_05")));
 
-		object setting = player(run, "getSetting");
-		GameRun.invoke(setting, "setBasicTutorialDone");
-		GameRun.invoke(setting, "setFPActivatedRun");
-		GameRun.invoke(setting, "setPowerUpIntroTutorialDone");
-		GameRun.invoke(setting, "Save");
-		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), "", 2);
+		setFlags(run, "setBasicTutorialDone", "setFPActivatedRun", "setPowerUpIntroTutorialDone");
+		addAchievement(run, "GAMECOUNT", 2);
 		GameRun.invoke(player(run, "getMetaData"), "addGeneratedAlienType", value(run, "SupremeScript+SUPREME_TYPE", "ALIEN_EVOLVE_1"));
-		GameRun.invoke(player(run, "getInventory"), "addItemAmount", value(run, "ItemID", "GOLD"), 1000);
+		addItem(run, "GOLD", 1000);
 		GameRun.invoke(player(run, "getInventory"), "Save");
 		save(run);
 		run = run.restart();
@@ -88,10 +68,10 @@ public class MenusTest
 		Assert.Contains("Name0 \"SUPREME ALIEN 1\"", output);
 		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isHiveBoostRolled"));
 
-		int gold = (int)GameRun.invoke(player(run, "getInventory"), "getItemAmount", value(run, "ItemID", "GOLD"));
+		int goldBefore = gold(run);
 		string reroll = run.cmd("tap Slot0", "tap Roll", "wait 5", "show");
 		Assert.Contains("Slot0/Lock [slot_locked]", reroll);
-		Assert.Equal(gold - 500, (int)GameRun.invoke(player(run, "getInventory"), "getItemAmount", value(run, "ItemID", "GOLD")));
+		Assert.Equal(goldBefore - 500, gold(run));
 		names = ((Array)GameRun.invoke(begin, "m_boosts")).Cast<object>().Select(_b => _b.ToString()).ToArray();
 		Assert.Equal("Supreme_01", names[0]);
 		Assert.Equal(4, names.Distinct().Count());

@@ -3,32 +3,17 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Player;
 
 // The player's data through the host: saves that survive a restart, Google Play sign-in and the cloud copy.
 public class PlayerDataHostTest
 {
-	private const string START = "wait 4";
 	private static readonly string[] KEYS = { "aDateh", "default_hSI", "default_hSU", "default_hMD", "default_hSS", "default_hSP" };
-
-	private static object part(GameRun _run, string _getter)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _getter);
-	}
-
-	private static object value(GameRun _run, string _type, string _name)
-	{
-		return Enum.Parse(_run.type(_type), _name);
-	}
-
-	private static int gold(GameRun _run)
-	{
-		return (int)GameRun.invoke(part(_run, "getInventory"), "getItemAmount", value(_run, "ItemID", "GOLD"));
-	}
 
 	// gold earned in a game, saved at its end and uploaded; returns the cloud copy
 	private static string earnGold(GameRun _run, int _amount)
 	{
-		GameRun.invoke(part(_run, "getInventory"), "addItemAmount", value(_run, "ItemID", "GOLD"), _amount);
+		addItem(_run, "GOLD", _amount);
 		GameRun.invoke(_run.call("PlayerSystem", "getInstance"), "saveEndGame");
 		_run.cmd("frames 5");
 		return File.ReadAllText(Path.Combine(_run.m_folder, "googleplay", "0.sav"));
@@ -47,13 +32,13 @@ public class PlayerDataHostTest
 	{
 		GameRun run = new GameRun();
 		string output = run.cmd(START);
-		GameRun.invoke(part(run, "getInventory"), "addItemAmount", value(run, "ItemID", "GOLD"), 777);
-		GameRun.invoke(part(run, "getSetting"), "setMagnetOn");
-		GameRun.invoke(part(run, "getMetaData"), "addIntoAchievement", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), "", 3);
-		GameRun.invoke(part(run, "getHighScores"), "addNewScore", 4321);
+		addItem(run, "GOLD", 777);
+		GameRun.invoke(player(run, "getSetting"), "setMagnetOn");
+		addAchievement(run, "GAMECOUNT", 3);
+		GameRun.invoke(player(run, "getHighScores"), "addNewScore", 4321);
 		Array tiles = Array.CreateInstance(run.type("TileScript+CELL_TYPE"), 36);
 		tiles.SetValue(value(run, "TileScript+CELL_TYPE", "ALIEN_05"), 7);
-		GameRun.invoke(part(run, "getGameData"), "setTiles", tiles);
+		GameRun.invoke(player(run, "getGameData"), "setTiles", tiles);
 		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveTutorial");
 		int earned = gold(run);
 		string[] saved = KEYS.Select(run.prefs).ToArray();
@@ -63,10 +48,10 @@ public class PlayerDataHostTest
 		Assert.Equal(saved, KEYS.Select(run.prefs));
 		Assert.True(long.Parse(saved[0]) > 0);
 		Assert.Equal(earned, gold(run));
-		Assert.True((bool)GameRun.invoke(part(run, "getSetting"), "isMagnetOn"));
-		Assert.Equal(3, GameRun.invoke(part(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), ""));
-		Assert.Equal(4321, GameRun.invoke(((Array)GameRun.invoke(part(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
-		Assert.Equal(string.Join(",", tiles.Cast<object>()), string.Join(",", ((Array)GameRun.invoke(part(run, "getGameData"), "getTiles")).Cast<object>()));
+		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isMagnetOn"));
+		Assert.Equal(3, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), ""));
+		Assert.Equal(4321, GameRun.invoke(((Array)GameRun.invoke(player(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
+		Assert.Equal(string.Join(",", tiles.Cast<object>()), string.Join(",", ((Array)GameRun.invoke(player(run, "getGameData"), "getTiles")).Cast<object>()));
 		Assert.DoesNotContain("Exception", output);
 	}
 

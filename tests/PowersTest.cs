@@ -1,17 +1,10 @@
 using System;
 using Xunit;
+using static Player;
 
 // Hive powers from the player's side: the power items, the wormhole, the magnet and the supreme aliens.
 public class PowersTest
 {
-	// row 3: ALIEN_04 05 06, the blank at (3,3), ALIEN_02 and FRUIT_01; ALIEN_02 at (3,1) and (3,2) make a pair
-	private const string BOARD =
-		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
-		"MINE_DAY FRUIT_01 MINE_DAY ALIEN_02 MINE_DAY FRUIT_01 " +
-		"FRUIT_01 MINE_DAY FRUIT_01 ALIEN_02 FRUIT_01 MINE_DAY " +
-		"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_02 FRUIT_01 " +
-		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
-		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
 	// rows 2 and 4 match nothing near them, so a wrapped row 3 combines nothing; ALIEN_05 at (1,3) and (5,0)
 	private const string WARP_BOARD =
 		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 ALIEN_05 " +
@@ -22,93 +15,25 @@ public class PowersTest
 		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
 	private static readonly string[] ITEMS = { "FRUIT", "FORK", "K_BUG", "SHUFFLE", "CONVERTER", "G_PLANT" };
 
-	private static object player(GameRun _run, string _part)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
-	}
-
-	// world place of the board cell (x,y)
-	private static string cell(int _x, int _y)
-	{
-		return (-115 + 46 * _x) + " " + (115 - 46 * _y);
-	}
-
 	// a player past the tips of a Hive game (second game on), with _items ("FRUIT 2 FORK 1"), in a game on _board
 	// ("." the blank) whose saved fields _fields ("6=29": field 6 set to 29) are changed; _magnet: the magnet is owned
 	private static GameRun startGame(string _board, string _items = "", string _fields = "", bool _magnet = false)
 	{
 		GameRun run = new GameRun();
 		run.cmd("wait 4");
-		object setting = player(run, "getSetting");
-		foreach (string done in new[] { "setBasicTutorialDone", "setNaughtyBotsTutorialDone", "setPowerUpIntroTutorialDone", "setPowerUpUsed1TutorialDone",
-			"setPowerUpUsed2TutorialDone", "setWarpFillTutorialDone", "setWarpTutorialDone", "setEnergy1TutorialDone", "setEnergy2TutorialDone", "setMagnetTutorialRun", "setFPActivatedRun" })
-		{
-			GameRun.invoke(setting, done);
-		}
-		Type item = run.type("ItemID");
 		foreach (string id in ITEMS)
 		{
-			GameRun.invoke(setting, "setPowerUpItemIntroTutorialDone", Enum.Parse(item, id));
+			GameRun.invoke(player(run, "getSetting"), "setPowerUpItemIntroTutorialDone", value(run, "ItemID", id));
 		}
 		if (_magnet)
 		{
-			GameRun.invoke(setting, "setMagnetOn");
+			GameRun.invoke(player(run, "getSetting"), "setMagnetOn");
 		}
-		GameRun.invoke(setting, "Save");
-		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", 1);
-		string[] amounts = _items.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		for (int i = 0; i + 1 < amounts.Length; i += 2)
-		{
-			GameRun.invoke(player(run, "getInventory"), "addItemAmount", Enum.Parse(item, amounts[i]), int.Parse(amounts[i + 1]));
-		}
-		object game = player(run, "getGameData");
-		string[] data = ((string)GameRun.invoke(game, "getDataString")).Split(';');
-		foreach (string field in _fields.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-		{
-			data[int.Parse(field.Split('=')[0])] = field.Split('=')[1];
-		}
-		GameRun.invoke(game, "readDataString", string.Join(";", data));
-		Type cellType = run.type("TileScript+CELL_TYPE");
-		string[] names = _board.Replace(".", "BLANK_SLOT").Split(' ');
-		Array tiles = Array.CreateInstance(cellType, 36);
-		for (int i = 0; i < 36; ++i)
-		{
-			tiles.SetValue(Enum.Parse(cellType, names[i]), i);
-		}
-		GameRun.invoke(game, "setTiles", tiles);
-		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveEachTurn");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
-		run = run.restart();
-		run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2");
-		return run;
-	}
-
-	// the board that the last show printed: [y][x]
-	private static string[][] board(string _show)
-	{
-		string[] lines = _show.Split('\n');
-		int at = Array.LastIndexOf(lines, "board");
-		string[][] rows = new string[6][];
-		for (int y = 0; y < 6; ++y)
-		{
-			rows[y] = lines[at + 1 + y].Trim().Split(' ');
-		}
-		return rows;
-	}
-
-	private static int count(string[][] _board, string _type)
-	{
-		int n = 0;
-		foreach (string[] row in _board)
-		{
-			n += Array.FindAll(row, c => c == _type).Length;
-		}
-		return n;
-	}
-
-	private static int amount(GameRun _run, string _item)
-	{
-		return (int)GameRun.invoke(player(_run, "getInventory"), "getItemAmount", Enum.Parse(_run.type("ItemID"), _item));
+		setFlags(run, TIPS);
+		addAchievement(run, "GAMECOUNT", 1);
+		addItems(run, _items);
+		saveGame(run, _board, _fields);
+		return restartInto(run, "Hive");
 	}
 
 	private static string sorted(string[][] _board)

@@ -1,44 +1,26 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Player;
 
 // The shop with gold, cash purchases and restore through the billing stand-in, free gold and the notification gift,
 // driven through the host's commands.
 public class ShopTest
 {
-	private const string START = "wait 4";
 	private static readonly string[] STORE = { START, "tap Play", "wait 1.5", "tap Store", "wait 1" };
 	private static readonly string[] POWER_ITEMS = { "FRUIT", "FORK", "SHUFFLE", "K_BUG", "G_PLANT", "CONVERTER" };
 
-	private static object part(GameRun _run, string _part)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
-	}
-
-	private static object value(GameRun _run, string _type, string _name)
-	{
-		return Enum.Parse(_run.type(_type), _name);
-	}
-
-	private static int amount(GameRun _run, string _item)
-	{
-		return (int)GameRun.invoke(part(_run, "getInventory"), "getItemAmount", value(_run, "ItemID", _item));
-	}
-
 	// a player past the basic tutorial (so the shop saves), with _gold gold and the per-game buy limits, started again
-	private static GameRun player(int _gold)
+	private static GameRun playerWithGold(int _gold)
 	{
 		GameRun run = new GameRun();
 		run.cmd(START);
-		object setting = part(run, "getSetting");
-		GameRun.invoke(setting, "setBasicTutorialDone");
-		GameRun.invoke(setting, "Save");
+		setFlags(run, "setBasicTutorialDone");
 		GameRun.invoke(run.call("ShopSystem", "getInstance"), "newGameSetShop");
-		GameRun.invoke(part(run, "getInventory"), "addItemAmount", value(run, "ItemID", "GOLD"), _gold);
-		GameRun.invoke(part(run, "getInventory"), "Save");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		addItem(run, "GOLD", _gold);
+		GameRun.invoke(player(run, "getInventory"), "Save");
+		save(run);
 		return run.restart();
 	}
 
@@ -52,7 +34,7 @@ public class ShopTest
 	[Fact]
 	public void buyingWithGoldTakesThePriceAddsTheItemCountsTheLimitDownAndSaves()
 	{
-		GameRun run = player(5000);
+		GameRun run = playerWithGold(5000);
 		string output = run.cmd(STORE) + run.cmd("tap ITEM_1", "show");
 		Assert.Contains("TabItems/ITEM_1/Buy [shop_buy]", output);
 		Assert.Contains("ITEM_1/Limit \"5\"", output);
@@ -75,7 +57,7 @@ public class ShopTest
 	[Fact]
 	public void aLuckyPackAddsItsDrawnItemsAndTooLittleGoldOffersTheGoldTab()
 	{
-		GameRun run = player(1500);
+		GameRun run = playerWithGold(1500);
 		string output = run.cmd(STORE);
 		int[] before = POWER_ITEMS.Select(_item => amount(run, _item)).ToArray();
 		output += run.cmd("tap ITEM_LUCKYPACK", "tap ITEM_LUCKYPACK", "show");
@@ -95,7 +77,7 @@ public class ShopTest
 	[Fact]
 	public void aCashPurchaseIsRefusedByTheBillingStandInUnlessTheTestSetsItToSucceed()
 	{
-		GameRun run = player(0);
+		GameRun run = playerWithGold(0);
 		string output = run.cmd(STORE) + run.cmd("tap TabGold", "tap GOLD_1", "tap GOLD_1", "wait 1", "show");
 		Assert.Contains("GOLD_1/Price \"$0.99\"", output);
 		Assert.Contains("dialog \"Error\" \"Payment not completed.\" [OK]", output);
@@ -127,7 +109,7 @@ public class ShopTest
 	[Fact]
 	public void restoreGrantsTheServicesTheStoreReturnsAndSaves()
 	{
-		GameRun run = player(0);
+		GameRun run = playerWithGold(0);
 		string output = run.cmd(START, "tap Options", "tap Restore", "wait 1", "show");
 		Assert.Contains("\"No purchases to restore.\"", output);
 		run.cmd("answer yes");
@@ -137,7 +119,7 @@ public class ShopTest
 		Assert.Contains("\"Your purchases have been restored.\"", output);
 
 		run = restarted(run);
-		object setting = part(run, "getSetting");
+		object setting = player(run, "getSetting");
 		Assert.True((bool)GameRun.invoke(setting, "isMagnetOn"));
 		Assert.True((bool)GameRun.invoke(setting, "isEnergyBoosterOn"));
 		Assert.False((bool)GameRun.invoke(setting, "isGoldBoosterOn"));
@@ -147,7 +129,7 @@ public class ShopTest
 	[Fact]
 	public void eachSocialFreeGoldPaysOnceAndTheVideoIsNotAvailable()
 	{
-		GameRun run = player(0);
+		GameRun run = playerWithGold(0);
 		string output = run.cmd(STORE) + run.cmd("tap TabGold", "tap GOLD_FREEGOLD", "wait 1", "tap Facebook");
 		Assert.Equal(500, amount(run, "GOLD"));
 		Assert.Equal("fb://profile/000000000000000", run.call("UnityEngine.EngineHost", "LastOpenedUrl"));
@@ -171,7 +153,7 @@ public class ShopTest
 	[Fact]
 	public void theNotificationOpenedGivesTheGiftOnce()
 	{
-		GameRun run = player(0);
+		GameRun run = playerWithGold(0);
 		string output = run.cmd(START, "notification", "pause");
 		Assert.Contains("no notification is scheduled", output);
 		output += run.cmd("notification", "wait 1", "show");
@@ -192,19 +174,17 @@ public class ShopTest
 	[Fact]
 	public void fromTheSecondGameOnAdsAreRequestedUnlessAServiceIsOwned()
 	{
-		GameRun run = player(0);
+		GameRun run = playerWithGold(0);
 		run.cmd(START);
-		object meta = part(run, "getMetaData");
-		GameRun.invoke(meta, "addIntoAchievement", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), "", 2);
-		GameRun.invoke(meta, "Save");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		addAchievement(run, "GAMECOUNT", 2);
+		GameRun.invoke(player(run, "getMetaData"), "Save");
+		save(run);
 		run = restarted(run);
 		System.Collections.Generic.List<string> requests = (List<string>)GameRun.invoke(run.call("AdmobAgent", "get_Instance"), "m_requests");
 		Assert.Contains("banner ADMOB_BANNER_UNIT_ID", requests);
 
-		GameRun.invoke(part(run, "getSetting"), "setMagnetOn");
-		GameRun.invoke(part(run, "getSetting"), "Save");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		setFlags(run, "setMagnetOn");
+		save(run);
 		run = restarted(run);
 		requests = (List<string>)GameRun.invoke(run.call("AdmobAgent", "get_Instance"), "m_requests");
 		Assert.DoesNotContain("banner ADMOB_BANNER_UNIT_ID", requests);

@@ -1,23 +1,10 @@
-using System;
 using System.IO;
 using Xunit;
+using static Player;
 
 // The start (splash to main menu), the main menu, Options and the Back key, driven through the host's commands.
 public class StartTest
 {
-	private const string START = "wait 4";
-
-	private static object player(GameRun _run)
-	{
-		return _run.call("PlayerSystem", "getInstance");
-	}
-
-	private static int gold(GameRun _run)
-	{
-		object inventory = GameRun.invoke(player(_run), "getInventory");
-		return (int)GameRun.invoke(inventory, "getItemAmount", Enum.Parse(_run.type("ItemID"), "GOLD"));
-	}
-
 	[Fact]
 	public void startReachesTheMainMenuWithTheSaveLoaded()
 	{
@@ -27,10 +14,9 @@ public class StartTest
 		Assert.Contains("Buttons/Play*", output);
 		Assert.True((bool)run.call("TutorialSystem", "isInstanceReady"));
 		int before = gold(run);
-		object inventory = GameRun.invoke(player(run), "getInventory");
-		GameRun.invoke(inventory, "addItemAmount", Enum.Parse(run.type("ItemID"), "GOLD"), 1234);
-		GameRun.invoke(inventory, "Save");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		addItem(run, "GOLD", 1234);
+		GameRun.invoke(player(run, "getInventory"), "Save");
+		save(run);
 
 		run = run.restart();
 		string restarted = run.cmd(START, "show");

@@ -1,20 +1,12 @@
 using System;
 using System.IO;
 using Xunit;
+using static Player;
 
 // The tutorials as a player meets them: the first game followed prompt by prompt, the warp tutorial, the tips, the power
 // items, Blitz, the magnet, the Back key and a cloud load during a tutorial.
 public class TutorialTest
 {
-	// no slide of row 3 combines (the ALIEN_02 of (4,3) onto the blank would)
-	private const string BOARD =
-		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
-		"MINE_DAY FRUIT_01 MINE_DAY ALIEN_02 MINE_DAY FRUIT_01 " +
-		"FRUIT_01 MINE_DAY FRUIT_01 ALIEN_02 FRUIT_01 MINE_DAY " +
-		"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_02 FRUIT_01 " +
-		"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
-		"MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01";
-	private static readonly string BOT_BOARD = BOARD.Replace("MINE_DAY FRUIT_01 MINE_DAY ALIEN_02", "MINE_DAY BUG_DAY_IDLE MINE_DAY ALIEN_02");
 	// (0,3) right into the blank (3,3), then (3,3) back left: row 3 goes back and forth
 	private const string RIGHT = "drag -115 -23 -69 -23";
 	private const string LEFT = "drag 23 -23 -23 -23";
@@ -22,22 +14,9 @@ public class TutorialTest
 	// with the wormhole open: row 3 wraps two places right, then back (no fruit or ALIEN_02 lands by its like)
 	private const string WRAP = "drag -69 -23 23 -23";
 	private const string UNWRAP = "drag 23 -23 -69 -23";
-	private static readonly string[] TIPS = { "setBasicTutorialDone", "setNaughtyBotsTutorialDone", "setPowerUpIntroTutorialDone", "setPowerUpUsed1TutorialDone",
-		"setPowerUpUsed2TutorialDone", "setWarpFillTutorialDone", "setWarpTutorialDone", "setEnergy1TutorialDone", "setEnergy2TutorialDone", "setMagnetTutorialRun", "setFPActivatedRun" };
-
-	private static object player(GameRun _run, string _part)
-	{
-		return GameRun.invoke(_run.call("PlayerSystem", "getInstance"), _part);
-	}
-
 	private static bool setting(GameRun _run, string _flag)
 	{
 		return (bool)GameRun.invoke(player(_run, "getSetting"), _flag);
-	}
-
-	private static int amount(GameRun _run, string _item)
-	{
-		return (int)GameRun.invoke(player(_run, "getInventory"), "getItemAmount", Enum.Parse(_run.type("ItemID"), _item));
 	}
 
 	private static bool running(GameRun _run)
@@ -51,39 +30,21 @@ public class TutorialTest
 	{
 		GameRun run = new GameRun();
 		run.cmd("wait 4");
-		foreach (string done in TIPS)
-		{
-			if (!_tips.Contains(done))
-			{
-				GameRun.invoke(player(run, "getSetting"), done);
-			}
-		}
-		GameRun.invoke(player(run, "getSetting"), "Save");
-		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", _games);
-		string[] items = _items.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		for (int i = 0; i + 1 < items.Length; i += 2)
-		{
-			GameRun.invoke(player(run, "getInventory"), "addItemAmount", Enum.Parse(run.type("ItemID"), items[i]), int.Parse(items[i + 1]));
-		}
-		object game = player(run, "getGameData");
-		string[] data = ((string)GameRun.invoke(game, "getDataString")).Split(';');
-		foreach (string field in _fields.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-		{
-			data[int.Parse(field.Split('=')[0])] = field.Split('=')[1];
-		}
-		GameRun.invoke(game, "readDataString", string.Join(";", data));
-		Type cell = run.type("TileScript+CELL_TYPE");
-		string[] names = _board.Replace(".", "BLANK_SLOT").Split(' ');
-		Array tiles = Array.CreateInstance(cell, 36);
-		for (int i = 0; i < 36; ++i)
-		{
-			tiles.SetValue(Enum.Parse(cell, names[i]), i);
-		}
-		GameRun.invoke(game, "setTiles", tiles);
-		GameRun.invoke(run.call("PlayerSystem", "getInstance"), "saveEachTurn");
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
-		run = run.restart();
-		run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2");
+		setFlags(run, Array.FindAll(TIPS, _tip => !_tips.Contains(_tip)));
+		addAchievement(run, "GAMECOUNT", _games);
+		addItems(run, _items);
+		saveGame(run, _board, _fields);
+		return restartInto(run, "Hive");
+	}
+
+	// a player past the basic tutorial after one Hive game, saved
+	private static GameRun afterTheFirstGame()
+	{
+		GameRun run = new GameRun();
+		run.cmd("wait 4");
+		setFlags(run, "setBasicTutorialDone");
+		addAchievement(run, "GAMECOUNT", 1);
+		save(run);
 		return run;
 	}
 
@@ -98,18 +59,16 @@ public class TutorialTest
 		return output;
 	}
 
-	// a slide of a neighbour of the blank into it (the board that show prints: [y][x], cell (x,y) at -115+46x, 115-46y)
+	// a slide of a neighbour of the blank into it
 	private static string slide(GameRun _run)
 	{
-		string[] lines = _run.show().Split('\n');
-		int at = Array.IndexOf(lines, "board");
+		string[][] cells = board(_run.show());
 		for (int y = 0; y < 6; ++y)
 		{
-			int x = Array.IndexOf(lines[at + 1 + y].Trim().Split(' '), "BLANK_SLOT");
+			int x = Array.IndexOf(cells[y], "BLANK_SLOT");
 			if (x >= 0)
 			{
-				int from = x > 0 ? x - 1 : 1;
-				return _run.cmd("drag " + (-115 + 46 * from) + " " + (115 - 46 * y) + " " + (-115 + 46 * x) + " " + (115 - 46 * y), "wait 3");
+				return _run.cmd("drag " + cell(x > 0 ? x - 1 : 1, y) + " " + cell(x, y), "wait 3");
 			}
 		}
 		return "no blank";
@@ -270,7 +229,7 @@ public class TutorialTest
 		Assert.Contains("POP_CONFIRMATION/Text \"SHOCKWAVE?\"", output);
 		output += run.cmd("tap Btn_yes", "wait 3", "show");
 		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"Power-ups help you out of tight spots. Keep an eye on your energy!\"", output);
-		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isItemIDIntroTutorialDone", Enum.Parse(run.type("ItemID"), "SHUFFLE")));
+		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isItemIDIntroTutorialDone", value(run, "ItemID", "SHUFFLE")));
 		output += run.cmd("tap Btn_continue", "wait 1", "tap SHUFFLE", "wait 1", "show");
 		Assert.DoesNotContain("Shockwave\"", output.Substring(output.LastIndexOf("scene")));
 		output += run.cmd("tap Btn_yes", "wait 3", "show");
@@ -286,12 +245,7 @@ public class TutorialTest
 	[Fact]
 	public void theBlitzUnlockGrantsFiveExtraEntriesOnce()
 	{
-		GameRun run = new GameRun();
-		run.cmd("wait 4");
-		GameRun.invoke(player(run, "getSetting"), "setBasicTutorialDone");
-		GameRun.invoke(player(run, "getSetting"), "Save");
-		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", 1);
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		GameRun run = afterTheFirstGame();
 		int before = amount(run, "FP_EXENTRY");
 		run = run.restart();
 		string output = run.cmd("wait 4", "show");
@@ -309,12 +263,7 @@ public class TutorialTest
 	[Fact]
 	public void theBlitzIntroRunsBeforeTheFirstBlitzGameAndStartsIt()
 	{
-		GameRun run = new GameRun();
-		run.cmd("wait 4");
-		GameRun.invoke(player(run, "getSetting"), "setBasicTutorialDone");
-		GameRun.invoke(player(run, "getSetting"), "Save");
-		GameRun.invoke(player(run, "getMetaData"), "addIntoAchievement", Enum.Parse(run.type("GlobalDefination.AchievementType"), "GAMECOUNT"), "", 1);
-		GameRun.invoke(run.call("PlayerSaveSystem", "getInstance"), "Save");
+		GameRun run = afterTheFirstGame();
 		run = run.restart();
 		string output = run.cmd("wait 4", "tap Btn_continue", "wait 1", "tap Play", "wait 1.5", "tap Blitz", "wait 3", "show");
 		Assert.Contains("POP_TUTORIAL_SMALL_POP/pop_bg [blitz_tutorial_01]", output);
