@@ -1,14 +1,15 @@
 using UnityEngine;
 using GlobalDefination;
 
-// Blitz: the selection screen (powers, sparks, Play) and the timed game (board, HUD, pause and result panels).
+// Blitz: the selection screen (powers, sparks, Play) and the timed game (board, HUD, pause and result panels). The board
+// and the HUD lie at z 90, the pause panel where the code puts it (80, shown at 60), the result panel in front (50).
 public static partial class Scenes
 {
 	private static readonly float[] COLUMN_X = { -114, -38, 38, 114 };
 
 	static partial void fastPaceSelection()
 	{
-		FastPaceSelection select = Build.node(null, "FastPaceSelection").AddComponent<FastPaceSelection>();
+		FastPaceSelection select = Build.node(null, "FastPaceSelection", 0, 0, 10).AddComponent<FastPaceSelection>();
 		GameObject m = select.gameObject;
 		Transform t = m.transform;
 		Build.quad(t, "Bg", 0, 24, 320, 533, "fp_selection_bg", 30);
@@ -65,7 +66,7 @@ public static partial class Scenes
 	static partial void fastPaceMode()
 	{
 		// the board: cell (x,y) at Util.getTilePosAt, its fast-pace drops and moves
-		FastPaceBoard board = Build.node(null, "FastPaceBoard").AddComponent<FastPaceBoard>();
+		FastPaceBoard board = Build.node(null, "FastPaceBoard", 0, 0, 90).AddComponent<FastPaceBoard>();
 		board.m_tileInstancePrefab = (GameObject)Resources.Load("Prefab/Tile");
 		board.m_bgObject = Build.quad(board.transform, "BoardBg", 0, 0, 290, 290, null, 10).AddComponent<BasicSpriteSetup>();
 		board.m_bgObject.m_textureName = "fp_board_bg";
@@ -95,9 +96,9 @@ public static partial class Scenes
 		ui.m_timerMeshFilter = Build.quad(t, "TimerBar", 15, 205, 240, 14, "fp_timer_bar").GetComponent<MeshFilter>();
 		ui.m_timerTextMesh = Build.text(t, "Timer", 15, 205);
 		ui.m_supremeTimerMeshFilter = Build.quad(t, "SupremeBar", 15, 190, 240, 6, "fp_supreme_bar").GetComponent<MeshFilter>();
-		ui.m_scoreEffectsPosition = new Vector3(0, 245, -10);
-		ui.m_earnedGoldEffectsPosition = new Vector3(90, 245, -10);
-		ui.m_timerEffectsPosition = new Vector3(15, 205, -10);
+		ui.m_scoreEffectsPosition = new Vector3(0, 245, 80);
+		ui.m_earnedGoldEffectsPosition = new Vector3(90, 245, 80);
+		ui.m_timerEffectsPosition = new Vector3(15, 205, 80);
 		ui.m_FloatingPrefab = (GameObject)Resources.Load("Prefab/FastPaceFloating");
 
 		// the supreme mode: speakers, wording, the alien that stamps (frame 5 is its hit) and its dust
@@ -132,6 +133,7 @@ public static partial class Scenes
 		ui.m_activePowerUpButtons = Build.button<ButtonBasic>(b, "ActivePower", 100, -200, 56, 56, u, ControllerAction.onFastPaceActivePower);
 		ui.m_activePowerUpTextMesh = Build.text(b, "PowerUses", 130, -225);
 
+		t.position = new Vector3(0, 0, 90);
 		ui.m_pausePanel = pausePanel(board, ui);
 		ui.m_endPanel = endPanel(board, ui);
 	}
@@ -163,7 +165,7 @@ public static partial class Scenes
 	// in front of the board; its Start hides it (and remembers where it lies), so it is active at load
 	private static FastPaceEndPanel endPanel(FastPaceBoard _board, FastPaceUiPanel _ui)
 	{
-		FastPaceEndPanel end = Build.node(null, "EndPanel", 0, 0, -10).AddComponent<FastPaceEndPanel>();
+		FastPaceEndPanel end = Build.node(null, "EndPanel", 0, 0, 50).AddComponent<FastPaceEndPanel>();
 		GameObject e = end.gameObject;
 		Transform t = e.transform;
 		end.m_uiPanel = _ui;

@@ -71,7 +71,7 @@ public static class Build
 	{
 		prefab("Prefab/PopUp/" + _type, _root =>
 		{
-			_root.transform.position = new Vector3(0, 0, -50);
+			_root.transform.position = Vector3.zero;
 			quad(_root.transform, "pop_bg", 0, 0, 300, 400, "pop_bg");
 			_fill((PopUpBase)_root.AddComponent(_script), _root.transform);
 		});

@@ -3,13 +3,14 @@ using UnityEngine;
 using GlobalDefination;
 
 // The Hive game (IN_GAME): the 6x6 board (cell (x,y) at Util.getTilePosAt), its drops and moves, the panel above and below it.
+// The board and the panel lie at z 90: behind the wormhole's mask (z 80), which the tiles and the warp button pass when it opens.
 public static partial class Scenes
 {
 	static partial void inGame()
 	{
 		// made first: it starts before the board, so a new game's first drops come from the "first" lists
-		DropSystem drops = Build.node(null, "DropSystem").AddComponent<DropSystem>();
-		GameObject board = Build.node(null, "BoardSystem");
+		DropSystem drops = Build.node(null, "DropSystem", 0, 0, 90).AddComponent<DropSystem>();
+		GameObject board = Build.node(null, "BoardSystem", 0, 0, 90);
 		BoardSystem system = board.AddComponent<BoardSystem>();
 		system.m_tileInstancePrefab = (GameObject)Resources.Load("Prefab/Tile");
 		system.m_bgObject = Build.quad(board.transform, "HiveBg", 0, 0, 290, 290, "hive_bg", 10).AddComponent<BasicSpriteSetup>();
@@ -100,6 +101,7 @@ public static partial class Scenes
 
 		ui.m_floatingPrefab = (GameObject)Resources.Load("Prefab/Floating");
 		system.m_magnetEffect = Build.quad(t, "MagnetArrow", 0, -228, 10, 0, "magnet_arrow", -4).AddComponent<MagnetArrow>();
+		t.position = new Vector3(0, 0, 90);
 	}
 
 	// "NAME COUNT NAME COUNT ..."

@@ -21,11 +21,16 @@ public class Host
 		get { return !EngineHost.QuitRequested; }
 	}
 
-	public void start(string _prefsFile)
+	// _fromNotification: the player starts the game by tapping its scheduled local notification
+	public void start(string _prefsFile, bool _fromNotification = false)
 	{
 		EngineHost.Reset();
 		EngineHost.LogWriter = new ErrorWriter(m_out);
 		EngineHost.LoadPrefs(_prefsFile);
+		if (_fromNotification && PluginAgent.openFromNotification() == null)
+		{
+			m_out.WriteLine("no notification is scheduled");
+		}
 		Prefabs.register();
 		EngineHost.LevelNames = Enum.GetNames(typeof(GlobalDefination.Scene));
 		EngineHost.LevelBuilder = Scenes.build;
@@ -86,16 +91,6 @@ public class Host
 			case "pause":
 			case "resume":
 				EngineHost.Pause(words[0] == "pause");
-				EngineHost.Frame();
-				break;
-			case "notification":
-				// the player taps the scheduled notification: the game comes back to the front, opened with its action
-				if (PluginAgent.openFromNotification() == null)
-				{
-					m_out.WriteLine("no notification is scheduled");
-					break;
-				}
-				EngineHost.Pause(false);
 				EngineHost.Frame();
 				break;
 			default:
@@ -177,7 +172,7 @@ public class Host
 		return result;
 	}
 
-	// the screen: scene, pop-ups, the native dialog, every active object on it with a text or a texture ('*' = can be tapped)
+	// the screen: scene, pop-ups, the native dialog, every active object on it with a text or a texture ('*' = can be tapped) and its world place ("@x,y")
 	public string show()
 	{
 		StringBuilder text = new StringBuilder();
@@ -231,7 +226,7 @@ public class Host
 			}
 			if (seen != "")
 			{
-				text.AppendLine("  " + path(go) + (go.collider != null && go.collider.enabled ? "*" : "") + seen);
+				text.AppendLine("  " + path(go) + (go.collider != null && go.collider.enabled ? "*" : "") + seen + " @" + Mathf.RoundToInt(go.transform.position.x) + "," + Mathf.RoundToInt(go.transform.position.y));
 			}
 		}
 		return text.ToString();

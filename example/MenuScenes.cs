@@ -25,9 +25,9 @@ public static partial class Scenes
 			begin.m_boostNames[i] = Build.text(t, "Name" + i, SLOT_X[i], 10);
 		}
 		begin.m_rollButton = Build.button<ButtonBasic>(t, "Roll", 0, -60, 120, 50, m, ControllerAction.onBeginGameRoll, "btn_roll");
-		Build.text(begin.m_rollButton.transform, "Price", 0, -0.6f, BeginGame.REROLL_PRICE.ToString());
 		begin.m_playButton = Build.button<ButtonBasic>(t, "Play", 0, -150, 160, 60, m, ControllerAction.onlvlSelectPlayGame, "btn_play");
 		Build.button<ButtonBasic>(t, "Back", -120, -210, 50, 50, m, ControllerAction.onlvlSelectBack, "btn_back");
+		t.position = new Vector3(0, 0, 10);
 	}
 
 	// a reel: the shown boost and the one scrolling in above it (each with its level), under the frame that is tapped to
@@ -60,7 +60,7 @@ public static partial class Scenes
 
 	static partial void aliensCollection()
 	{
-		AliensCollection collection = Build.node(null, "AliensCollection").AddComponent<AliensCollection>();
+		AliensCollection collection = Build.node(null, "AliensCollection", 0, 0, 10).AddComponent<AliensCollection>();
 		GameObject m = collection.gameObject;
 		Transform t = m.transform;
 		Build.quad(t, "Bg", 0, 24, 320, 533, "collection_bg", 30);

@@ -1,8 +1,8 @@
 using UnityEngine;
 using GlobalDefination;
 
-// The prefabs the game loads with Resources.Load("Prefab/..."). Pop-ups lie in front of the scene (z -50), their mask
-// behind them (z -40); the camera is at z -100 and the scene at z 0 and beyond.
+// The prefabs the game loads with Resources.Load("Prefab/..."). Pop-ups lie at z 0 (their buttons at -1), their mask
+// behind them (z 5) and in front of the scene (z 10 and beyond); the camera is at z -100.
 public static partial class Prefabs
 {
 	public static void register()
@@ -19,7 +19,7 @@ public static partial class Prefabs
 		Build.prefab("Prefab/PopUpManager", _root =>
 		{
 			PopUpManager manager = _root.AddComponent<PopUpManager>();
-			manager.m_mask = Build.quad(_root.transform, "Mask", 0, 0, 400, 600, null, -40);
+			manager.m_mask = Build.quad(_root.transform, "Mask", 0, 0, 400, 600, null, 5);
 			manager.m_mask.AddComponent<BoxCollider>();
 			Transform loading = (manager.m_loadingParentObj = Build.node(_root.transform, "Loading")).transform;
 			manager.m_loadingBg = Build.quad(loading, "LoadingBg", 0, 0, 320, 120, "loading_bg", -99.2f);
@@ -31,13 +31,13 @@ public static partial class Prefabs
 		Build.prefab("Prefab/EffectSystem", _root =>
 		{
 			EffectSystem effects = _root.AddComponent<EffectSystem>();
-			ComboEffects combo = Build.node(_root.transform, "Combo", 0, 100, -30).AddComponent<ComboEffects>();
+			ComboEffects combo = Build.node(_root.transform, "Combo", 0, 100, 40).AddComponent<ComboEffects>();
 			combo.gameObject.AddComponent<TexturePacking>().m_configFile = "sheet";
 			combo.m_bg = Build.quad(combo.transform, "Bg", 0, 0, 160, 80).AddComponent<BasicSpriteSetup>();
 			combo.m_text1 = Build.quad(combo.transform, "Number1", -20, 0, 40, 60).AddComponent<BasicSpriteSetup>();
 			combo.m_text2 = Build.quad(combo.transform, "Number2", 20, 0, 40, 60).AddComponent<BasicSpriteSetup>();
 			effects.m_comboEffects = combo;
-			effects.m_showTouchAnyway = Build.quad(_root.transform, "TouchAnywhere", 0, -200, 240, 40, "touch_anywhere", -30).AddComponent<FadeInOutObject>();
+			effects.m_showTouchAnyway = Build.quad(_root.transform, "TouchAnywhere", 0, -200, 240, 40, "touch_anywhere", 2).AddComponent<FadeInOutObject>();
 		});
 
 		foreach (PopType type in new[] { PopType.POP_CONFIRMATION, PopType.POP_INFORMATION, PopType.POP_CREDIT })

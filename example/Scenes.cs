@@ -4,7 +4,8 @@ using UnityEngine;
 using GlobalDefination;
 
 // The levels, by build index (the order of GlobalDefination.Scene), with the objects and inspector fields the code uses.
-// Every level has its Main Camera (orthographic, z -100; CameraScript fits it to the screen, about 320 x 533 world units).
+// Every level has its Main Camera (orthographic, z -100; CameraScript fits it to the screen, about 320 x 533 world units);
+// its objects lie at z 10 and beyond, behind the pops (z 0) and their mask (z 5).
 public static partial class Scenes
 {
 	public static void build(int _level)
@@ -116,12 +117,15 @@ public static partial class Scenes
 		Build.button<ButtonBasic>(b, "Options", -100, -170, 60, 60, m, ControllerAction.openOptionPop, "btn_options");
 		Build.button<ButtonBasic>(b, "Help", 0, -170, 60, 60, m, ControllerAction.onMainMenuClickHelp, "btn_help");
 		menu.m_gplayButton = Build.button<ButtonBasic>(b, "GooglePlay", 100, -170, 60, 60, m, ControllerAction.onMainMenuGPlayClick, "btn_gplay").gameObject;
+		// the debug reset: the player starts over, the first-game tutorial set up
+		Build.button<ButtonBasic>(b, "Debug", 135, -240, 30, 30, m, ControllerAction.toggleDebugConsole, "btn_debug");
 
 		// the mode selection lies on the foreground, right of the screen, until Play slides it in
 		menu.m_hiveModeButton = front(menu, Build.button<ButtonFadeInOut>(null, "Hive", 320, 60, 200, 70, m, ControllerAction.changeToBeginGame, "btn_hive"));
 		menu.m_fastPaceButton = front(menu, Build.button<ButtonFadeInOut>(null, "Blitz", 320, -40, 200, 70, m, ControllerAction.onMainMenuClickFastPace, "btn_blitz"));
 		menu.m_backToMainMenuButton = front(menu, Build.button<ButtonBasic>(null, "Back", 240, -170, 60, 60, m, ControllerAction.onMainMenuClickBack, "btn_back"));
 		menu.m_storeButton = front(menu, Build.button<ButtonBasic>(null, "Store", 400, -170, 60, 60, m, ControllerAction.onMainMenuStoreClick, "btn_store"));
+		t.position = new Vector3(0, 0, 10);
 	}
 
 	// a button made at its world place, then put on the foreground (keeping its place and size)

@@ -1,8 +1,9 @@
 using UnityEngine;
 using GlobalDefination;
 
-// The tutorial's markers (Prefab/Tutorial/...) and its prompt pops. Markers lie in front of the board, the hand and the
-// arrow in front of the pops too (z -60), so they point at pop buttons; none of them has a collider.
+// The tutorial's markers (Prefab/Tutorial/...) and its prompt pops. Markers lie in front of the board (the hoarding at z 50,
+// the code puts the guide at 35 and the tile glow at 40), the hand and the arrow in front of the pops too (z -60), so they
+// point at pop buttons; none of them has a collider.
 public static partial class Prefabs
 {
 	static partial void tutorial()
@@ -24,7 +25,7 @@ public static partial class Prefabs
 
 		Build.prefab("Prefab/Tutorial/TileHoarding", _root =>
 		{
-			_root.transform.position = new Vector3(0, 0, -5);
+			_root.transform.position = new Vector3(0, 0, 50);
 			TileHoarding hoarding = _root.AddComponent<TileHoarding>();
 			hoarding.m_hoardingLinkPrefab = Build.quad(null, "HoardingLink", 0, 0, 1, 1, "ttr_hoarding");
 			hoarding.m_hoardingCoverPrefab = Build.quad(null, "HoardingCover", 0, 0, 12, 72, "ttr_hoarding_cover");

@@ -170,6 +170,28 @@ public class BlitzTest
 	}
 
 	[Fact]
+	public void anActivePowerThatFindsNothingCanBeUsedAgain()
+	{
+		GameRun run = start(2, 5000, 3);
+		string output = run.cmd("tap ActivePowerSelection04", "tap Play", "wait 8");
+		// every crystal set to a stone, as the board sets a tile: the Crystal Collector finds nothing
+		object stone = value(run, "TileScript+CELL_TYPE", "STONE");
+		foreach (object tile in (Array)GameRun.invoke(run.call("UnityEngine.Object", "FindObjectOfType", run.type("FastPaceBoard")), "TileDataMap"))
+		{
+			if (GameRun.invoke(tile, "type").ToString() is "MINE_DAY" or "PURE_CRYSTAL")
+			{
+				tile.GetType().GetField("type").SetValue(tile, stone);
+				GameRun.invoke(GameRun.invoke(tile, "script"), "setupTile", stone, 0f, value(run, "TILE_TYPE", "STILL"));
+			}
+		}
+		output += run.cmd("tap ActivePower", "wait 1", "tap ActivePower", "wait 1", "show");
+		Assert.Equal(1, GameRun.invoke(backEnd(run), "ActivePowerUpUseTime"));
+		Assert.Contains("PowerUses \"1\"", output);
+		Assert.Contains("Score \"0\"", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void pauseStopsTheTimerAndResumeRestartsIt()
 	{
 		GameRun run = start(2, 5000, 3);
@@ -209,15 +231,19 @@ public class BlitzTest
 		Assert.Equal(2, run.call("FastPaceBackEnd", "m_adsCount"));
 		// the first game's bonus
 		Assert.Contains("pop POP_TUTORIAL_BIG_POP", output);
-		output += run.cmd("tap Btn_continue", "wait 1", "tap Quit", "wait 3", "tap Options", "tap HighScore", "wait 1", "tap TabBlitz", "wait 1", "show");
+		// Share pays 200 once: the button is dimmed after the post
+		string shared = run.cmd("tap Btn_continue", "wait 1", "tap Share", "wait 3", "show", "answer yes", "tap Share", "wait 3", "show");
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(shared, "\"Thanks for sharing! You got 200 gold.\""));
+		Assert.Contains("Buttons/Share [", shared);
+		output += run.cmd("tap Quit", "wait 3", "tap Options", "tap HighScore", "wait 1", "tap TabBlitz", "wait 1", "show");
 		Assert.Contains("Score1/Score \"" + score + "\"", output);
 
 		run = run.restart();
 		run.cmd("wait 4");
 		Assert.Equal(1, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "FP_GAMECOUNT"), ""));
 		Assert.Equal(score, GameRun.invoke(player(run, "getHighScores"), "StrFPBestScore"));
-		Assert.Equal(1000 + int.Parse(gold.Replace(",", "")) + 2000, amount(run, "GOLD"));
-		Assert.DoesNotContain("Exception", output);
+		Assert.Equal(1000 + int.Parse(gold.Replace(",", "")) + 2000 + 200, amount(run, "GOLD"));
+		Assert.DoesNotContain("Exception", output + shared);
 	}
 
 	[Fact]

@@ -94,9 +94,16 @@ public class EndGameTest
 	}
 
 	[Fact]
-	public void aHiveSharePays300GoldOncePosted()
+	public void aHiveSharePays300GoldOncePostedAndNothingWhenCancelled()
 	{
 		GameRun run = refusedEnd(out string output);
+		// Cancel while the picture uploads: nothing is paid and the pop comes back
+		string uploading = run.cmd("tap Share", "wait 1", "show");
+		Assert.Contains("Loading/Cancel* [btn_cancel]", uploading);
+		string cancelled = run.cmd("tap Cancel", "wait 3", "show");
+		Assert.Contains("POP_ENDGAME/Share*", cancelled);
+		Assert.DoesNotContain("dialog", cancelled);
+		Assert.Equal(1020, gold(run));
 		// the session ends before the picture goes: the error, and the pop comes back with its buttons lit
 		run.cmd("tap Share", "frames 2");
 		run.call("Prime31.FacebookAndroid", "logout");
@@ -111,11 +118,11 @@ public class EndGameTest
 		string posted = run.cmd("tap Share", "wait 3", "show");
 		Assert.Contains("dialog \"\" \"Thanks for sharing! You got 300 gold.\" [OK]", posted);
 		Assert.Equal(1320, gold(run));
-		byte[] png = System.IO.File.ReadAllBytes(System.IO.Path.Combine(run.m_folder, "facebook", "post_001.png"));
+		byte[] png = System.IO.File.ReadAllBytes(System.IO.Path.Combine(run.m_folder, "facebook", "post_002.png"));
 		Assert.Equal(480, png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19]);
 		posted += run.cmd("answer yes", "wait 3", "show");
 		Assert.Contains("scene ALIENS_COLLECTION", posted);
 		Assert.Equal(1320, gold(run));
-		Assert.DoesNotContain("Exception", output + failed + posted);
+		Assert.DoesNotContain("Exception", output + uploading + cancelled + failed + posted);
 	}
 }

@@ -28,13 +28,14 @@ public class GameRun
 	private object m_host;
 	private StringWriter m_out = new StringWriter();
 
-	public GameRun(string _folder = null)
+	// _options: the host's command-line options ("--notification")
+	public GameRun(string _folder = null, params string[] _options)
 	{
 		m_folder = _folder ?? Directory.CreateTempSubdirectory("hive").FullName;
 		Directory.SetCurrentDirectory(m_folder);
 		m_context = new Context();
 		m_host = Activator.CreateInstance(type("Host"), m_out);
-		invoke(m_host, "start", "prefs.txt");
+		invoke(m_host, "start", "prefs.txt", _options.Contains("--notification"));
 	}
 
 	// the host's commands, one a line; returns what the host printed meanwhile
@@ -53,11 +54,11 @@ public class GameRun
 		return cmd("show");
 	}
 
-	// quits this run (prefs written) and starts the game again in the same folder
-	public GameRun restart()
+	// quits this run (prefs written) and starts the game again in the same folder, with the host's options
+	public GameRun restart(params string[] _options)
 	{
 		invoke(m_host, "quit");
-		return new GameRun(m_folder);
+		return new GameRun(m_folder, _options);
 	}
 
 	public Type type(string _name)

@@ -10,15 +10,16 @@ public class HiveTest
 	// (0,3) toward the blank: ALIEN_04, 05 and 06 move right, nothing combines
 	private const string SLIDE = "drag -115 -23 -69 -23";
 
-	// a player whose basic tutorial is done, in a Hive game: a new one, or the saved _board ("." the blank) with _exp experience
-	private static GameRun startGame(string _board = null, int _exp = 0)
+	// a player whose tutorials and tips are done, in a Hive game: a new one, or the saved _board ("." the blank) with _exp
+	// experience and the saved fields _fields ("4=11": the energy left 11)
+	private static GameRun startGame(string _board = null, int _exp = 0, string _fields = "")
 	{
 		GameRun run = new GameRun();
 		run.cmd("wait 4");
-		setFlags(run, "setBasicTutorialDone", "setNaughtyBotsTutorialDone");
+		setFlags(run, TIPS);
 		if (_board != null)
 		{
-			saveGame(run, _board, "2=" + _exp);
+			saveGame(run, _board, "2=" + _exp + " " + _fields);
 		}
 		return restartInto(run, "Hive");
 	}
@@ -111,6 +112,50 @@ public class HiveTest
 		string closed = run.cmd("tap Btn_yes", "wait 1", "show");
 		Assert.DoesNotContain("pop ", closed);
 		Assert.DoesNotContain("Exception", output + closed);
+	}
+
+	// the energy warning at 10: the text turns red, the warning shows once; from 5 it comes back every 3 s
+	[Fact]
+	public void theEnergyWarnsAtTenAndKeepsWarningFromFive()
+	{
+		const string BACK = "drag -69 -23 -115 -23";
+		GameRun run = startGame(BOARD, 0, "4=11");
+		string output = run.show();
+		Assert.DoesNotContain("EnergyCritical", output);
+		output = run.cmd(SLIDE, "wait 1", "show");
+		Assert.Contains("EnergyText \"10\"", output);
+		Assert.Contains("Energy/EnergyCritical [energy_critical]", output);
+		object text = run.call("UnityEngine.GameObject", "Find", "EnergyText");
+		Assert.Equal(run.call("UnityEngine.Color", "red"), GameRun.invoke(GameRun.invoke(GameRun.invoke(text, "renderer"), "material"), "color"));
+		GameRun.invoke(run.call("UnityEngine.GameObject", "Find", "EnergyCritical"), "SetActive", false);
+		output = run.cmd(BACK, "wait 1", SLIDE, "wait 1", BACK, "wait 1", SLIDE, "wait 3.5", "show");
+		Assert.Contains("EnergyText \"6\"", output);
+		Assert.DoesNotContain("EnergyCritical", output);
+		output = run.cmd(BACK, "wait 1", "show");
+		Assert.Contains("EnergyText \"5\"", output);
+		Assert.Contains("Energy/EnergyCritical [energy_critical]", output);
+		GameRun.invoke(run.call("UnityEngine.GameObject", "Find", "EnergyCritical"), "SetActive", false);
+		output += run.cmd("wait 3", "show");
+		Assert.Contains("Energy/EnergyCritical [energy_critical]", output.Substring(output.LastIndexOf("scene")));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Theory]
+	[InlineData("Restart", false)]
+	[InlineData("Home", true)]
+	public void theOptionsRestartOrHomeLeaveForTheMainMenu(string _button, bool _keepsSave)
+	{
+		GameRun run = startGame(BOARD);
+		string output = run.cmd(SLIDE, "wait 3", "tap Settings", "wait 1", "tap " + _button, "wait 1", "show");
+		if (!_keepsSave)
+		{
+			Assert.Contains("POP_CONFIRMATION/Text \"QUIT THIS GAME? YOUR PROGRESS WILL BE LOST.\"", output);
+			output += run.cmd("tap Btn_yes", "wait 1");
+		}
+		output += run.cmd("wait 2", "show");
+		Assert.Contains("scene MAIN_MENU", output.Substring(output.LastIndexOf("scene")));
+		Assert.Equal(_keepsSave, (bool)GameRun.member(run.type("PlayerInGameState"), player(run, "getGameData"), "HasSaveGame"));
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]

@@ -52,8 +52,6 @@ public class MenusTest
 		setFlags(run, "setBasicTutorialDone", "setFPActivatedRun", "setPowerUpIntroTutorialDone");
 		addAchievement(run, "GAMECOUNT", 2);
 		GameRun.invoke(player(run, "getMetaData"), "addGeneratedAlienType", value(run, "SupremeScript+SUPREME_TYPE", "ALIEN_EVOLVE_1"));
-		addItem(run, "GOLD", 1000);
-		GameRun.invoke(player(run, "getInventory"), "Save");
 		save(run);
 		run = run.restart();
 
@@ -71,7 +69,7 @@ public class MenusTest
 		int goldBefore = gold(run);
 		string reroll = run.cmd("tap Slot0", "tap Roll", "wait 5", "show");
 		Assert.Contains("Slot0/Lock [slot_locked]", reroll);
-		Assert.Equal(goldBefore - 500, gold(run));
+		Assert.Equal(goldBefore, gold(run));
 		names = ((Array)GameRun.invoke(begin, "m_boosts")).Cast<object>().Select(_b => _b.ToString()).ToArray();
 		Assert.Equal("Supreme_01", names[0]);
 		Assert.Equal(4, names.Distinct().Count());

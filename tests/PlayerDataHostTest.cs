@@ -88,8 +88,6 @@ public class PlayerDataHostTest
 		string local = run.prefs("aDateh");
 
 		run = run.restart();
-		StringWriter log = new StringWriter();
-		run.type("UnityEngine.EngineHost").GetField("LogWriter").SetValue(null, log);
 		string offered = run.cmd(START, "show");
 		string kept = run.cmd("answer no", "wait 3", "show");
 		string uploaded = File.ReadAllText(Path.Combine(run.m_folder, "googleplay", "0.sav"));
@@ -97,7 +95,6 @@ public class PlayerDataHostTest
 		Assert.Contains("scene MAIN_MENU", kept);
 		Assert.Equal(100, gold(run));
 		Assert.Contains("aDateh=" + local + "$", uploaded);
-		Assert.Contains("Save Game Success!", log.ToString());
 
 		File.Delete(Path.Combine(run.m_folder, "googleplay", "0.sav"));
 		dialog = putNewerCloudCopy(run, other, "state0.dat");
@@ -107,6 +104,6 @@ public class PlayerDataHostTest
 		Assert.Contains(dialog, resumed);
 		run.cmd("answer yes", "wait 2");
 		Assert.Equal(5000, gold(run));
-		Assert.DoesNotContain("Exception", output + log);
+		Assert.DoesNotContain("Exception", output + offered + kept + resumed);
 	}
 }

@@ -86,6 +86,30 @@ public class PowersTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// the converter, the fertiliser and the bots killer, each confirmed, as their tiles change (before the board refills):
+	// ALIEN_01 becomes a mine, every FRUIT_01 grows, the bots go
+	[Fact]
+	public void theConverterTheFertiliserAndTheBotsKillerChangeTheirTiles()
+	{
+		GameRun run = startGame(BOT_BOARD.Replace("ALIEN_04", "ALIEN_01"), "K_BUG 1 CONVERTER 1 G_PLANT 1");
+		string output = run.cmd("tap CONVERTER", "wait 1", "tap Btn_yes", "wait 0.8", "show");
+		Assert.Equal("MINE_DAY", board(output)[3][0]);
+		Assert.Equal(0, count(board(output), "ALIEN_01", true));
+		output += run.cmd("wait 3", "show");
+		int fruit = count(board(output), "FRUIT_01", true);
+		output += run.cmd("tap G_PLANT", "wait 1", "tap Btn_yes", "wait 1", "show");
+		Assert.Equal(0, count(board(output), "FRUIT_01", true));
+		Assert.Equal(fruit, count(board(output), "FRUIT_02", true));
+		output += run.cmd("wait 3", "show");
+		int bots = count(board(output), "BUG_DAY", true);
+		output += run.cmd("tap K_BUG", "wait 1", "tap Btn_yes", "wait 0.35", "show");
+		Assert.Equal(0, count(board(output), "BUG_DAY", true));
+		Type achievement = run.type("GlobalDefination.AchievementType");
+		Assert.Equal(bots, (int)GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", Enum.Parse(achievement, "KILL_BOT"), ""));
+		Assert.Equal(0, amount(run, "K_BUG") + amount(run, "CONVERTER") + amount(run, "G_PLANT"));
+		Assert.DoesNotContain("Exception", output + run.cmd("wait 3"));
+	}
+
 	[Fact]
 	public void aFullWarpBarTurnsTheWormholeOnAndAMoveWrapsARow()
 	{
@@ -100,6 +124,20 @@ public class PowersTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// one warp move left: row 3 wraps once, the wormhole closes, and the next slide moves the tiles up to the blank into it
+	[Fact]
+	public void theLastWarpMoveReturnsTheBoardToBlankStylePlay()
+	{
+		GameRun run = startGame(WARP_BOARD, "", "7=1 8=True");
+		string output = run.cmd("drag " + cell(1, 3) + " " + cell(2, 3), "wait 3", "show");
+		Assert.Equal(new[] { "FRUIT_01", "ALIEN_04", "ALIEN_05", "ALIEN_06", "BLANK_SLOT", "ALIEN_02" }, board(output)[3]);
+		Assert.DoesNotContain("WarpText", output);
+		Assert.DoesNotContain("Mask(Clone)", output);
+		output += run.cmd("drag " + cell(0, 3) + " " + cell(1, 3), "wait 3", "show");
+		Assert.Equal(new[] { "BLANK_SLOT", "FRUIT_01", "ALIEN_04", "ALIEN_05", "ALIEN_06", "ALIEN_02" }, board(output)[3]);
+		Assert.DoesNotContain("Exception", output);
+	}
+
 	[Fact]
 	public void theMagnetPullsTilesOfTheTappedTypeNextToTheTarget()
 	{
@@ -110,6 +148,18 @@ public class PowersTest
 		Assert.Equal(2, count(cells, "ALIEN_05"));
 		Assert.True(cells[2][1] == "ALIEN_05" || cells[4][1] == "ALIEN_05" || cells[3][0] == "ALIEN_05" || cells[3][2] == "ALIEN_05");
 		Assert.Contains("WarpText \"8\"", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void theMagnetWithOneWarpMoveLeftOnlyTellsItNeedsTwo()
+	{
+		GameRun run = startGame(WARP_BOARD, "", "7=1 8=True", true);
+		string before = run.cmd("wait 1", "show");
+		string output = run.cmd("drag 0 -228 " + cell(1, 3), "wait 3", "show");
+		Assert.Contains("POP_INFORMATION/Text \"THE MAGNET NEEDS AT LEAST 2 WORMHOLE MOVES.\"", output);
+		Assert.Equal(board(before), board(output));
+		Assert.Contains("WarpText \"1\"", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -129,7 +179,8 @@ public class PowersTest
 	[Fact]
 	public void anAlien08AtTheTopRecordsANewSupremeAlien()
 	{
-		GameRun run = startGame(BOARD.Replace("ALIEN_02", "ALIEN_07"));
+		// the wormhole meter full
+		GameRun run = startGame(BOARD.Replace("ALIEN_02", "ALIEN_07"), "", "6=30");
 		Assert.Equal(0, boostLevel(run, "ALIEN_EVOLVE_1"));
 		string output = run.cmd("drag 69 -23 23 -23", "wait 5", "show");
 		Assert.Contains("pop POP_MAX_ALIEN_REWARD", output);
@@ -143,9 +194,11 @@ public class PowersTest
 		Assert.Equal(1, (int)GameRun.invoke(meta, "getAchievementCounter", Enum.Parse(achievement, "ALIEN_SPECIES"), ""));
 		Assert.Equal(1, (int)GameRun.invoke(meta, "getAchievementCounter", Enum.Parse(achievement, "EVOLVE"), "ALIEN_EVOLVE_1"));
 		Assert.Equal(1, boostLevel(run, "ALIEN_EVOLVE_1"));
-		// closed: the warp opens full, in its supreme-alien look; a resumed game shows the alien on its shelf
+		// closed: the warp opens full, in its supreme-alien look, for free (the meter stays full); a resumed game shows the
+		// alien on its shelf
 		output += run.cmd("tap Btn_ok", "wait 3", "show");
 		Assert.Contains("Warp/WarpText \"20\"", output);
+		Assert.True((bool)GameRun.invoke(player(run, "getGameData"), "isWarpEnabled"));
 		Assert.Contains("Warp/MaxWarpText \"MAX\"", output);
 		Assert.Contains("Warp* [wormhole_ui_bg_x]", output);
 		run = run.restart();

@@ -151,22 +151,27 @@ public class ShopTest
 	}
 
 	[Fact]
-	public void theNotificationOpenedGivesTheGiftOnce()
+	public void aStartFromTheNotificationGivesTheGiftOnce()
 	{
 		GameRun run = playerWithGold(0);
-		string output = run.cmd(START, "notification", "pause");
-		Assert.Contains("no notification is scheduled", output);
-		output += run.cmd("notification", "wait 1", "show");
+		run.cmd(START, "pause", "resume");
+		run = run.restart("--notification");
+		string output = run.cmd(START, "show");
+		Assert.DoesNotContain("WELCOME BACK", output);
+
+		run.cmd("pause");
+		run = run.restart("--notification");
+		output += run.cmd(START, "show");
 		Match gift = Regex.Match(output, "\"WELCOME BACK! HERE IS (\\d+) GOLD FOR YOU.\"");
 		Assert.True(gift.Success, output);
 		int gold = int.Parse(gift.Groups[1].Value);
 		Assert.InRange(gold, 300, 499);
 		Assert.Equal(gold, amount(run, "GOLD"));
 
-		string later = run.cmd("tap Btn_yes", "notification", "pause", "resume", "notification", "wait 1", "show");
-		Assert.Equal(2, Regex.Matches(later, "no notification is scheduled").Count);
+		run.cmd("tap Btn_yes");
+		run = run.restart("--notification");
+		string later = run.cmd(START, "show");
 		Assert.DoesNotContain("pop ", later);
-		run = restarted(run);
 		Assert.Equal(gold, amount(run, "GOLD"));
 		Assert.DoesNotContain("Exception", output + later);
 	}

@@ -35,10 +35,13 @@ public class StartTest
 		string back = run.cmd("tap Back", "wait 1.5", "show", "tap Hive");
 		Assert.Contains("Buttons/Play*", back);
 		Assert.Contains("Hive is off the screen", back);
+		string key = run.cmd("tap Play", "wait 1.5", "key escape", "wait 1.5", "show");
+		Assert.Contains("Buttons/Play*", key);
+		Assert.DoesNotContain("BgFront/Hive*", key);
 		string locked = run.cmd("tap Play", "wait 1.5", "tap Blitz", "show");
 		Assert.Contains("pop POP_INFORMATION", locked);
 		Assert.Contains("PLAY A HIVE GAME FIRST", locked);
-		Assert.DoesNotContain("Exception", output + back + locked);
+		Assert.DoesNotContain("Exception", output + back + key + locked);
 	}
 
 	[Fact]

@@ -190,18 +190,20 @@ public class TutorialTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
-	// a tip whose step comes while the level-up pop is open appears once that pop is closed
+	// the naughty bot tip on a turn that levels up: shown once the level-up pop is closed, stepped through, then play saves on
 	[Fact]
 	public void aTipDuringALevelUpAppearsOnceTheLevelUpIsClosed()
 	{
-		GameRun run = startGame("setEnergy1TutorialDone", 0, "2=29 4=11");
-		string output = run.cmd(MERGE, "wait 3", "show");
+		GameRun run = startGame("setNaughtyBotsTutorialDone", 1, "2=29", BOT_BOARD);
+		string output = run.cmd(MERGE, "wait 5", "show");
 		Assert.Contains("pop POP_LEVEL_UP", output);
-		output += run.cmd("tap Btn_yes", "wait 2", "show");
-		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"Each move uses energy. The game ends when your energy runs out.\"", output);
-		output += run.cmd("tap Btn_continue", "wait 1");
+		output += run.cmd("tap Btn_yes", "wait 3", "show");
+		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"Watch out! A naughty bot has arrived.\"", output);
+		output += run.cmd("tap Btn_continue", "wait 1", "tap Btn_continue", "wait 1");
 		Assert.False(running(run));
-		Assert.True(setting(run, "isEnergy1TutorialDone"));
+		string saved = run.prefs("default_hSP");
+		output += slide(run);
+		Assert.NotEqual(saved, run.prefs("default_hSP"));
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -242,6 +244,23 @@ public class TutorialTest
 	}
 
 	// after the first Hive game the main menu unlocks Blitz with 5 extra entries, once; Back closes its pop like continue
+	// the main menu's debug reset: the player starts over and Hive runs the first-game tutorial with the tutorial's items
+	[Fact]
+	public void afterTheDebugResetHiveRunsTheFirstGameTutorialAgain()
+	{
+		GameRun run = afterTheFirstGame();
+		addItems(run, "FORK 3");
+		save(run);
+		run = run.restart();
+		string output = run.cmd("wait 4", "tap Btn_continue", "wait 1", "tap Debug", "wait 1", "tap Play", "wait 1.5", "tap Hive", "wait 3", "show");
+		Assert.Contains("POP_TUTORIAL_BIG_POP/Title \"Welcome to the Hive!\"", output);
+		Assert.False(setting(run, "isBasicTutorialDone"));
+		Assert.Equal(0, amount(run, "FORK"));
+		Assert.Equal(1, amount(run, "FRUIT"));
+		Assert.Equal(8000, gold(run));
+		Assert.DoesNotContain("Exception", output);
+	}
+
 	[Fact]
 	public void theBlitzUnlockGrantsFiveExtraEntriesOnce()
 	{
@@ -300,7 +319,8 @@ public class TutorialTest
 		string before = run.cmd(RIGHT, "wait 2", "show");
 		string output = run.cmd("key escape", "show");
 		Assert.Contains("dialog \"\" \"Please finish the tutorial first.\" [OK]", output);
-		output = run.cmd("answer yes", "wait 1", "show");
+		// with the key's and the answer's 3 frames, one bounce (48 frames) of the tip's arrow
+		output = run.cmd("answer yes", "frames 45", "show");
 		Assert.Equal(before, output);
 		output += run.cmd("tap Btn_continue", "wait 1", "tap Btn_continue", "wait 1");
 		Assert.False(running(run));

@@ -1,6 +1,8 @@
-// Stand-in for the game's Android plug-in bridge: native dialogs, network, local notifications; also delivers plug-in callbacks on a later frame.
+// Stand-in for the game's Android plug-in bridge: native dialogs, network, local notifications (kept in a file, as the phone keeps them); also delivers plug-in callbacks on a later frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public class AgentBehaviour<T> : MonoBehaviour where T : AgentBehaviour<T>
@@ -44,32 +46,26 @@ public class PluginAgent : AgentBehaviour<PluginAgent>
 		internal Action<bool> m_onAnswer;
 	}
 
-	public class Notification
-	{
-		public string m_title;
-		public string m_message;
-		public DateTime m_time;
-		public string m_action;
-	}
-
-	static List<Notification> m_notifications = new List<Notification>();
+	// stand-in: the scheduled notifications, one a line (time, action, title, message), outlive the game as on the phone
+	static string notificationFile = Path.Combine(Directory.GetCurrentDirectory(), "notifications.txt");
 	static string m_launchAction;
 
 	List<DialogBox> m_dialogs = new List<DialogBox>();
-	List<Action> m_pending = new List<Action>();
+	List<KeyValuePair<float, Action>> m_pending = new List<KeyValuePair<float, Action>>();
 
-	internal static void later(Action _action)
+	// _action on the agent's next update once _seconds of real time have passed
+	internal static void later(Action _action, float _seconds = 0f)
 	{
-		Instance.m_pending.Add(_action);
+		Instance.m_pending.Add(new KeyValuePair<float, Action>(Time.realtimeSinceStartup + _seconds, _action));
 	}
 
 	void Update()
 	{
-		List<Action> _due = new List<Action>(m_pending);
-		m_pending.Clear();
-		foreach (Action _action in _due)
+		List<KeyValuePair<float, Action>> _due = m_pending.FindAll(_p => _p.Key <= Time.realtimeSinceStartup);
+		m_pending.RemoveAll(_due.Contains);
+		foreach (KeyValuePair<float, Action> _p in _due)
 		{
-			_action();
+			_p.Value();
 		}
 	}
 
@@ -114,15 +110,23 @@ public class PluginAgent : AgentBehaviour<PluginAgent>
 		return true;
 	}
 
+	static List<string[]> notifications
+	{
+		get { return File.Exists(notificationFile) ? File.ReadAllLines(notificationFile).Select(_l => _l.Split('\t')).ToList() : new List<string[]>(); }
+		set { File.WriteAllLines(notificationFile, value.Select(_n => string.Join("\t", _n))); }
+	}
+
 	public void setNotification(string _title, string _message, DateTime _time, string _action)
 	{
-		m_notifications.RemoveAll(_n => _n.m_action == _action);
-		m_notifications.Add(new Notification { m_title = _title, m_message = _message, m_time = _time, m_action = _action });
+		List<string[]> _scheduled = notifications;
+		_scheduled.RemoveAll(_n => _n[1] == _action);
+		_scheduled.Add(new[] { _time.Ticks.ToString(), _action, _title, _message });
+		notifications = _scheduled;
 	}
 
 	public void clearNotification()
 	{
-		m_notifications.Clear();
+		File.Delete(notificationFile);
 	}
 
 	// true once for the action of the notification the game was opened from
@@ -136,28 +140,18 @@ public class PluginAgent : AgentBehaviour<PluginAgent>
 		return true;
 	}
 
-	public static List<Notification> scheduledNotifications
-	{
-		get { return m_notifications; }
-	}
-
-	// the player taps the earliest scheduled notification: it leaves the schedule and the game is opened with its action; null when none is scheduled
+	// the player starts the game from the earliest scheduled notification: it leaves the schedule and the game is opened with its action; null when none is scheduled
 	public static string openFromNotification()
 	{
-		if (m_notifications.Count == 0)
+		List<string[]> _scheduled = notifications;
+		if (_scheduled.Count == 0)
 		{
 			return null;
 		}
-		Notification _first = m_notifications[0];
-		foreach (Notification _n in m_notifications)
-		{
-			if (_n.m_time < _first.m_time)
-			{
-				_first = _n;
-			}
-		}
-		m_notifications.Remove(_first);
-		m_launchAction = _first.m_action;
+		string[] _first = _scheduled.OrderBy(_n => long.Parse(_n[0])).First();
+		_scheduled.Remove(_first);
+		notifications = _scheduled;
+		m_launchAction = _first[1];
 		return m_launchAction;
 	}
 }

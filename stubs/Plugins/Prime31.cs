@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Facebook plug-in for Android: a local session that grants what is asked; posts are written to a folder.
+// Stand-in for Prime31's Facebook plug-in for Android: a local session that grants what is asked; posts are written to a folder and answered about a second later.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -127,6 +127,7 @@ namespace Prime31
 			});
 		}
 
+		// answered about a second later, as over a network
 		void post(Action<string, object> _completionHandler, Action<string> _write)
 		{
 			PluginAgent.later(() =>
@@ -145,7 +146,7 @@ namespace Prime31
 				while (File.Exists(Path.Combine(postFolder, _id + ".txt")));
 				_write(Path.Combine(postFolder, _id));
 				_completionHandler(null, new Dictionary<string, object> { { "id", _id } });
-			});
+			}, 1f);
 		}
 	}
 }

@@ -698,7 +698,6 @@ public class TutorialSystem : MonoBehaviour
         if (m_uiPanel != null &&
             m_uiPanel.isLevelUping)
         {
-            m_tutorialStatus = TutorialStatus.PENDING_IN_GAME;
             return;
         }
 
@@ -1344,7 +1343,7 @@ public class TutorialSystem : MonoBehaviour
      * */
     IEnumerator BLANK_INIT_TUTORIAL()
     {
-        if(PopUpManager.getInstance().hasPopStack() || !BaseBoardSystem.isAvailableForInput || Input.GetMouseButtonUp(0))
+        if(PopUpManager.getInstance().hasPopStack() || !BaseBoardSystem.isAvailableForInput)
         {
             yield return null;
         }

@@ -68,7 +68,7 @@ public class BaseBoardSystem : MonoBehaviour
 
 	private static BaseBoardSystem m_currentBoard;
 
-	// buttons and the board take a press only while no board is busy (moving, combining, refilling, ending)
+	// buttons and the board take a press only while no board is busy (a tile or item in hand, moving, combining, refilling, ending)
 	public static bool isAvailableForInput
 	{
 		get
@@ -78,7 +78,7 @@ public class BaseBoardSystem : MonoBehaviour
 				return true;
 			}
 			Status s = m_currentBoard.m_boardStatus;
-			return (s >= Status.WAITING_FOR_INPUT && s <= Status.MAGNET_TARGETTING) || s == Status.END_GAME;
+			return s == Status.WAITING_FOR_INPUT || s == Status.ITEM_INHAND_MOVING || s == Status.MAGNET_TARGETTING || s == Status.END_GAME;
 		}
 	}
 

@@ -268,11 +268,6 @@ public class GameSystem : MonoBehaviour
 		}
 		else
 		{
-			// opened from the notification while in the background: the gift, as at a start from it
-			if(m_currentScene != GlobalDefination.Scene.SPLASH_SCREEN)
-			{
-				checkNotMoney();
-			}
 			PluginAgent.Instance.clearNotification();
 		}
 	}

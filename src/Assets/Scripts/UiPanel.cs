@@ -75,7 +75,7 @@ public class UiPanel : MonoBehaviour
 		if (m_pendingWarp && !isGameOver && m_selectedItemId == ItemID.NONE && !Input.GetMouseButton(0))
 		{
 			m_pendingWarp = false;
-			turnOnWarp();
+			turnOnWarp(false);
 		}
 		if (m_warpShown != GameData.isWarpActive())
 		{
@@ -200,14 +200,19 @@ public class UiPanel : MonoBehaviour
 		m_isLevelUping = true;
 		PopUpLevelUp pop = PopUpManager.getInstance().openPop(PopType.POP_LEVEL_UP, PopInsertType.QUEUE) as PopUpLevelUp;
 		pop.setPopUpText(level, energy, gold, energy2, gold2);
-		pop.setTheCallback(onLevelUpDone);
+		pop.setCloseCallback(onLevelUpDone);
 		onRefreshUiPanel();
 		m_energyUi.checkEnergyNeedWarn();
 	}
 
+	// the pop is gone: a tutorial step skipped meanwhile runs now
 	private void onLevelUpDone()
 	{
 		m_isLevelUping = false;
+		if (TutorialSystem.isTutorialRunning)
+		{
+			TutorialSystem.getInstance().launchTutorialSteps();
+		}
 	}
 
 	// ALIEN_08 flies to the supreme aliens' shelf, FRUIT_05 and a combined bot fly to their item button, combined mines vanish
@@ -276,9 +281,9 @@ public class UiPanel : MonoBehaviour
 		m_pendingWarp = true;
 	}
 
-	protected void turnOnWarp()
+	protected void turnOnWarp(bool _spendMeter)
 	{
-		GameData.activateWarp();
+		GameData.activateWarp(_spendMeter);
 		m_boardScript.activateWarpPower();
 		m_warpButton.updateDisplay();
 	}
@@ -306,7 +311,7 @@ public class UiPanel : MonoBehaviour
 		}
 		if (GameData.isWarpEnabled())
 		{
-			turnOnWarp();
+			turnOnWarp(true);
 			return;
 		}
 		PopUpBuyWormholeConfirmation pop = PopUpManager.getInstance().openPop(PopType.POP_BUYWARP_CONFIRMATION, PopInsertType.QUEUE) as PopUpBuyWormholeConfirmation;
@@ -333,7 +338,7 @@ public class UiPanel : MonoBehaviour
 		PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, -WARP_GOLD);
 		reduceEnergy(WARP_ENERGY);
 		MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.ITEMS_PURCHASED);
-		turnOnWarp();
+		turnOnWarp(false);
 		onRefreshUiPanel();
 		TutorialSystem.buyWormholeCheckTutorial();
 	}

@@ -65,7 +65,7 @@ public class PopUpTutorialSmallPrompt : PopUpBase
 	public void rePositionContinueButton()
 	{
 		GameObject gameObject = base.gameObject.transform.Find("Btn_continue").gameObject;
-		gameObject.transform.position = new Vector3(0f, 0f - m_popBg.transform.localScale.y / 2f + gameObject.transform.localScale.y / 2f + 10f, gameObject.transform.position.z);
+		gameObject.transform.position = new Vector3(0f, 0f - m_popBg.transform.localScale.y / 2f + gameObject.transform.localScale.y / 2f + 10f, -1f);
 	}
 
 	public void destroyContinueButton()

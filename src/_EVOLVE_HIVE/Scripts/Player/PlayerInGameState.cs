@@ -344,10 +344,10 @@ public class PlayerInGameState
 		m_warpCount = Math.Min(WARP_FILL, m_warpCount + _amount);
 	}
 
-	// opening a full meter spends it; a bought opening or a supreme alien's keeps it
-	public void activateWarp()
+	// opening a full meter (_spendMeter) spends it; a bought opening or a supreme alien's keeps it
+	public void activateWarp(bool _spendMeter)
 	{
-		if (isWarpEnabled())
+		if (_spendMeter)
 		{
 			m_warpCount = 0;
 		}

@@ -34,7 +34,6 @@ public class FastPaceBackEnd : MonoBehaviour
 	private bool m_isTimerRunning;
 	private bool m_isGameOver;
 	private bool m_isWarning;
-	private bool m_isTurnRunning;
 	private float m_counterTime;
 	private float m_maxTime;
 	private float m_totalPlayTime;
@@ -139,10 +138,10 @@ public class FastPaceBackEnd : MonoBehaviour
 		get { return m_isGameOver; }
 	}
 
-	// not while a turn (merges, falls, a power's effect) is running or the timer is stopped
+	// not once the game is over or while the timer is stopped
 	public bool isActivePowerUpUseable
 	{
-		get { return ActivePowerUpId != PowerSelection.NONE && m_activeUses > 0 && !m_isGameOver && m_isTimerRunning && !m_isTurnRunning; }
+		get { return ActivePowerUpId != PowerSelection.NONE && m_activeUses > 0 && !m_isGameOver && m_isTimerRunning; }
 	}
 
 	public bool isSupremeAlienRunning
@@ -375,7 +374,6 @@ public class FastPaceBackEnd : MonoBehaviour
 		m_turnTime = 0f;
 		m_comboCount = 0;
 		m_turnMultiplier = 1;
-		m_isTurnRunning = false;
 	}
 
 	public void processGoldCalculation()
@@ -387,7 +385,6 @@ public class FastPaceBackEnd : MonoBehaviour
 	public void addComboCount(int _count)
 	{
 		m_comboCount += _count;
-		m_isTurnRunning = true;
 	}
 
 	public bool isComboOverOne()
@@ -409,14 +406,12 @@ public class FastPaceBackEnd : MonoBehaviour
 		m_turnScore += score * _chainCount;
 		m_turnGold += gold * _chainCount;
 		m_turnTime += time * _chainCount;
-		m_isTurnRunning = true;
 	}
 
 	// each multiplier tile in a merge adds its value - 1 to the turn's multiplier (x2 and x3 give x4)
 	public void addInMultiplier(int _multiplier, Vector3 _pos)
 	{
 		m_turnMultiplier += _multiplier - 1;
-		m_isTurnRunning = true;
 	}
 
 	public void startSupremeAlienRewards()
@@ -510,10 +505,9 @@ public class FastPaceBackEnd : MonoBehaviour
 		m_uiPanel.reviveForSecondChance();
 	}
 
-	// uses one use; false once none is left. No other use until the next turn has ended
+	// uses one use; false once none is left
 	public bool addActivePowerUpUseTime()
 	{
-		m_isTurnRunning = true;
 		--m_activeUses;
 		return m_activeUses > 0;
 	}
@@ -580,12 +574,12 @@ public class FastPaceBackEnd : MonoBehaviour
 		}
 	}
 
-	// Ui shows the gold booster on the HUD; with it, earned gold counts double
+	// Ui shows the gold booster on the HUD; with it, earned gold counts +50 %, as in Hive and the shop
 	private int addGold(int _gold)
 	{
 		if (PlayerSystem.getInstance().getSetting().isGoldBoosterOn())
 		{
-			_gold *= 2;
+			_gold += (int)(_gold * 0.5f);
 		}
 		m_gold += _gold;
 		return _gold;

@@ -7,10 +7,9 @@ using GlobalDefination;
 /// </summary>
 public class BeginGame : MonoBehaviour
 {
-	// the code gives no numbers: pictures on a reel, seconds a reel spins (the next one 0.3 s more), gold a re-roll costs
+	// the code gives no numbers: pictures on a reel, seconds a reel spins (the next one 0.3 s more)
 	private const int REEL_PICTURES = 6;
 	private const float SPIN_TIME = 1f;
-	public const int REROLL_PRICE = 500;
 
 	protected static BeginGame m_instance;
 
@@ -154,28 +153,13 @@ public class BeginGame : MonoBehaviour
 		pop.setTextMessage(BoostSystem.Instance.getHiveBoostName(m_boosts[_index]).ToUpper(), BoostSystem.Instance.getHiveBoostDescription(m_boosts[_index]).ToUpper());
 	}
 
+	// a free re-roll of the slots not locked
 	private void onBeginGameRoll()
 	{
-		if (m_spinning > 0 || System.Array.TrueForAll(m_slots, _s => _s.m_isLocked))
+		if (m_spinning == 0)
 		{
-			return;
+			roll();
 		}
-		PlayerInventory inventory = PlayerSystem.getInstance().getInventory();
-		if (!inventory.isItemEnough(ItemID.GOLD, REROLL_PRICE))
-		{
-			PopUpShop popShop = PopUpManager.getInstance().openPop(PopType.POP_SHOP_NOT_ENOUGH_GOLD, PopInsertType.QUEUE) as PopUpShop;
-			popShop.setShopTabType(ShopTabType.GOLD);
-			popShop.setTheCallback(onRefreshFromShop);
-			popShop.setTxtMsg(StringTable.getString((int)StringTable.StringEnum.NOT_ENOUGH_GOLD_).ToUpper());
-			popShop.setOpenPlace(PopUpShop.ShopOpenPlace.HIVE_BOOST);
-			MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.ERROR_TILE);
-			return;
-		}
-		inventory.addItemAmount(ItemID.GOLD, -REROLL_PRICE);
-		inventory.Save();
-		PlayerSaveSystem.getInstance().Save();
-		onRefresh();
-		roll();
 	}
 
 	protected virtual void onlvlSelectBuyGold()
