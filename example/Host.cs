@@ -21,9 +21,11 @@ public class Host
 		get { return !EngineHost.QuitRequested; }
 	}
 
-	// _fromNotification: the player starts the game by tapping its scheduled local notification
-	public void start(string _prefsFile, bool _fromNotification = false)
+	// _fromNotification: the player starts the game by tapping its scheduled local notification;
+	// _debug: the main menu has the developers' debug button (a full reset of the player's data)
+	public void start(string _prefsFile, bool _fromNotification = false, bool _debug = false)
 	{
+		Scenes.s_debugButton = _debug;
 		EngineHost.Reset();
 		EngineHost.LogWriter = new ErrorWriter(m_out);
 		EngineHost.LoadPrefs(_prefsFile);
@@ -66,6 +68,16 @@ public class Host
 				drag(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0f), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0f));
 				break;
 			case "key":
+				// an open native dialog takes the Back key: a cancelable one closes as "no"
+				if (PluginAgent.Instance.openDialog != null)
+				{
+					if (PluginAgent.Instance.openDialog.m_cancelable)
+					{
+						PluginAgent.Instance.answerDialog(false);
+					}
+					EngineHost.Frame();
+					break;
+				}
 				EngineHost.PressKey(KeyCode.Escape);
 				EngineHost.Frames(2);
 				break;
@@ -195,7 +207,7 @@ public class Host
 		BaseBoardSystem board = (BaseBoardSystem)UnityEngine.Object.FindObjectOfType(typeof(BaseBoardSystem));
 		if (board != null && board.TileDataMap != null)
 		{
-			text.AppendLine("board");
+			text.AppendLine("board: row y from the top, column x from the left; cell x,y lies @" + (int)Util.getTilePosAt(0, 0).x + "+46x," + (int)Util.getTilePosAt(0, 0).y + "-46y");
 			for (int y = 0; y < 6; ++y)
 			{
 				string[] row = new string[6];

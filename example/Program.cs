@@ -15,7 +15,7 @@ public static class Program
 		}
 
 		Host host = new Host(Console.Out);
-		host.start(prefsFile, Array.IndexOf(_args, "--notification") >= 0);
+		host.start(prefsFile, Array.IndexOf(_args, "--notification") >= 0, Array.IndexOf(_args, "--debug") >= 0);
 		string line;
 		while (host.isRunning && (line = Console.ReadLine()) != null)
 		{

@@ -8,6 +8,8 @@ using GlobalDefination;
 // its objects lie at z 10 and beyond, behind the pops (z 0) and their mask (z 5).
 public static partial class Scenes
 {
+	public static bool s_debugButton;
+
 	public static void build(int _level)
 	{
 		GameObject camera = Build.node(null, "Main Camera", 0, 0, -100);
@@ -117,8 +119,11 @@ public static partial class Scenes
 		Build.button<ButtonBasic>(b, "Options", -100, -170, 60, 60, m, ControllerAction.openOptionPop, "btn_options");
 		Build.button<ButtonBasic>(b, "Help", 0, -170, 60, 60, m, ControllerAction.onMainMenuClickHelp, "btn_help");
 		menu.m_gplayButton = Build.button<ButtonBasic>(b, "GooglePlay", 100, -170, 60, 60, m, ControllerAction.onMainMenuGPlayClick, "btn_gplay").gameObject;
-		// the debug reset: the player starts over, the first-game tutorial set up
-		Build.button<ButtonBasic>(b, "Debug", 135, -240, 30, 30, m, ControllerAction.toggleDebugConsole, "btn_debug");
+		// the developers' debug reset (host option --debug): the player starts over, the first-game tutorial set up
+		if (s_debugButton)
+		{
+			Build.button<ButtonBasic>(b, "Debug", 135, -240, 30, 30, m, ControllerAction.toggleDebugConsole, "btn_debug");
+		}
 
 		// the mode selection lies on the foreground, right of the screen, until Play slides it in
 		menu.m_hiveModeButton = front(menu, Build.button<ButtonFadeInOut>(null, "Hive", 320, 60, 200, 70, m, ControllerAction.changeToBeginGame, "btn_hive"));

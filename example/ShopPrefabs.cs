@@ -41,9 +41,9 @@ public static partial class Prefabs
 			shop.m_goldTab = shopTab(_t, _goldLabel, 70, ControllerAction.onShopTabGoldClick, _gold);
 			if (_message)
 			{
-				shop.m_txtMsg = Build.text(_t, "Message", 0, -130);
+				shop.m_txtMsg = Build.text(_t, "Message", 0, -172);
 			}
-			Build.popButton(_t, "BtnDone", 0, -170, ControllerAction.closeThePop, "btn_done");
+			Build.popButton(_t, "BtnDone", 0, -212, ControllerAction.closeThePop, "btn_done");
 
 			LuckyPopInPop lucky = shop.m_luckyPopinPop = Build.node(_t, "LuckyPop", 0, 0, -5).AddComponent<LuckyPopInPop>();
 			lucky.m_popBg = Build.quad(lucky.transform, "Bg", 0, 0, 200, 90, "lucky_pop_bg").AddComponent<BasicSpriteSetup>();
@@ -58,18 +58,19 @@ public static partial class Prefabs
 		});
 	}
 
-	// a tab and its entries: four (or three) to a row below the tabs; the tab is scaled, so children are placed in world units
+	// a tab and its entries: two to a row below the tabs (wide enough for the tutorial's hand, 50 right of an entry's centre);
+	// the tab is scaled, so children are placed in world units
 	static ButtonTab shopTab(Transform _pop, string _label, float _x, ControllerAction _message, ShopId[] _ids)
 	{
 		ButtonTab tab = Build.tab(_pop, "Tab" + _label, _x, _message, "tab_" + _label.ToLower());
-		int columns = _ids.Length > 6 ? 4 : 3;
+		const int columns = 2;
 		float width = 280f / columns;
 		for (int i = 0; i < _ids.Length; ++i)
 		{
 			ShopId id = _ids[i];
 			float x = (i % columns - (columns - 1) * 0.5f) * width;
 			ButtonShopEntry entry = Build.button<ButtonShopEntry>(tab.transform, id.ToString(), 0, 0, 1, 1, _pop.gameObject, ControllerAction.onShopItemEntryClick);
-			place(entry.gameObject, x - _x, -60 - i / columns * 90, width - 10, 64);
+			place(entry.gameObject, x - _x, -60 - i / columns * 60, width - 10, 56);
 			entry.m_shopItemId = id;
 			GameObject icon = Build.quad(entry.transform, "Buy", 0, 0, 1, 1, null, -1);
 			place(icon, 0, -18, 44, 20);
@@ -82,12 +83,12 @@ public static partial class Prefabs
 			}
 			else if (id != ShopId.GOLD_FREEGOLD && id != ShopId.ITEM_FPTICKET_FREE)
 			{
-				place((entry.m_priceTextObject = Build.text(entry.transform, "Price", 0, 0)).gameObject, 0, -40, 1, 1);
+				place((entry.m_priceTextObject = Build.text(entry.transform, "Price", 0, 0)).gameObject, 0, -20, 1, 1);
 			}
 			if (id >= ShopId.ITEM_ENERGYAMP && id <= ShopId.ITEM_MAGNET)
 			{
 				GameObject owned = Build.quad(entry.transform, "Owned", 0, 0, 1, 1, null, -2);
-				place(owned, 0, 0, width - 10, 64);
+				place(owned, 0, 0, width - 10, 56);
 				owned.AddComponent<BasicSpriteSetup>();
 				entry.m_disabledLayer = owned;
 			}

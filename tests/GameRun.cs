@@ -28,14 +28,14 @@ public class GameRun
 	private object m_host;
 	private StringWriter m_out = new StringWriter();
 
-	// _options: the host's command-line options ("--notification")
+	// _options: the host's command-line options ("--notification", "--debug")
 	public GameRun(string _folder = null, params string[] _options)
 	{
 		m_folder = _folder ?? Directory.CreateTempSubdirectory("hive").FullName;
 		Directory.SetCurrentDirectory(m_folder);
 		m_context = new Context();
 		m_host = Activator.CreateInstance(type("Host"), m_out);
-		invoke(m_host, "start", "prefs.txt", _options.Contains("--notification"));
+		invoke(m_host, "start", "prefs.txt", _options.Contains("--notification"), _options.Contains("--debug"));
 	}
 
 	// the host's commands, one a line; returns what the host printed meanwhile

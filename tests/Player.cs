@@ -121,7 +121,7 @@ public static class Player
 	public static string[][] board(string _show)
 	{
 		string[] lines = _show.Split('\n');
-		int at = Array.LastIndexOf(lines, "board");
+		int at = Array.FindLastIndex(lines, _line => _line.StartsWith("board"));
 		string[][] rows = new string[6][];
 		for (int y = 0; y < 6; ++y)
 		{

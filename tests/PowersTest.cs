@@ -133,6 +133,7 @@ public class PowersTest
 		Assert.Equal(new[] { "FRUIT_01", "ALIEN_04", "ALIEN_05", "ALIEN_06", "BLANK_SLOT", "ALIEN_02" }, board(output)[3]);
 		Assert.DoesNotContain("WarpText", output);
 		Assert.DoesNotContain("Mask(Clone)", output);
+		Assert.Contains("UiPanel/Warp* [", output);
 		output += run.cmd("drag " + cell(0, 3) + " " + cell(1, 3), "wait 3", "show");
 		Assert.Equal(new[] { "BLANK_SLOT", "FRUIT_01", "ALIEN_04", "ALIEN_05", "ALIEN_06", "ALIEN_02" }, board(output)[3]);
 		Assert.DoesNotContain("Exception", output);

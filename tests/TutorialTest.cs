@@ -251,7 +251,7 @@ public class TutorialTest
 		GameRun run = afterTheFirstGame();
 		addItems(run, "FORK 3");
 		save(run);
-		run = run.restart();
+		run = run.restart("--debug");
 		string output = run.cmd("wait 4", "tap Btn_continue", "wait 1", "tap Debug", "wait 1", "tap Play", "wait 1.5", "tap Hive", "wait 3", "show");
 		Assert.Contains("POP_TUTORIAL_BIG_POP/Title \"Welcome to the Hive!\"", output);
 		Assert.False(setting(run, "isBasicTutorialDone"));

@@ -87,6 +87,8 @@ public class UiPanel : MonoBehaviour
 			else
 			{
 				PopUpManager.getInstance().startMaskFadeOutWarpPowerUse();
+				// ButtonWarp.Start takes the collider away while a resumed wormhole is on
+				m_warpButton.setAvailable(true);
 			}
 			m_boardScript.onBoardWormHoleMoveTile(m_warpShown);
 			m_warpButton.updateDisplay();
