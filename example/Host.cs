@@ -62,10 +62,20 @@ public class Host
 			switch (words[0])
 			{
 			case "tap":
-				tap(_line.Trim().Substring(4).Trim());
-				break;
 			case "drag":
-				drag(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0f), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0f));
+				// a native dialog is modal: the game gets no touch until it is answered
+				if (PluginAgent.Instance.openDialog != null)
+				{
+					m_out.WriteLine("a dialog is open: answer it first");
+				}
+				else if (words[0] == "tap")
+				{
+					tap(_line.Trim().Substring(4).Trim());
+				}
+				else
+				{
+					drag(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0f), new Vector3(float.Parse(words[3]), float.Parse(words[4]), 0f));
+				}
 				break;
 			case "key":
 				// an open native dialog takes the Back key: a cancelable one closes as "no"

@@ -115,7 +115,7 @@ public static partial class Scenes
 		menu.m_mainMenuButtons = Build.node(t, "Buttons");
 		Transform b = menu.m_mainMenuButtons.transform;
 		Build.button<ButtonBasic>(b, "Play", 0, 30, 200, 70, m, ControllerAction.onMainMenuClickPlay, "btn_play");
-		Build.button<ButtonBasic>(b, "AliensCollection", 0, -70, 200, 50, m, ControllerAction.onMainMenuClickAliensCollection, "btn_more_games");
+		menu.m_moreGamesObj = Build.button<ButtonBasic>(b, "MoreGames", 0, -70, 200, 50, m, ControllerAction.onMainMenuClickAliensCollection, "btn_more_games").gameObject;
 		Build.button<ButtonBasic>(b, "Options", -100, -170, 60, 60, m, ControllerAction.openOptionPop, "btn_options");
 		Build.button<ButtonBasic>(b, "Help", 0, -170, 60, 60, m, ControllerAction.onMainMenuClickHelp, "btn_help");
 		menu.m_gplayButton = Build.button<ButtonBasic>(b, "GooglePlay", 100, -170, 60, 60, m, ControllerAction.onMainMenuGPlayClick, "btn_gplay").gameObject;

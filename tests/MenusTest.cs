@@ -7,7 +7,7 @@ using static Player;
 public class MenusTest
 {
 	[Fact]
-	public void collectionShowsFoundAliensAndSilhouettesAndBackLeaves()
+	public void collectionShowsFoundAliensAndSilhouettes()
 	{
 		GameRun run = new GameRun();
 		run.cmd(START);
@@ -29,15 +29,52 @@ public class MenusTest
 		Assert.DoesNotContain("Lvl:", card);
 		card += run.cmd("tap Done", "wait 1", "tap ALIEN_EVOLVE_1", "wait 1", "show");
 		Assert.Contains("Level \"Lvl: 2\"", card);
+		Assert.DoesNotContain("Exception", output + card);
+	}
 
-		string back = run.cmd("tap Done", "wait 1", "tap Back", "wait 2", "show");
-		Assert.Contains("scene MAIN_MENU", back);
-		back += run.cmd("tap Options", "tap Collection", "wait 2");
+	// the collection opened from a Hive game's options: Back returns to the game, but after a game to the main menu
+	[Theory]
+	[InlineData("tap Back")]
+	[InlineData("key escape")]
+	public void collectionBackLeadsToTheSceneBeforeOrAfterAGameToTheMainMenu(string _back)
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		setFlags(run, TIPS);
+		saveGame(run, BOARD, "");
+		run = restartInto(run, "Hive");
+		string output = run.cmd("tap Settings", "wait 1", "tap Collection", "wait 2", "show");
+		Assert.Contains("scene ALIENS_COLLECTION", output);
+		output = run.cmd(_back, "wait 2", "show", "tap Settings", "wait 1", "tap Collection", "wait 2");
+		Assert.Contains("scene IN_GAME", output);
 		run.call("AliensCollection", "setEndGameHappen");
-		string escape = run.cmd("key escape", "wait 2", "show");
-		Assert.Contains("scene MAIN_MENU", escape);
+		output += run.cmd(_back, "wait 2", "show");
+		Assert.Contains("scene MAIN_MENU", output);
 		Assert.False((bool)run.call("AliensCollection", "isEndGameHappens"));
-		Assert.DoesNotContain("Exception", output + card + back + escape);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	// the begin-game screen: Gold opens the shop, a slot's info its boost, Back and the Back key lead to the main menu
+	[Fact]
+	public void beginGameGoldOpensTheShopInfoTheBoostAndBackTheMainMenu()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		setFlags(run, "setBasicTutorialDone", "setFPActivatedRun", "setPowerUpIntroTutorialDone");
+		addAchievement(run, "GAMECOUNT", 2);
+		string[] begin = { "tap Play", "wait 1.5", "tap Hive", "wait 5" };
+		string output = run.cmd(begin) + run.cmd("tap Gold", "wait 1", "show");
+		Assert.Contains("scene BEGIN_GAME", output);
+		Assert.Contains("pop POP_SHOP", output);
+		string info = run.cmd("key escape", "wait 1", "tap Info1", "wait 1", "show");
+		Assert.Contains("pop POP_BOOST_INFO", info);
+		Assert.DoesNotContain("pop POP_SHOP", info);
+		string back = run.cmd("tap Ok", "wait 1", "tap Back", "wait 2", "show");
+		Assert.Contains("scene MAIN_MENU", back);
+		string key = run.cmd(begin) + run.cmd("show", "key escape", "wait 2", "show");
+		Assert.Contains("scene BEGIN_GAME", key);
+		Assert.Contains("scene MAIN_MENU", key.Substring(key.LastIndexOf("scene")));
+		Assert.DoesNotContain("Exception", output + info + back + key);
 	}
 
 	[Fact]

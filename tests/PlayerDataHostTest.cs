@@ -78,6 +78,27 @@ public class PlayerDataHostTest
 	}
 
 	[Fact]
+	public void loadingANewerCloudCopyOnResumingAGameClosesEveryOpenPop()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START);
+		setFlags(run, TIPS);
+		string other = earnGold(run, 5000);
+		earnGold(run, -4900);
+		saveGame(run, BOARD, "");
+		run = restartInto(run, "Hive");
+		string pops = run.cmd("tap Settings", "wait 1", "tap Help", "wait 1", "show");
+		Assert.Contains("pop POP_OPTION", pops);
+		Assert.Contains("pop POP_HELP", pops);
+		putNewerCloudCopy(run, other);
+		string loaded = run.cmd("pause", "resume", "wait 1", "answer yes", "wait 2", "show");
+		Assert.DoesNotContain("pop ", loaded);
+		Assert.Contains("scene MAIN_MENU", loaded);
+		Assert.Equal(5000, gold(run));
+		Assert.DoesNotContain("Exception", output + pops + loaded);
+	}
+
+	[Fact]
 	public void noKeepsAndUploadsTheLocalCopyAndResumingAsksAgainForTheLegacyState()
 	{
 		GameRun run = new GameRun();

@@ -208,6 +208,25 @@ public class PowersTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// two supreme aliens in one game: three ALIEN_07 meet at the blank (3,3); then, the wormhole open, row 3 wraps one
+	// to the right and brings its last ALIEN_07 over the two at the left of rows 4 and 5
+	[Fact]
+	public void twoAlien08InOneGameLeaveBothSupremeAliensOnTheShelf()
+	{
+		GameRun run = startGame(
+			"FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
+			"MINE_DAY FRUIT_01 MINE_DAY ALIEN_07 MINE_DAY FRUIT_01 " +
+			"FRUIT_01 MINE_DAY FRUIT_01 ALIEN_07 FRUIT_01 MINE_DAY " +
+			"ALIEN_04 ALIEN_05 ALIEN_06 . ALIEN_07 ALIEN_07 " +
+			"ALIEN_07 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY " +
+			"ALIEN_07 FRUIT_01 MINE_DAY FRUIT_01 MINE_DAY FRUIT_01");
+		string output = run.cmd("drag 69 -23 23 -23", "wait 5", "tap Btn_ok", "wait 3", "drag " + cell(4, 3) + " " + cell(5, 3), "wait 5",
+			"tap Btn_ok", "wait 3", "show");
+		Assert.Contains("HighestAlienPanel/MaxAlien-0", output);
+		Assert.Contains("HighestAlienPanel/MaxAlien-1", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
 	[Fact]
 	public void decliningTheConfirmationKeepsTheItem()
 	{
