@@ -82,19 +82,6 @@ public static partial class Prefabs
 {
 	static partial void menus()
 	{
-		// a supreme alien's card, opened from the collection
-		Build.pop(PopType.POP_MAX_ALIEN, typeof(PopUpMaxAlien), (_pop, _t) =>
-		{
-			PopUpMaxAlien card = (PopUpMaxAlien)_pop;
-			card.m_alienPortrait = Build.quad(_t, "Portrait", 0, 120, 100, 100, "supreme", -1).AddComponent<SupremeScript>();
-			card.m_alienNameText = Build.text(_t, "Name", 0, 55);
-			card.m_alienLvlText = Build.text(_t, "Level", 0, 30);
-			card.m_alienDescText = Build.text(_t, "Description", 0, 0);
-			card.m_alienBoostText = Build.text(_t, "Boost", 0, -40);
-			card.m_alienNextLevelBoostText = Build.text(_t, "NextLevel", 0, -70);
-			Build.popButton(_t, "Done", 0, -160, ControllerAction.closeThePop, "btn_done");
-		});
-
 		Build.pop(PopType.POP_BOOST_INFO, typeof(PopUpBoostInfo), (_pop, _t) =>
 		{
 			PopUpBoostInfo info = (PopUpBoostInfo)_pop;

@@ -27,7 +27,7 @@ public class MenusTest
 		Assert.Contains("pop POP_MAX_ALIEN", card);
 		Assert.Matches("Description \"Find .+ to learn more.\"", card);
 		Assert.DoesNotContain("Lvl:", card);
-		card += run.cmd("tap Done", "wait 1", "tap ALIEN_EVOLVE_1", "wait 1", "show");
+		card += run.cmd("tap Btn_ok", "wait 1", "tap ALIEN_EVOLVE_1", "wait 1", "show");
 		Assert.Contains("Level \"Lvl: 2\"", card);
 		Assert.DoesNotContain("Exception", output + card);
 	}

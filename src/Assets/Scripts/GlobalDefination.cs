@@ -41,7 +41,6 @@ namespace GlobalDefination
 		POP_TUTORIAL_BIG_POP,
 		POP_TUTORIAL_SMALL_POP,
 		POP_LEVEL_UP,
-		POP_MAX_ALIEN,
 		POP_BOOST_INFO,
 	}
 

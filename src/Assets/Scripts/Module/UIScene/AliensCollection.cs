@@ -34,7 +34,7 @@ public class AliensCollection : MonoBehaviour
 	private void onAliensCollectionClick(int _index)
 	{
 		maxAlienEvolutionStruct alien = PlayerSystem.getInstance().getMetaData().ListOfMaxAliens()[_index];
-		PopUpMaxAlien pop = PopUpManager.getInstance().openPop(PopType.POP_MAX_ALIEN, PopInsertType.QUEUE) as PopUpMaxAlien;
+		PopUpMaxAlien pop = PopUpManager.getInstance().openPop(PopType.POP_MAX_ALIEN_REWARD, PopInsertType.QUEUE) as PopUpMaxAlien;
 		pop.setAlienDetail(alien.m_alienType, alien.m_counter == 0);
 	}
 
