@@ -92,6 +92,13 @@ public static partial class Prefabs
 				owned.AddComponent<BasicSpriteSetup>();
 				entry.m_disabledLayer = owned;
 			}
+			if (id == ShopId.ITEM_MAGNET)
+			{
+				// the magnet's info: the help page about the core wormhole
+				ButtonBasic info = Build.button<ButtonBasic>(entry.transform, "MagnetInfo", 0, 0, 1, 1, _pop.gameObject, ControllerAction.onShopCoreWormholeInfoClick, "btn_info", -3);
+				place(info.gameObject, -50, 16, 24, 24);
+				entry.m_infoButton = info.gameObject;
+			}
 		}
 		return tab;
 	}

@@ -125,4 +125,22 @@ public class EndGameTest
 		Assert.Equal(1320, gold(run));
 		Assert.DoesNotContain("Exception", output + uploading + cancelled + failed + posted);
 	}
+
+	// a retry after Cancel posts the picture taken at this end game; the next game's end takes its own
+	[Fact]
+	public void theNextHiveGamesShareTakesANewPicture()
+	{
+		GameRun run = refusedEnd(out string output);
+		output += run.cmd("tap Share", "wait 1", "tap Cancel", "wait 3");
+		object first = GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic");
+		output += run.cmd("tap Share", "wait 3", "answer yes", "wait 3");
+		Assert.Same(first, GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic"));
+		output += run.cmd("key escape", "wait 3", "tap Play", "wait 1.5", "tap Hive", "wait 5", "tap Play", "wait 3");
+		GameRun.invoke(player(run, "getGameData"), "useEnergy", 99);
+		output += run.cmd("drag " + cell(2, 3) + " " + cell(3, 3), "wait 5", "tap Btn_no", "wait 6", "answer no", "tap Share", "wait 3", "show");
+		Assert.Contains("Thanks for sharing!", output);
+		Assert.NotSame(first, GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic"));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.m_folder, "facebook", "post_003.png")));
+		Assert.DoesNotContain("Exception", output);
+	}
 }

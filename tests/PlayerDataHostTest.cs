@@ -56,6 +56,38 @@ public class PlayerDataHostTest
 	}
 
 	[Fact]
+	public void theFirstUploadToAnEmptyCloudHoldsEveryPartAndANewDeviceTakesIt()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START);
+		setFlags(run, "setBasicTutorialDone", "setMagnetOn");
+		GameRun.invoke(run.call("ShopSystem", "getInstance"), "newGameSetShop");
+		addItem(run, "GOLD", 5000);
+		GameRun.invoke(player(run, "getInventory"), "Save");
+		saveGame(run, BOARD, "");
+		run = run.restart();
+		string cloud = Path.Combine(run.m_folder, "googleplay");
+		if (Directory.Exists(cloud))
+		{
+			Directory.Delete(cloud, true);
+		}
+		output += run.cmd(START, "tap Play", "wait 1.5", "tap Store", "wait 1", "tap ITEM_1", "tap ITEM_1", "tap BtnDone", "wait 1");
+		string tiles = string.Join(",", ((Array)GameRun.invoke(player(run, "getGameData"), "getTiles")).Cast<object>());
+		run.restart();
+		string uploaded = File.ReadAllText(Path.Combine(cloud, "0.sav"));
+		Assert.All(KEYS, _key => Assert.Matches(_key + "=[^$]+\\$", uploaded));
+
+		string device = Directory.CreateTempSubdirectory("hive").FullName;
+		Directory.Move(cloud, Path.Combine(device, "googleplay"));
+		run = new GameRun(device);
+		output += run.cmd(START);
+		Assert.Equal(2000, gold(run));
+		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isMagnetOn"));
+		Assert.Equal(tiles, string.Join(",", ((Array)GameRun.invoke(player(run, "getGameData"), "getTiles")).Cast<object>()));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void signingInThroughThePopUpOffersANewerCloudCopyAndYesLoadsIt()
 	{
 		GameRun run = new GameRun();

@@ -16,7 +16,7 @@ public class PowersTest
 	private static readonly string[] ITEMS = { "FRUIT", "FORK", "K_BUG", "SHUFFLE", "CONVERTER", "G_PLANT" };
 
 	// a player past the tips of a Hive game (second game on), with _items ("FRUIT 2 FORK 1"), in a game on _board
-	// ("." the blank) whose saved fields _fields ("6=29": field 6 set to 29) are changed; _magnet: the magnet is owned
+	// ("." the blank) whose saved fields _fields ("6=39": field 6 set to 39) are changed; _magnet: the magnet is owned
 	private static GameRun startGame(string _board, string _items = "", string _fields = "", bool _magnet = false)
 	{
 		GameRun run = new GameRun();
@@ -113,7 +113,7 @@ public class PowersTest
 	[Fact]
 	public void aFullWarpBarTurnsTheWormholeOnAndAMoveWrapsARow()
 	{
-		GameRun run = startGame(WARP_BOARD, "", "6=29");
+		GameRun run = startGame(WARP_BOARD, "", "6=39");
 		string output = run.cmd("drag -115 -23 -69 -23", "wait 3", "show");
 		Assert.Contains("Warp/WarpActive", output);
 		output += run.cmd("tap Warp", "wait 2", "show");
@@ -181,7 +181,7 @@ public class PowersTest
 	public void anAlien08AtTheTopRecordsANewSupremeAlien()
 	{
 		// the wormhole meter full
-		GameRun run = startGame(BOARD.Replace("ALIEN_02", "ALIEN_07"), "", "6=30");
+		GameRun run = startGame(BOARD.Replace("ALIEN_02", "ALIEN_07"), "", "6=40");
 		Assert.Equal(0, boostLevel(run, "ALIEN_EVOLVE_1"));
 		string output = run.cmd("drag 69 -23 23 -23", "wait 5", "show");
 		Assert.Contains("pop POP_MAX_ALIEN_REWARD", output);
@@ -205,6 +205,19 @@ public class PowersTest
 		run = run.restart();
 		output += run.cmd("wait 4", "tap Play", "wait 1.5", "tap Hive", "wait 2", "show");
 		Assert.Contains("HighestAlienPanel/MaxAlien-0", output.Substring(output.LastIndexOf("scene")));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	// made with the last energy: the alien's wormhole opens and play goes on
+	[Fact]
+	public void anAlien08MadeWithTheLastEnergyOpensItsWormholeInsteadOfEndingTheGame()
+	{
+		GameRun run = startGame(BOARD.Replace("ALIEN_02", "ALIEN_07"), "", "4=1");
+		string output = run.cmd("drag 69 -23 23 -23", "wait 5", "show");
+		Assert.Contains("pop POP_MAX_ALIEN_REWARD", output);
+		output += run.cmd("tap Btn_ok", "wait 3", "show");
+		Assert.Contains("Warp/WarpText \"20\"", output);
+		Assert.DoesNotContain("POP_ENDGAME", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 

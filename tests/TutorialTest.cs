@@ -111,14 +111,16 @@ public class TutorialTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// the meter as the first game's tutorial leaves it (8 slides): still not full at the warp tutorial
 	[Fact]
 	public void theWarpTutorialStartsAtTheTwentyFifthMove()
 	{
-		GameRun run = startGame("setWarpTutorialDone");
+		GameRun run = startGame("setWarpTutorialDone setWarpFillTutorialDone", 1, "6=8");
 		string output = moves(run, 24) + run.cmd("show");
 		Assert.DoesNotContain("TutorialSystem", output);
-		output = run.cmd(RIGHT, "wait 2", "show");
+		output += run.cmd(RIGHT, "wait 2", "show");
 		Assert.Contains("GuidePop(Clone)/Text \"Tap the wormhole button.\"", output);
+		Assert.DoesNotContain("The wormhole meter is full!", output);
 		output += run.cmd("tap Warp", "wait 1", "tap Btn_yes", "wait 2", "show");
 		Assert.Contains("POP_TUTORIAL_BIG_POP/Picture [ttr_pic_07wormhole]", output);
 		output += run.cmd("tap Btn_continue", "wait 1", WRAP, "wait 2", "show");
@@ -165,7 +167,7 @@ public class TutorialTest
 	[Fact]
 	public void theWarpFilledTipAppearsOnceWhenTheMeterFills()
 	{
-		GameRun run = startGame("setWarpFillTutorialDone", 1, "6=29");
+		GameRun run = startGame("setWarpFillTutorialDone", 1, "6=39");
 		string output = run.cmd(RIGHT, "wait 2", "show");
 		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"The wormhole meter is full! Tap it to open the wormhole.\"", output);
 		Assert.True(setting(run, "isWarpFillTutorialDone"));
@@ -301,7 +303,7 @@ public class TutorialTest
 	[Fact]
 	public void theMagnetIntroAppearsWhenTheWormholeOpensWithTheMagnet()
 	{
-		GameRun run = startGame("setMagnetTutorialRun", 1, "6=30");
+		GameRun run = startGame("setMagnetTutorialRun", 1, "6=40");
 		GameRun.invoke(player(run, "getSetting"), "setMagnetOn");
 		string output = run.cmd("tap Warp", "wait 2", "show");
 		Assert.Contains("POP_TUTORIAL_SMALL_POP/pop_bg [corewormhole_tutorial]", output);

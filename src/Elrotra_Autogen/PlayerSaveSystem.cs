@@ -209,8 +209,7 @@ public class PlayerSaveSystem: MonoBehaviour
         {
             LogUtil.Log("Not success!");
             //use local avaliable
-            PlayerSystem.getInstance().loadDataFromPrefs();
-            m_dataQuery = true;
+            useCurrent();
         }
         else
         {

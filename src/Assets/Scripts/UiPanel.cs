@@ -41,7 +41,8 @@ public class UiPanel : MonoBehaviour
 
 	public bool isGameOver
 	{
-		get { return GameData.getEnergyLeftValue() <= 0 && !GameData.isWarpActive(); }
+		// a flying supreme alien's wormhole (HighestAlienPanel.onMaxAlienAdded) is a warp to come: the game goes on
+		get { return GameData.getEnergyLeftValue() <= 0 && !GameData.isWarpActive() && !m_pendingWarp && !m_highestAlienPanel.isAnyAlienFlySky(); }
 	}
 
 	public bool isLevelUping

@@ -459,7 +459,7 @@ public class PopUpShop : PopUpBase
 
 	protected void onShopCoreWormholeInfoClick()
 	{
-		PopUpHelp popUpHelp = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_HELP) as PopUpHelp;
+		PopUpHelp popUpHelp = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_HELP, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpHelp;
 		popUpHelp.setPageNum(5);
 		popUpHelp.setFlipPage(false);
 	}

@@ -10,7 +10,9 @@ public class PlayerInGameState
 	// the code gives no numbers for these: a new game's energy (Energy Amp adds half), the moves that fill the
 	// wormhole meter, the wormhole moves an opening gives, and the most it holds (a supreme alien fills it)
 	public const int START_ENERGY = 100;
-	public const int WARP_FILL = 30;
+	// the first game's tutorial makes 8 slides and the warp tutorial (TutorialSystem.incrementMoveCheckWormholeTutorial)
+	// comes 25 slides after it, for a meter not yet full: 33 slides must not fill it
+	public const int WARP_FILL = 40;
 	public const int WARP_POWER = 10;
 	public const int WARP_MAX = 20;
 	// BoardSystem.showExtraLifePop offers 50 energy
@@ -94,6 +96,8 @@ public class PlayerInGameState
 		{
 			ShopSystem.getInstance().newGameSetShop();
 		}
+		// the last end game's picture (kept for a retry of its share) is not this game's
+		GameSystem.clearScreenShotIfAny();
 		HasSaveGame = false;
 		m_tiles = new TileScript.CELL_TYPE[36];
 		m_score = 0;
