@@ -51,27 +51,19 @@ public class HiveTest
 	}
 
 	[Fact]
-	public void threeEqualAliensMergeIntoTheNextAtTheMovedTile()
+	public void threeEqualAliensMergeIntoTheNextAtTheMovedTileAndTheEmptiedPlacesRefill()
 	{
 		GameRun run = startGame(BOARD);
 		string output = run.cmd(MERGE, "wait 5", "show");
 		string[][] cells = board(output);
 		Assert.Equal("ALIEN_03", cells[3][3]);
 		Assert.Equal(0, count(cells, "ALIEN_02", true));
-		Assert.True((ulong)GameRun.invoke(player(run, "getGameData"), "getScoreValue") >= 90);
-		Assert.DoesNotContain("Score \"Score: 0\"", output);
-		Assert.DoesNotContain("Exception", output);
-	}
-
-	[Fact]
-	public void theEmptiedPlacesRefill()
-	{
-		GameRun run = startGame(BOARD);
-		string[][] cells = board(run.cmd(MERGE, "wait 5", "show"));
 		Assert.Equal(0, count(cells, "EMPTY_SLOT", true));
 		Assert.Equal(1, count(cells, "BLANK_SLOT", true));
 		Assert.Equal("BLANK_SLOT", cells[3][4]);
-		Assert.DoesNotContain("Exception", run.cmd("show"));
+		Assert.True((ulong)GameRun.invoke(player(run, "getGameData"), "getScoreValue") >= 90);
+		Assert.DoesNotContain("Score \"Score: 0\"", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]

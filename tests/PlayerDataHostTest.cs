@@ -19,6 +19,14 @@ public class PlayerDataHostTest
 		return File.ReadAllText(Path.Combine(_run.m_folder, "googleplay", "0.sav"));
 	}
 
+	// another device's copy: 5000 gold earned and uploaded; this device then spends 4900 of it
+	private static string otherDevicesCopy(GameRun _run)
+	{
+		string copy = earnGold(_run, 5000);
+		earnGold(_run, -4900);
+		return copy;
+	}
+
 	// another device's copy in the cloud (saved game 0 or the legacy state), saved a day after this one; returns the dialog that offers it
 	private static string putNewerCloudCopy(GameRun _run, string _copy, string _file = "0.sav")
 	{
@@ -32,6 +40,9 @@ public class PlayerDataHostTest
 	{
 		GameRun run = new GameRun();
 		string output = run.cmd(START);
+		object shop = run.call("ShopSystem", "getInstance");
+		GameRun.invoke(shop, "newGameSetShop");
+		GameRun.invoke(shop, "onBuyShopItemSuccess", value(run, "ShopId", "ITEM_1"));
 		addItem(run, "GOLD", 777);
 		GameRun.invoke(player(run, "getSetting"), "setMagnetOn");
 		addAchievement(run, "GAMECOUNT", 3);
@@ -48,6 +59,9 @@ public class PlayerDataHostTest
 		Assert.Equal(saved, KEYS.Select(run.prefs));
 		Assert.True(long.Parse(saved[0]) > 0);
 		Assert.Equal(earned, gold(run));
+		object[] limit = { value(run, "ShopId", "ITEM_1"), 0 };
+		GameRun.invoke(run.call("ShopSystem", "getInstance"), "checkIsShopItemLimitReach", limit);
+		Assert.Equal(4, limit[1]);
 		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isMagnetOn"));
 		Assert.Equal(3, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), ""));
 		Assert.Equal(4321, GameRun.invoke(((Array)GameRun.invoke(player(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
@@ -92,8 +106,7 @@ public class PlayerDataHostTest
 	{
 		GameRun run = new GameRun();
 		string output = run.cmd(START);
-		string other = earnGold(run, 5000);
-		earnGold(run, -4900);
+		string other = otherDevicesCopy(run);
 		string signedOut = run.cmd("tap GooglePlay", "wait 0.5", "tap Connect", "show");
 		string dialog = putNewerCloudCopy(run, other);
 		string offered = run.cmd("tap Connect", "wait 1", "show");
@@ -115,8 +128,7 @@ public class PlayerDataHostTest
 		GameRun run = new GameRun();
 		string output = run.cmd(START);
 		setFlags(run, TIPS);
-		string other = earnGold(run, 5000);
-		earnGold(run, -4900);
+		string other = otherDevicesCopy(run);
 		saveGame(run, BOARD, "");
 		run = restartInto(run, "Hive");
 		string pops = run.cmd("tap Settings", "wait 1", "tap Help", "wait 1", "show");
@@ -135,8 +147,7 @@ public class PlayerDataHostTest
 	{
 		GameRun run = new GameRun();
 		string output = run.cmd(START);
-		string other = earnGold(run, 5000);
-		earnGold(run, -4900);
+		string other = otherDevicesCopy(run);
 		string dialog = putNewerCloudCopy(run, other);
 		string local = run.prefs("aDateh");
 

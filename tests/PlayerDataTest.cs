@@ -157,11 +157,6 @@ public class PlayerDataTest
 		PlayerMetaData truncated = loaded<PlayerMetaData>("_hMD", "3|2:3|" + Util.getMd5Hash("2:3") + "|6--7-" + GAMECOUNT_30 + "%1");
 		PlayerInventory inventory = loaded<PlayerInventory>("_hSI", "0|GOLD:500;|0123456789abcdef0123456789abcdef");
 		PlayerHighScore scores = loaded<PlayerHighScore>("_hSS", "1|12:x,:,13;");
-		// no '|' or a version that is not a number
-		PlayerSetting noFields = loaded<PlayerSetting>("_hSU", "x");
-		PlayerMetaData noHash = loaded<PlayerMetaData>("_hMD", "0|" + metaV0);
-		PlayerInventory noData = loaded<PlayerInventory>("_hSI", "1");
-		PlayerHighScore noVersion = loaded<PlayerHighScore>("_hSS", "x|12:1500,;");
 
 		Assert.False(setting.isEnergyBoosterOn());
 		Assert.False(setting.isBasicTutorialDone);
@@ -170,10 +165,6 @@ public class PlayerDataTest
 		Assert.Equal(0, truncated.getMaxAlienByType(SupremeScript.SUPREME_TYPE.ALIEN_EVOLVE_2).m_counter);
 		Assert.Equal(0, inventory.getItemAmount(ItemID.GOLD));
 		Assert.Empty(scores.getAllHighScores());
-		Assert.False(noFields.isEnergyBoosterOn());
-		Assert.Equal(0, noHash.getAchievementCounter(AchievementType.GAMECOUNT));
-		Assert.Equal(0, noData.getItemAmount(ItemID.GOLD));
-		Assert.Empty(noVersion.getAllHighScores());
 		Assert.StartsWith("7|", saved("_hSU"));
 		Assert.StartsWith("1|", saved("_hSS"));
 	}

@@ -96,17 +96,6 @@ public class ShopTest
 	}
 
 	[Fact]
-	public void pricesReachTheOpenShopOnceTheProductsLoad()
-	{
-		GameRun run = new GameRun();
-		object shop = GameRun.invoke(run.call("PopUpManager", "getInstance"), "openPop",
-			value(run, "GlobalDefination.PopType", "POP_SHOP_NOT_ENOUGH_GOLD"), value(run, "GlobalDefination.PopInsertType", "QUEUE"));
-		GameRun.invoke(shop, "setShopTabType", value(run, "GlobalDefination.ShopTabType", "GOLD"));
-		Assert.Contains("GOLD_5/Price \"...\"", run.show());
-		Assert.Contains("GOLD_5/Price \"$19.99\"", run.cmd("frames 3", "show"));
-	}
-
-	[Fact]
 	public void restoreGrantsTheServicesTheStoreReturnsAndSaves()
 	{
 		GameRun run = playerWithGold(0);

@@ -177,18 +177,25 @@ public class TutorialTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// the naughty bot tip that _output shows, stepped through: its prompt, then the bots' picture; returns what the host printed
+	private static string naughtyBotTip(GameRun _run, string _output)
+	{
+		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"Watch out! A naughty bot has arrived.\"", _output);
+		string output = _run.cmd("tap Btn_continue", "wait 1", "show");
+		Assert.Contains("POP_TUTORIAL_BIG_POP/Picture [ttr_pic_03bot]", output);
+		Assert.True(setting(_run, "isNaughtyBotsTutorialDone"));
+		output += _run.cmd("tap Btn_continue", "wait 1");
+		Assert.False(running(_run));
+		return output;
+	}
+
 	[Fact]
 	public void theNaughtyBotTipAppearsOnceWhenABotFirstFreezesATile()
 	{
 		GameRun run = startGame("setNaughtyBotsTutorialDone", 1, "", BOT_BOARD);
 		string output = run.cmd(RIGHT, "wait 2", "show");
-		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"Watch out! A naughty bot has arrived.\"", output);
-		output += run.cmd("tap Btn_continue", "wait 1", "show");
-		Assert.Contains("POP_TUTORIAL_BIG_POP/Picture [ttr_pic_03bot]", output);
-		Assert.True(setting(run, "isNaughtyBotsTutorialDone"));
-		output += run.cmd("tap Btn_continue", "wait 1", LEFT, "wait 2", "show");
+		output += naughtyBotTip(run, output) + run.cmd(LEFT, "wait 2", "show");
 		Assert.DoesNotContain("pop ", output.Substring(output.LastIndexOf("scene")));
-		Assert.False(running(run));
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -200,9 +207,7 @@ public class TutorialTest
 		string output = run.cmd(MERGE, "wait 5", "show");
 		Assert.Contains("pop POP_LEVEL_UP", output);
 		output += run.cmd("tap Btn_yes", "wait 3", "show");
-		Assert.Contains("POP_TUTORIAL_SMALL_POP/Text \"Watch out! A naughty bot has arrived.\"", output);
-		output += run.cmd("tap Btn_continue", "wait 1", "tap Btn_continue", "wait 1");
-		Assert.False(running(run));
+		output += naughtyBotTip(run, output);
 		string saved = run.prefs("default_hSP");
 		output += slide(run);
 		Assert.NotEqual(saved, run.prefs("default_hSP"));

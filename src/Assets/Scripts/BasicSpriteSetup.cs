@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// A textured quad: its texture is set by name, from a TexturePacking sheet above it when that sheet has the name.
+// A textured quad: its texture is set by name.
 public class BasicSpriteSetup : MonoBehaviour
 {
 	public string m_textureName;
@@ -34,18 +34,6 @@ public class BasicSpriteSetup : MonoBehaviour
 
 	public void setTextureByName(string _name)
 	{
-		for (Transform t = gameObject.transform; t != null; t = t.parent)
-		{
-			TexturePacking packing = t.GetComponent<TexturePacking>();
-			Vector2[] uvs = (packing != null) ? packing.getUVs(_name) : null;
-			if (uvs != null)
-			{
-				setTexture(packing.m_texture);
-				gameObject.GetComponent<MeshFilter>().mesh.uv = uvs;
-				return;
-			}
-		}
-
 		setTexture(Util.getTextureByName(_name));
 	}
 

@@ -92,7 +92,6 @@ namespace GlobalDefination
 		onOptHelp,
 		onOptCredit,
 		onOptRestore,
-		onOptGoldBooster,
 		onOptHome,
 		onOptQuitGame,
 		onOptResumeGame,

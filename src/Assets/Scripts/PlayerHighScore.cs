@@ -52,10 +52,9 @@ public class PlayerHighScore
 		{
 			var delimiter = IO_DELIMITER;
 			var tokens = _highScoreString.Split(delimiter.ToCharArray());
-			int _version = 0;
-			_loadSuccess = tokens.Length < 2 || !int.TryParse(tokens[0], out _version);
+			int _version = int.Parse(tokens[0]);
 			
-			if (!_loadSuccess) switch (_version)
+			switch (_version)
 			{				
 				case IO_VERSION_ORG :
 					_loadSuccess = ! processHighScoreString_0(tokens[1]);

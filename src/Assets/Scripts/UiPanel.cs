@@ -272,7 +272,6 @@ public class UiPanel : MonoBehaviour
 	public void applyUseWarpPower(bool _magnet)
 	{
 		GameData.useWarpPower(_magnet ? 2 : 1);
-		GameData.setTurnWormhole(true);
 		PlayerSystem.getInstance().getMetaData().setIntoAchievement(AchievementType.WORMHOLE_USED, "ONEGAME", GameData.WarpPowerUseCount);
 		PlayerSystem.getInstance().getMetaData().addIntoAchievement(AchievementType.WORMHOLE_USED);
 		m_warpButton.updateDisplay();

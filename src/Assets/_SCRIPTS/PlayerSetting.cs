@@ -91,7 +91,7 @@ public class PlayerSetting
             //vals count should be 3
 
             //check the version here
-            if (vals.Length < 3 || !int.TryParse(vals[0], out m_version)) m_version = 0;
+            m_version = int.Parse(vals[0]);
 
             switch (m_version)
             {

@@ -35,8 +35,6 @@ public class PlayerInGameState
 	protected bool m_warpActive;
 	protected int m_combo;
 	protected int m_dropSetCount;
-	protected bool m_turnWormhole;
-	protected bool m_shockWave;
 	protected List<HiveBoostId> m_boostIds;
 	protected HiveBoostInGame[] m_boostVars;
 	protected List<SupremeScript.SUPREME_TYPE> m_maxAliens;
@@ -368,14 +366,13 @@ public class PlayerInGameState
 		return m_warpActive;
 	}
 
+	// BoardSystem marks a turn's wormhole move and shock wave; nothing in the game reads them
 	public void setTurnWormhole(bool _used)
 	{
-		m_turnWormhole = _used;
 	}
 
 	public void setShockWave(bool _used)
 	{
-		m_shockWave = _used;
 	}
 
 	//---------------------------items, drops, boosts---------------------------

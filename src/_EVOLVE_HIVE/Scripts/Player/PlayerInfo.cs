@@ -56,7 +56,7 @@ public class PlayerSystem
 
         GameAgent.createInstanceIfNeed();
         bool autoSignIn = false;
-        GameAgent.Instance.setupClient(true, true, autoSignIn, 1, true);
+        GameAgent.Instance.setupClient(true, autoSignIn, true, 1, true);
         if (!GameSystem.isInstanceReady()) {
             GameSystem.getInstance();
         }

@@ -24,10 +24,10 @@ public class PlayerInventory
 		if(_storedString != string.Empty)
 		{
 			string[] _rawString = _storedString.Split('|');
-			_tampered = !int.TryParse(_rawString[0], out m_version) || _rawString.Length < (m_version == 0 ? 3 : 2);
+			m_version = int.Parse(_rawString[0]);
 			
 			//check version
-			if(!_tampered) switch(m_version)
+			switch(m_version)
 			{
 				case 0: //old before full sync
 					//Verify checksum

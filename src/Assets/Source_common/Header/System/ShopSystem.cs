@@ -170,14 +170,10 @@ public class ShopSystem : MonoBehaviour
 		m_shopDataLoading = false;
 		m_shopDataLoaded = true;
 		
-		// every open shop, whatever its PopType
-		foreach( Transform pop in PopUpManager.getInstance().transform )
+		PopUpShop shopPop = PopUpManager.getInstance().getPopUpByType( PopType.POP_SHOP ) as PopUpShop;
+		if( shopPop != null )
 		{
-			PopUpShop shopPop = pop.GetComponent<PopUpShop>();
-			if( shopPop != null )
-			{
-				shopPop.updateAllCashProductPrice();
-			}
+			shopPop.updateAllCashProductPrice();
 		}
 	}
 	

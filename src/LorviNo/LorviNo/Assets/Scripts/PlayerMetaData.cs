@@ -28,7 +28,7 @@ public class PlayerMetaData {
 		if (_data != string.Empty) {
 			string[] _dataComponent = _data.Split('|');
 			
-			if (!int.TryParse(_dataComponent[0], out m_version) || _dataComponent.Length < (m_version < 2 ? 3 : 2)) m_version = -1;
+			m_version = int.Parse(_dataComponent[0]);
 			
 			switch (m_version) {
 				case 0:
