@@ -73,7 +73,7 @@ public class UiPanel : MonoBehaviour
 		{
 			return;
 		}
-		if (m_pendingWarp && !isGameOver && m_selectedItemId == ItemID.NONE && !Input.GetMouseButton(0))
+		if (m_pendingWarp && m_selectedItemId == ItemID.NONE && !Input.GetMouseButton(0))
 		{
 			m_pendingWarp = false;
 			turnOnWarp(false);
