@@ -131,15 +131,16 @@ public class EndGameTest
 	public void theNextHiveGamesShareTakesANewPicture()
 	{
 		GameRun run = refusedEnd(out string output);
+		Func<object> picture = () => GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic");
 		output += run.cmd("tap Share", "wait 1", "tap Cancel", "wait 3");
-		object first = GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic");
+		object first = picture();
 		output += run.cmd("tap Share", "wait 3", "answer yes", "wait 3");
-		Assert.Same(first, GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic"));
+		Assert.Same(first, picture());
 		output += run.cmd("key escape", "wait 3", "tap Play", "wait 1.5", "tap Hive", "wait 5", "tap Play", "wait 3");
 		GameRun.invoke(player(run, "getGameData"), "useEnergy", 99);
 		output += run.cmd("drag " + cell(2, 3) + " " + cell(3, 3), "wait 5", "tap Btn_no", "wait 6", "answer no", "tap Share", "wait 3", "show");
 		Assert.Contains("Thanks for sharing!", output);
-		Assert.NotSame(first, GameRun.invoke(run.call("GameSystem", "m_instance"), "m_screenShotPic"));
+		Assert.NotSame(first, picture());
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(run.m_folder, "facebook", "post_003.png")));
 		Assert.DoesNotContain("Exception", output);
 	}

@@ -19,6 +19,12 @@ public class PlayerDataHostTest
 		return File.ReadAllText(Path.Combine(_run.m_folder, "googleplay", "0.sav"));
 	}
 
+	// the saved game's board
+	private static string savedBoard(GameRun _run)
+	{
+		return string.Join(",", ((Array)GameRun.invoke(player(_run, "getGameData"), "getTiles")).Cast<object>());
+	}
+
 	// another device's copy: 5000 gold earned and uploaded; this device then spends 4900 of it
 	private static string otherDevicesCopy(GameRun _run)
 	{
@@ -65,7 +71,7 @@ public class PlayerDataHostTest
 		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isMagnetOn"));
 		Assert.Equal(3, GameRun.invoke(player(run, "getMetaData"), "getAchievementCounter", value(run, "GlobalDefination.AchievementType", "GAMECOUNT"), ""));
 		Assert.Equal(4321, GameRun.invoke(((Array)GameRun.invoke(player(run, "getHighScores"), "getAllHighScores")).GetValue(0), "score"));
-		Assert.Equal(string.Join(",", tiles.Cast<object>()), string.Join(",", ((Array)GameRun.invoke(player(run, "getGameData"), "getTiles")).Cast<object>()));
+		Assert.Equal(string.Join(",", tiles.Cast<object>()), savedBoard(run));
 		Assert.DoesNotContain("Exception", output);
 	}
 
@@ -86,7 +92,7 @@ public class PlayerDataHostTest
 			Directory.Delete(cloud, true);
 		}
 		output += run.cmd(START, "tap Play", "wait 1.5", "tap Store", "wait 1", "tap ITEM_1", "tap ITEM_1", "tap BtnDone", "wait 1");
-		string tiles = string.Join(",", ((Array)GameRun.invoke(player(run, "getGameData"), "getTiles")).Cast<object>());
+		string board = savedBoard(run);
 		run.restart();
 		string uploaded = File.ReadAllText(Path.Combine(cloud, "0.sav"));
 		Assert.All(KEYS, _key => Assert.Matches(_key + "=[^$]+\\$", uploaded));
@@ -97,7 +103,7 @@ public class PlayerDataHostTest
 		output += run.cmd(START);
 		Assert.Equal(2000, gold(run));
 		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isMagnetOn"));
-		Assert.Equal(tiles, string.Join(",", ((Array)GameRun.invoke(player(run, "getGameData"), "getTiles")).Cast<object>()));
+		Assert.Equal(board, savedBoard(run));
 		Assert.DoesNotContain("Exception", output);
 	}
 
