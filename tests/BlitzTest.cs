@@ -227,6 +227,7 @@ public class BlitzTest
 		string gold = (string)GameRun.invoke(backEnd(run), "StrGold");
 		Assert.Contains("EndPanel/Score \"" + score + "\"", output);
 		Assert.Contains("EndPanel/EarnedGold \"" + gold + "\"", output);
+		Assert.Contains("EndPanel/BestScore \"" + score + "\"", output);
 		Assert.Contains("EndPanel/Buttons/Quit*", output);
 		Assert.Equal(2, run.call("FastPaceBackEnd", "m_adsCount"));
 		// the first game's bonus

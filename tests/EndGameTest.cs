@@ -10,8 +10,9 @@ public class EndGameTest
 	// (0,3) toward the blank: the last energy spent, nothing combines
 	private const string SLIDE = "drag -115 -23 -69 -23";
 
-	// a player after _games games with _gold gold, in a saved Hive game at level 3 with 1234 points, 1 energy left of 100
-	private static GameRun lastMove(int _games, int _gold)
+	// a player after _games games with _gold gold, in a saved Hive game at level 3 with 1234 points, 1 energy left of 100,
+	// and the saved fields _fields (" 13=Supreme_09": that boost on)
+	private static GameRun lastMove(int _games, int _gold, string _fields = "")
 	{
 		GameRun run = new GameRun();
 		run.cmd("wait 4");
@@ -19,7 +20,7 @@ public class EndGameTest
 			"setWarpFillTutorialDone", "setWarpTutorialDone", "setPowerUpIntroTutorialDone", "setFPActivatedRun");
 		addAchievement(run, "GAMECOUNT", _games);
 		addItem(run, "GOLD", _gold - gold(run));
-		saveGame(run, BOARD, "1=1234 3=3 4=1 5=99");
+		saveGame(run, BOARD, "1=1234 3=3 4=1 5=99" + _fields);
 		return restartInto(run, "Hive");
 	}
 
@@ -53,6 +54,17 @@ public class EndGameTest
 		Assert.Equal("", run.prefs("default_hSP"));
 		Assert.True((bool)GameRun.invoke(player(run, "getSetting"), "isThisAlienTypeUnlock", value(run, "TileScript+CELL_TYPE", "ALIEN_06")));
 		Assert.Equal(1, amount(run, "K_BUG"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	// Supreme 09 adds its share to the gold rewards and to the gold booster's offer alike
+	[Fact]
+	public void theSupreme09BoostRaisesTheGoldBoosterOfferWithTheRewards()
+	{
+		GameRun run = lastMove(0, 100, " 13=Supreme_09");
+		string output = run.cmd(SLIDE, "wait 5", "tap Btn_continue", "wait 4", "show");
+		Assert.Contains("TotalGold \"956\"", output);
+		Assert.Contains("GoldBoosterGold \"478\"", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 

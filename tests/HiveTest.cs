@@ -80,6 +80,19 @@ public class HiveTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// a tile's stopped animation (a new type, a freeze) ends there: the max alien's fly tail never comes after it
+	[Fact]
+	public void aStoppedTileAnimationDoesNotFinishLater()
+	{
+		GameRun run = startGame(BOARD);
+		object board = GameRun.invoke(run.call("GameSystem", "InGamePanel"), "m_boardScript");
+		object tile = GameRun.invoke(((Array)GameRun.invoke(board, "TileDataMap")).GetValue(0, 3), "script");
+		GameRun.invoke(tile, "playMaxAlienFlyToSky");
+		GameRun.invoke(tile, "stopAnimationIfAny", true);
+		run.cmd("wait 2");
+		Assert.Null(run.call("UnityEngine.GameObject", "Find", "flyEff"));
+	}
+
 	[Fact]
 	public void aSavedGameResumesIdenticallyAfterARestart()
 	{

@@ -123,6 +123,22 @@ public class MenusTest
 		Assert.DoesNotContain("Exception", output + reroll + play);
 	}
 
+	// a Boost_08 in a slot withholds every copy left in the pool, also once the pool is built again (a cloud load)
+	[Fact]
+	public void aDoomedRollNeverDrawsBoost08()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		object boosts = run.call("BoostSystem", "Instance");
+		GameRun.invoke(boosts, "initBoosts");
+		for (int i = 0; i < 40; ++i)
+		{
+			object drawn = GameRun.invoke(boosts, "getNewSlotResult", new object[] { 4, false, true, null, null });
+			Assert.NotEqual("Boost_08", drawn.ToString());
+			GameRun.invoke(boosts, "returnSlot", drawn);
+		}
+	}
+
 	[Fact]
 	public void highScorePopListsTheSavedScoresInOrder()
 	{

@@ -59,6 +59,13 @@ public class PowersTest
 		run = run.restart();
 		run.cmd("wait 4");
 		Assert.Equal(before - 1, amount(run, "FRUIT"));
+
+		// ALIEN_02 left of (3,2) and above it: the fruit takes the one on the left, the one above stays
+		run = startGame(BOARD.Replace("MINE_DAY FRUIT_01 ALIEN_02", "MINE_DAY ALIEN_02 ALIEN_02"), "FRUIT 1");
+		output = run.cmd("drag -125 -172 " + cell(3, 2), "wait 1", "tap Btn_yes", "wait 4", "show");
+		cells = board(output);
+		Assert.Equal("ALIEN_03", cells[2][3]);
+		Assert.Equal("ALIEN_02", cells[1][3]);
 	}
 
 	[Fact]

@@ -260,6 +260,17 @@ namespace UnityEngine
 			}
 		}
 
+		public void StopCoroutine(IEnumerator _routine)
+		{
+			foreach (Coroutine _c in EngineHost.s_routines)
+			{
+				if (_c.m_owner == (object)this && _c.m_routine == _routine)
+				{
+					_c.m_done = true;
+				}
+			}
+		}
+
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine _c in EngineHost.s_routines)

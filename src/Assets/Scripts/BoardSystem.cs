@@ -332,10 +332,10 @@ public class BoardSystem : BaseBoardSystem
                                             else
                                             {
                                                 TileScript.CELL_TYPE currentType = m_tileData[i, j].type;
-                                                if ((m_tileData[i, j].bugPartner == GlobalDefination.Direction.LEFT && currentType == TileScript.CELL_TYPE.BUG_DAY_LEFT) ||
-                                                    (m_tileData[i, j].bugPartner == GlobalDefination.Direction.RIGHT && currentType == TileScript.CELL_TYPE.BUG_DAY_RIGHT) ||
-                                                    (m_tileData[i, j].bugPartner == GlobalDefination.Direction.UP && currentType == TileScript.CELL_TYPE.BUG_DAY_UP) ||
-                                                    (m_tileData[i, j].bugPartner == GlobalDefination.Direction.DOWN && currentType == TileScript.CELL_TYPE.BUG_DAY_DOWN))
+                                                if ((originDirection == GlobalDefination.Direction.LEFT && currentType == TileScript.CELL_TYPE.BUG_DAY_LEFT) ||
+                                                    (originDirection == GlobalDefination.Direction.RIGHT && currentType == TileScript.CELL_TYPE.BUG_DAY_RIGHT) ||
+                                                    (originDirection == GlobalDefination.Direction.UP && currentType == TileScript.CELL_TYPE.BUG_DAY_UP) ||
+                                                    (originDirection == GlobalDefination.Direction.DOWN && currentType == TileScript.CELL_TYPE.BUG_DAY_DOWN))
                                                 {
                                                     currentType = TileScript.CELL_TYPE.BUG_DAY_IDLE;
                                                 }
@@ -1290,6 +1290,7 @@ public class BoardSystem : BaseBoardSystem
 										setHighLight(TileScript.CELL_TYPE.POWER_HIGHLIGHT_FRUIT, mouseToTilePos.x+availableDirection[i].x, mouseToTilePos.y+availableDirection[i].y, 1);
 										m_affectedTileList.Add(m_tileData[mouseToTilePos.x, mouseToTilePos.y]);
 										m_affectedTileList.Add (m_tileData [mouseToTilePos.x + availableDirection[i].x, mouseToTilePos.y + availableDirection[i].y]);
+										break;
 								}
 							}
 						}else if(m_uiPanelScript.SelectedItemId==ItemID.FORK){

@@ -301,7 +301,7 @@ public class FastPaceUiPanel : MonoBehaviour
 		m_showStartGame = true;
 		yield return new WaitForSeconds(1f);
 		m_counterBg.transform.position = _counterBgPosition;
-		m_startCounterTextMesh.gameObject.transform.rotation = new Quaternion(0,0,0,0);
+		m_startCounterTextMesh.gameObject.transform.rotation = Quaternion.identity;
 		m_startCounterTextMesh.gameObject.SetActive(false);
 		m_counterBg.SetActive(false);
 		yield return null;
@@ -346,7 +346,7 @@ public class FastPaceUiPanel : MonoBehaviour
 		yield return new WaitForSeconds(1.2f);
 		m_board.showEndGameDone();
 		m_counterBg.transform.position = _counterBgPosition;
-		m_startCounterTextMesh.gameObject.transform.rotation = new Quaternion(0,0,0,0);
+		m_startCounterTextMesh.gameObject.transform.rotation = Quaternion.identity;
 		m_startCounterTextMesh.gameObject.SetActive(false);
 		m_counterBg.SetActive(false);
 		MonoSingleton<AudioManager>.Instance.StopBGM (true, 0.6f);
@@ -509,7 +509,7 @@ public class FastPaceUiPanel : MonoBehaviour
 		}
 		
 		m_counterBg.transform.position = _counterBgPosition;
-		m_startCounterTextMesh.gameObject.transform.rotation = new Quaternion(0,0,0,0);
+		m_startCounterTextMesh.gameObject.transform.rotation = Quaternion.identity;
 		m_startCounterTextMesh.gameObject.SetActive(false);
 		m_counterBg.SetActive(false);
 		yield return null;

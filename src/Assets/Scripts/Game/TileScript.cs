@@ -102,6 +102,7 @@ public class TileScript : MonoBehaviour
 	protected tileAnimation m_tileAniInfo;
 	protected int m_aniIndex;
 	protected bool m_isAnimationDone = true;
+	protected IEnumerator m_aniRoutine;
 	protected GlobalDefination.onVoidFunction m_aniCallBack = null;
 	protected bool m_isBoardTileType = false;
 	protected bool m_isStartCheckingTileAnimation = false;
@@ -173,7 +174,7 @@ public class TileScript : MonoBehaviour
 		if(!m_isAnimationDone)
 		{
 			m_isAnimationDone = true;
-			StopCoroutine("playTheAnimation");
+			StopCoroutine(m_aniRoutine);
 		}
 		if(_showStill)
 		{
@@ -209,7 +210,7 @@ public class TileScript : MonoBehaviour
 	{
 		m_isAnimationDone = false;
 		m_tileAniInfo = TileSpriteSheet.Instance.getTileAnimationByName( type.ToString() + "_" + aniType);
-		StartCoroutine( playTheAnimation());
+		StartCoroutine( m_aniRoutine = playTheAnimation());
 	}
 
 	//=================================================================
@@ -221,7 +222,7 @@ public class TileScript : MonoBehaviour
 		TILE_TYPE _aniType = TILE_TYPE.STANCE;
 		m_tileAniInfo = TileSpriteSheet.Instance.getTileAnimationByName( _aType.ToString() + "_" + _aniType);
 		m_aniCallBack = onPlayFlyTail;
-		StartCoroutine( playTheAnimation(delay:0.2f));
+		StartCoroutine( m_aniRoutine = playTheAnimation(delay:0.2f));
 	}
 
 	private void onPlayFlyTail()
@@ -398,7 +399,7 @@ public class TileScript : MonoBehaviour
 					m_tileAniInfo 		= TileSpriteSheet.Instance.getTileAnimationByName( m_type.ToString() + "_" + _aniType);
 					m_aniCallBack 		= showStillFrame;
 					float _chance 		= UnityEngine.Random.Range(0f, 1f);
-					StartCoroutine( playTheAnimation(0, _chance < 0.1f));
+					StartCoroutine( m_aniRoutine = playTheAnimation(0, _chance < 0.1f));
 				}
 			}
 			yield return new WaitForSeconds(0.5f);
@@ -438,7 +439,7 @@ public class TileScript : MonoBehaviour
 		bool _isUpgradeable = false;
 		_cellType = m_type;
 
-		if( (int)_cellType >= (int)CELL_TYPE.ALIEN_01 && (int)_cellType <= (int)CELL_TYPE.ALIEN_08 )
+		if( (int)_cellType >= (int)CELL_TYPE.ALIEN_01 && (int)_cellType < (int)CELL_TYPE.ALIEN_08 )
 		{
 			_isUpgradeable = true;
 
@@ -503,8 +504,7 @@ public class TileScript : MonoBehaviour
 
 	public CELL_TYPE convertToMine()
 	{
-		m_type = CELL_TYPE.MINE_DAY;
-		setupTile( m_type);
+		setupTile( CELL_TYPE.MINE_DAY);
         return m_type;
 	}
     

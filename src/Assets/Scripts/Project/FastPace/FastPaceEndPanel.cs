@@ -176,6 +176,8 @@ public class FastPaceEndPanel : MonoBehaviour
 		m_isBestScore = false;
 		bool _isBestTime = false;
 		FastPaceBackEnd.Instance.endGameResultCalculation(out m_isBestScore, out _isBestTime);
+		m_bestTime.text		= PlayerSystem.getInstance().getHighScores().StrFPBestTime;
+		m_bestScore.text	= PlayerSystem.getInstance().getHighScores().StrFPBestScore;
 
 		m_totalGold.text = PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.GOLD).ToString ("N0");
 

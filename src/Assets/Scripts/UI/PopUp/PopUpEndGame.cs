@@ -109,6 +109,7 @@ public class PopUpEndGame: PopUpBase
 			
 			m_goldReward += (int)(m_goldReward * m_extraGoldPercent);
 			m_goldBoosterReward += (int)(m_goldBoosterReward * m_extraGoldPercent);
+			updateGoldBoosterDisplay();
 			
 			LogUtil.Log("Supreme 09 : " + m_extraGoldPercent);
 		}

@@ -315,11 +315,10 @@ public class BoostSystem
 		int randResult = 0;
 
 		// check doomed state - doomed State cannot be chosen
-		bool doomed = false;
+		int doomed = 0;
 		if (_isDoomed && m_availableBoosts.Contains(HiveBoostId.Boost_08))
 		{
-			doomed = true;
-			m_availableBoosts.Remove(HiveBoostId.Boost_08);
+			doomed = m_availableBoosts.RemoveAll(ni => ni == HiveBoostId.Boost_08);
 		}
 
 		if (_supremeAlien)
@@ -381,7 +380,7 @@ public class BoostSystem
 		}
 
 		m_selectedBoosts.Add(result);
-		if (doomed)
+		for (; doomed > 0; --doomed)
 			m_availableBoosts.Add(HiveBoostId.Boost_08);
 
 		return result;
