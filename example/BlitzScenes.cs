@@ -50,8 +50,8 @@ public static partial class Scenes
 		select.m_name = Build.text(t, "PowerName", 0, -125);
 		select.m_desc = Build.text(t, "PowerDescription", 0, -145);
 		select.m_cost = Build.text(t, "Cost", 0, -175);
-		select.m_fontNormal = new Material((Shader)null);
-		select.m_fontWarning = new Material((Shader)null) { color = Color.red };
+		select.m_fontNormal = new Material(Shader.Find("GUI/Text Shader"));
+		select.m_fontWarning = new Material(Shader.Find("GUI/Text Shader")) { color = Color.red };
 		select.m_startButton = Build.button<ButtonBasic>(t, "Play", 0, -215, 140, 50, m, ControllerAction.onlvlSelectPlayGame, "btn_play");
 		Build.button<ButtonBasic>(t, "Back", -125, -230, 44, 44, m, ControllerAction.onlvlSelectBack, "btn_back");
 	}

@@ -70,8 +70,8 @@ public static partial class Scenes
 			ButtonInventory item = ui.m_itemButtons[i] = Build.button<ButtonInventory>(t, items[i].ToString(), x, -172, 44, 44, u, ControllerAction.onUiPanelItemClick, "item_" + items[i].ToString().ToLower());
 			item.m_correspondingId = items[i];
 			item.m_textObject = Build.text(t, items[i] + "Amount", x + 14, -190).gameObject;
-			item.m_normalTextMaterial = new Material((Shader)null);
-			item.m_warningTextMaterial = new Material((Shader)null) { color = Color.red };
+			item.m_normalTextMaterial = new Material(Shader.Find("GUI/Text Shader"));
+			item.m_warningTextMaterial = new Material(Shader.Find("GUI/Text Shader")) { color = Color.red };
 			item.m_lockObject = Build.quad(t, items[i] + "Lock", x, -172, 20, 20, "item_lock", -1);
 		}
 

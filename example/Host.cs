@@ -70,7 +70,7 @@ public class Host
 				}
 				else if (words[0] == "tap")
 				{
-					tap(_line.Trim().Substring(4).Trim());
+					tap(_line.Trim().Substring(3).Trim());
 				}
 				else
 				{

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 using static Player;
 
@@ -263,6 +264,42 @@ public class BlitzTest
 		Assert.DoesNotContain("pop POP_CONFIRMATION", output.Substring(output.LastIndexOf("scene")));
 		Assert.Contains("EndPanel/Buttons/Quit*", output);
 		Assert.DoesNotContain("Exception", output);
+	}
+
+	// an object of the run with a renderer and the effect script _script
+	private static object effect(GameRun _run, string _script)
+	{
+		object go = Activator.CreateInstance(_run.type("UnityEngine.GameObject"), "Effect");
+		GameRun.invoke(go, "AddComponent", _run.type("UnityEngine.MeshRenderer"));
+		return GameRun.invoke(go, "AddComponent", _run.type(_script));
+	}
+
+	// a two-frame animation that does not loop stops on its last frame; an effect hidden at its end shows when played again
+	[Fact]
+	public void effectsStopAtTheirEndAndShowWhenPlayedAgain()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START);
+		object sprite = effect(run, "AnimatedSprites");
+		sprite.GetType().GetField("m_animatedTextureStrings").SetValue(sprite, new[] { "fp_supreme_alien_01", "fp_supreme_alien_02" });
+		run.cmd("frames 1");
+		GameRun.invoke(sprite, "startTheAnimation");
+		run.cmd("wait 1");
+		string[] seen = Enumerable.Range(0, 12).Select(_i =>
+		{
+			run.cmd("frames 1");
+			return (string)GameRun.invoke(GameRun.invoke(GameRun.invoke(GameRun.invoke(sprite, "renderer"), "material"), "mainTexture"), "name");
+		}).Distinct().ToArray();
+		Assert.Single(seen);
+		Assert.EndsWith("02", seen[0]);
+
+		object tween = effect(run, "TweenBase");
+		tween.GetType().GetField("m_deactivateOnFinish").SetValue(tween, true);
+		GameRun.invoke(tween, "startAnimation");
+		run.cmd("wait 1.5");
+		GameRun.invoke(tween, "startAnimation");
+		run.cmd("wait 0.5");
+		Assert.Equal(1f, (float)GameRun.invoke(GameRun.invoke(GameRun.invoke(GameRun.invoke(tween, "renderer"), "material"), "color"), "a"));
 	}
 
 	[Fact]

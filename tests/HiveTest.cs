@@ -35,6 +35,8 @@ public class HiveTest
 		Assert.Equal(0, count(cells, "EMPTY_SLOT", true));
 		Assert.Contains("EnergyText \"100\"", output);
 		Assert.Contains("Level \"Level 1\"", output);
+		// an item's amount is drawn with a text shader, which its warning colour needs
+		Assert.NotNull(GameRun.invoke(GameRun.invoke(GameRun.invoke(run.call("UnityEngine.GameObject", "Find", "FORKAmount"), "renderer"), "material"), "shader"));
 		Assert.NotEqual("", run.prefs("default_hSP"));
 		Assert.DoesNotContain("Exception", output);
 	}
@@ -63,6 +65,27 @@ public class HiveTest
 		Assert.Equal("BLANK_SLOT", cells[3][4]);
 		Assert.True((ulong)GameRun.invoke(player(run, "getGameData"), "getScoreValue") >= 90);
 		Assert.DoesNotContain("Score \"Score: 0\"", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	// the board's moves ended at once while one runs and one waits for its delay: nothing left of them runs on
+	[Fact]
+	public void endingAllMovesLeavesNoneRunning()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START);
+		Type node = run.type("UnityEngine.GameObject");
+		object moves = GameRun.invoke(Activator.CreateInstance(node, "Moves"), "AddComponent", run.type("MovementSystem"));
+		run.cmd("frames 1");
+		foreach (float delay in new[] { 0f, 0.5f })
+		{
+			GameRun.invoke(moves, "addNewMoveData", Activator.CreateInstance(run.type("MoveData"), Activator.CreateInstance(node, "Tile"), Activator.CreateInstance(run.type("UnityEngine.Vector3"), 50f, 0f, 0f),
+				1f, delay, false, value(run, "GlobalDefination.MoveType", "TILE_FALLING"), value(run, "Audio", "NONE"), false));
+		}
+		GameRun.invoke(moves, "triggerMovement");
+		output += run.cmd("frames 5");
+		GameRun.invoke(moves, "endAllEffects");
+		output += run.cmd("wait 2");
 		Assert.DoesNotContain("Exception", output);
 	}
 

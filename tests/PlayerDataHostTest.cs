@@ -125,6 +125,10 @@ public class PlayerDataHostTest
 		Assert.Equal(5000, gold(run));
 		Assert.Contains("default_hSI=" + run.prefs("default_hSI") + "$", other);
 		Assert.EndsWith("ui achievements\nui leaderboards\n", File.ReadAllText(Path.Combine(run.m_folder, "googleplay", "reports.txt")));
+		// a button dimmed until the sign-in is white again once a press has slid off it
+		loaded += run.cmd("drag 70 -80 140 200");
+		object leaderboards = GameRun.invoke(GameRun.invoke(run.call("UnityEngine.GameObject", "Find", "Leaderboards"), "renderer"), "material");
+		Assert.Equal(1f, (float)GameRun.invoke(GameRun.invoke(leaderboards, "color"), "r"));
 		Assert.DoesNotContain("Exception", output + signedOut + offered + loaded);
 	}
 

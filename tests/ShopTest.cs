@@ -127,7 +127,11 @@ public class ShopTest
 		Assert.Equal("http://www.youtube.com/user/Evmevan", run.call("UnityEngine.EngineHost", "LastOpenedUrl"));
 		Assert.Contains("POP_FREEGOLD/Twitter [", output);
 
-		string video = run.cmd("tap Video", "show", "answer yes", "key escape", "wait 1", "show");
+		string video = run.cmd("tap Video", "show", "answer yes");
+		// a video that played and was skipped: its result leaves the watching state, so Back closes the pop
+		run.type("GameSystem").GetField("m_isWatchingVideo").SetValue(null, true);
+		GameRun.invoke(run.call("UnityEngine.Object", "FindObjectOfType", run.type("PopUpFreeGold")), "onV4VCResult", false, "", 0);
+		video += run.cmd("key escape", "wait 1", "show");
 		Assert.Contains("\"No video available right now. Please try again later.\"", video);
 		Assert.Contains("pop POP_MENU_STORE", video);
 		Assert.DoesNotContain("POP_FREEGOLD", video.Substring(video.LastIndexOf("scene")));

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 using static Player;
@@ -58,6 +59,38 @@ public class StartTest
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	// music turned off or stopped stops its source; a change of music goes on while the game's time stands still;
+	// a loop sound stopped while the sound is off stays stopped when the sound comes back
+	[Fact]
+	public void musicAndLoopSoundsStopAndChangeAsAsked()
+	{
+		GameRun run = new GameRun();
+		run.cmd(START, "tap Options", "tap Music", "wait 1");
+		object audio = run.call("AudioManager", "Instance");
+		object bgm = GameRun.invoke(audio, "m_bgm");
+		GameRun.invoke(audio, "TuneUpBgm", 1f, 0.5f);
+		Assert.False((bool)GameRun.invoke(bgm, "isPlaying"));
+		run.cmd("tap Music", "wait 1");
+		GameRun.invoke(audio, "StopBGM", false, 0.6f);
+		Assert.False((bool)GameRun.invoke(bgm, "isPlaying"));
+
+		run.type("UnityEngine.Time").GetProperty("timeScale").SetValue(null, 0f);
+		GameRun.invoke(audio, "ChangeBGM", value(run, "Music", "FASTPACE_SELECTION"), 0.6f, 0.6f);
+		run.cmd("wait 2");
+		Assert.Equal("FASTPACE_SELECTION", GameRun.invoke(GameRun.invoke(bgm, "clip"), "name"));
+		Assert.True((bool)GameRun.invoke(bgm, "isPlaying"));
+
+		object loop = Enum.ToObject(run.type("LoopAudio"), 0);
+		object source = GameRun.invoke(GameRun.invoke(audio, "m_loopSound"), "AddComponent", run.type("UnityEngine.AudioSource"));
+		source.GetType().GetProperty("clip").SetValue(source, GameRun.invoke(bgm, "clip"));
+		GameRun.invoke(GameRun.invoke(audio, "m_loopSoundClipList"), "Add", loop, source);
+		GameRun.invoke(audio, "PlayLoopSound", loop);
+		run.cmd("tap Sound");
+		GameRun.invoke(audio, "StopLoopSound", loop);
+		run.cmd("tap Sound");
+		Assert.False((bool)GameRun.invoke(source, "isPlaying"));
+	}
+
 	[Fact]
 	public void backClosesThePopThenAsksToQuit()
 	{
@@ -68,6 +101,7 @@ public class StartTest
 		string back = run.cmd("key escape", "wait 0.5", "show");
 		Assert.Contains("pop POP_OPTION", back);
 		Assert.DoesNotContain("POP_CREDIT", back);
+		Assert.Contains("nothing active is called", run.cmd("tap"));
 		back += run.cmd("key escape", "key escape", "show");
 		Assert.Contains("dialog \"\" \"Quit Alien Hive?\" [Yes] [No]", back);
 		back += run.cmd("answer yes");

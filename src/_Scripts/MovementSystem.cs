@@ -180,6 +180,7 @@ public class MovementSystem : MonoBehaviour
 
 	public void endAllEffects()
 	{
+		StopAllCoroutines();
 		for (int i = 0; i < m_moveData.Count; i++) {
 			if(m_moveData[i].isObjectNeededDestory)
 			{
@@ -187,6 +188,7 @@ public class MovementSystem : MonoBehaviour
 			}
 			else
 			{
+                iTween.Stop(m_moveData[i].MoveAbleObject);
                 m_moveData[i].MoveAbleObject.transform.position = m_moveData[i].TargetLocation + new Vector3(0f, 0f, 1f);
 			}
 		}

@@ -8,11 +8,17 @@ namespace Holoville.HOTween
 {
 	public enum UpdateType { Update, TimeScaleIndependentUpdate }
 
+	public static class TweenDelegate
+	{
+		public delegate void TweenCallback();
+	}
+
 	public class TweenParms
 	{
 		internal List<object[]> m_props = new List<object[]>();
 		internal float m_timeScale = 1f;
 		internal bool m_independent;
+		internal TweenDelegate.TweenCallback m_onComplete;
 
 		public TweenParms Prop(string _name, object _endValue, bool _isRelative = false)
 		{
@@ -31,6 +37,13 @@ namespace Holoville.HOTween
 			m_independent = _updateType == Holoville.HOTween.UpdateType.TimeScaleIndependentUpdate;
 			return this;
 		}
+
+		// called once when the tween ends or is completed (not when it is killed)
+		public TweenParms OnComplete(TweenDelegate.TweenCallback _function)
+		{
+			m_onComplete = _function;
+			return this;
+		}
 	}
 
 	public class HOTween : MonoBehaviour
@@ -42,6 +55,7 @@ namespace Holoville.HOTween
 			public object m_from, m_to;
 			public float m_duration, m_elapsed, m_timeScale;
 			public bool m_independent;
+			public TweenDelegate.TweenCallback m_onComplete;
 		}
 
 		static HOTween s_driver;
@@ -78,6 +92,7 @@ namespace Holoville.HOTween
 				t.m_duration = _duration;
 				t.m_timeScale = _parms.m_timeScale;
 				t.m_independent = _parms.m_independent;
+				t.m_onComplete = p == _parms.m_props[_parms.m_props.Count - 1] ? _parms.m_onComplete : null;
 				s_driver.m_tweens.Add(t);
 			}
 		}
@@ -88,6 +103,7 @@ namespace Holoville.HOTween
 			{
 				set(t, t.m_to);
 				s_driver.m_tweens.Remove(t);
+				t.m_onComplete?.Invoke();
 			}
 		}
 
@@ -125,6 +141,7 @@ namespace Holoville.HOTween
 				if (p >= 1f)
 				{
 					m_tweens.Remove(t);
+					t.m_onComplete?.Invoke();
 				}
 			}
 		}

@@ -136,6 +136,7 @@ public class GameSystem : MonoBehaviour
 			if(_scrWidth > 480)
 			{
 				m_screenShotPic = ScaleTexture(screenShot, 480, (int)((480f / _scrWidth) * _scrHeight));				
+				Destroy(screenShot);
 			}
 			else
 			{

@@ -79,6 +79,7 @@ public class ButtonBasic : BasicSpriteSetup
 
 		if (_enable)
 		{
+			m_isDisabled = false;
 			m_renderer.material.color = new Color(1, 1, 1);
 		}
 		else

@@ -37,7 +37,10 @@ public class TweenBase : MonoBehaviour
 		iTween.Stop(gameObject);
 		m_isAnimating = false;
 		if( m_deactivateOnFinish == true)
+		{
+			iTween.FadeTo(gameObject,1,0);
 	       gameObject.SetActive(false);
+		}
 		else
 			DestroyImmediate(gameObject);
 		yield return null;

@@ -139,6 +139,7 @@ public class AnimatedSprites : MonoBehaviour {
 				m_textureIndex = 0;
 			}
 		}
-		while ( m_textureIndex == 0 );
+		while ( m_isLooping );
+		m_isPlayingAnimation = false;
 	}
 }

@@ -181,11 +181,13 @@ public class PopUpHelp : PopUpBase {
 		m_helpPage.setTextureByName( m_helpPageList[m_pageSelection] );
 
 		// check next and prev button status
-		if ( m_pageSelection == 0 )
+		if ( m_pageSelection == 0 ) {
 			m_prevButton.gameObject.renderer.enabled = false;
-		else if ( m_pageSelection == (m_helpPageList.Count-1) )
+			m_nextButton.gameObject.renderer.enabled = true;
+		} else if ( m_pageSelection == (m_helpPageList.Count-1) ) {
 			m_nextButton.gameObject.renderer.enabled = false;
-		else {
+			m_prevButton.gameObject.renderer.enabled = true;
+		} else {
 			// turn on both buttons
 			m_prevButton.gameObject.renderer.enabled = true;
 			m_nextButton.gameObject.renderer.enabled = true;

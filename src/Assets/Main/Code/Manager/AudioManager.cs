@@ -132,6 +132,8 @@ public class AudioManager : MonoSingleton<AudioManager> {
                 m_loopSoundClipList[_loopAudioId].Stop();
                 m_loopList.Remove(_loopAudioId);
             }
+        } else {
+            m_loopList.Remove(_loopAudioId);
         }
     }
 
@@ -149,6 +151,8 @@ public class AudioManager : MonoSingleton<AudioManager> {
                 m_loopSoundClipList[m_loopList[0]].Stop();
                 m_loopList.RemoveAt(0);
             }
+        } else {
+            m_loopList.Clear();
         }
     }
 
@@ -190,6 +194,8 @@ public class AudioManager : MonoSingleton<AudioManager> {
             } else {
                 m_bgm.Stop();
             }
+        } else {
+            m_bgm.Stop();
         }
     }
 
@@ -224,7 +230,10 @@ public class AudioManager : MonoSingleton<AudioManager> {
         }
 
         fadeMusicOut(_outTime);
-        yield return new WaitForSeconds(0.81f);
+        float _until = Time.realtimeSinceStartup + 0.81f;
+        while (Time.realtimeSinceStartup < _until) {
+            yield return null;
+        }
         m_bgm.clip = m_bgmClipList[_newMusic];
         m_bgm.Play();
         fadeMusicIn(_inTime);
@@ -243,7 +252,7 @@ public class AudioManager : MonoSingleton<AudioManager> {
         }
         if (m_bgm.isPlaying && m_bgm.volume > 0.0f) {
             Holoville.HOTween.HOTween.To(m_bgm, _outTime,
-                new Holoville.HOTween.TweenParms().Prop("volume", 0.0f, false).TimeScale(1.0f).UpdateType(Holoville.HOTween.UpdateType.TimeScaleIndependentUpdate));
+                new Holoville.HOTween.TweenParms().Prop("volume", 0.0f, false).TimeScale(1.0f).UpdateType(Holoville.HOTween.UpdateType.TimeScaleIndependentUpdate).OnComplete(m_bgm.Stop));
         }
     }
 

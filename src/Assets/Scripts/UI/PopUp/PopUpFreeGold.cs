@@ -129,6 +129,7 @@ public class PopUpFreeGold: PopUpBase
 		AdColony.OnV4VCResult -= onV4VCResult;
 		
 		AudioListener.pause = false;
+		GameSystem.m_isWatchingVideo = false;
 		
 		if(_success)
 		{	
