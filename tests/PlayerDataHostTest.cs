@@ -108,6 +108,18 @@ public class PlayerDataHostTest
 	}
 
 	[Fact]
+	public void aSaveMadeWhileTheLastIsStillBeingWrittenReachesTheCloudAfterIt()
+	{
+		GameRun run = new GameRun();
+		string output = run.cmd(START, "frames 5");
+		save(run);
+		output += run.cmd("frames 1");
+		string cloud = earnGold(run, 500);
+		Assert.Contains("default_hSI=" + run.prefs("default_hSI") + "$", cloud);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void signingInThroughThePopUpOffersANewerCloudCopyAndYesLoadsIt()
 	{
 		GameRun run = new GameRun();

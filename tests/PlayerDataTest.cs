@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GlobalDefination;
@@ -204,6 +205,31 @@ public class PlayerDataTest
 
 		Assert.Equal(new[] { true, true, false, false, true, false, false, false, false, false, false, false, false }, best);
 		Assert.Equal(new[] { 1500, 1300, 1200, 1100, 900, 800, 700, 600, 400, 300 }, scores.getAllHighScores().Select(_e => _e.score));
+	}
+
+	[Fact]
+	public void aBlitzTimeWithAFractionKeepsItsEntryAcrossARestartWhereTheDecimalSeparatorIsAComma()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			PlayerHighScore scores = loaded<PlayerHighScore>("_hSS", "");
+			bool best, bestTime;
+			scores.addNewScoreFP(900, 75.5f, PowerSelection.PowerSelection01, new[] { PowerSelection.NONE, PowerSelection.NONE, PowerSelection.NONE }, out best, out bestTime);
+			scores.Save();
+			restart();
+			scores = new PlayerHighScore();
+			scores.init();
+
+			Assert.Equal(75.5f, scores.getAllHighScoresFP().Single().totalTime);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 
 public class PlayerHighScore 
 {
@@ -138,7 +139,7 @@ public class PlayerHighScore
 						fpHighScoreEntry _newScoreEntry = new fpHighScoreEntry();
 						
 						_newScoreEntry.score = int.Parse(_score[0]);
-						_newScoreEntry.totalTime = float.Parse (_score[1]);
+						_newScoreEntry.totalTime = float.Parse (_score[1], CultureInfo.InvariantCulture);
 						_newScoreEntry.activeId = (PowerSelection)Enum.Parse ( typeof(PowerSelection), _score[2] );
 						_newScoreEntry.passiveIds = new PowerSelection[3];
 						_newScoreEntry.passiveIds[0] = (PowerSelection)Enum.Parse ( typeof(PowerSelection), _score[3] );
@@ -189,7 +190,7 @@ public class PlayerHighScore
 		{
 			string _conStr = string.Empty;
 			_conStr += m_fpHighScores[i].score.ToString() + ":";
-			_conStr += m_fpHighScores[i].totalTime.ToString() + ":";
+			_conStr += m_fpHighScores[i].totalTime.ToString(CultureInfo.InvariantCulture) + ":";
 			_conStr += m_fpHighScores[i].activeId.ToString() + ":";
 			_conStr += m_fpHighScores[i].passiveIds[0].ToString() + ":";
 			_conStr += m_fpHighScores[i].passiveIds[1].ToString() + ":";

@@ -48,6 +48,7 @@ public class GameAgent : MonoBehaviour {
     protected bool m_logging;
 
     protected byte[] tempData;
+    protected int m_tempKey;
 
     void init() {
         m_runnable = false;
@@ -186,6 +187,7 @@ public class GameAgent : MonoBehaviour {
 
         if (m_savingFile) {
             tempData = GetBytes(_data);
+            m_tempKey = _key;
             return;
         } else {
             m_savingFile = true;
@@ -303,6 +305,10 @@ public class GameAgent : MonoBehaviour {
             } else {
                 Debug.Log("Save Game Fail: " + status.ToString());
             }
+        }
+
+        if (tempData != null) {
+            saveCloudData(m_tempKey, GetString(tempData));
         }
     }
 
