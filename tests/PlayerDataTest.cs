@@ -130,7 +130,7 @@ public class PlayerDataTest
 	[InlineData("0|GAMECOUNT--7-" + GAMECOUNT_30 + "%1;ALIEN_EVOLVE_2:3|")]
 	[InlineData("1|GAMECOUNT--7-" + GAMECOUNT_30 + "%1;ALIEN_EVOLVE_2:3|")]
 	[InlineData("2|GAMECOUNT--7-" + GAMECOUNT_30 + "*False;ALIEN_EVOLVE_2:3")]
-	[InlineData("3|2:3||6--7-" + GAMECOUNT_30 + "%1|")]
+	[InlineData("3|2:3|02eaa2934adcabdcd2d34d09d9bddd8c|6--7-" + GAMECOUNT_30 + "%1|f7e91be8afc52e33d42e399f21213078")]
 	public void metaDataOfEveryVersionIsReadAndKeptAsVersionThree(string _data)
 	{
 		if (_data[0] < '2')

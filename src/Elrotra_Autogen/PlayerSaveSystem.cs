@@ -81,6 +81,7 @@ public class PlayerSaveSystem: MonoBehaviour
     public void getPlayerData()
     {
         m_dataQuery = false;
+        GameAgent.Instance.m_onCloudReturn -= onGoogleCloudReturn;
         GameAgent.Instance.m_onCloudReturn += onGoogleCloudReturn;
         GameAgent.Instance.loadCloudData(0);
     }

@@ -220,8 +220,11 @@ public class Util
 	//---------------------------save data---------------------------
 	public static string getMd5Hash(string _input)
 	{
-		byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(_input));
-		return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
+		using (MD5 _md5 = MD5.Create())
+		{
+			byte[] hash = _md5.ComputeHash(Encoding.UTF8.GetBytes(_input));
+			return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
+		}
 	}
 
 	public static bool verifyMd5Hash(string _input, string _hash)

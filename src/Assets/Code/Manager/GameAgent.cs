@@ -49,6 +49,7 @@ public class GameAgent : MonoBehaviour {
 
     protected byte[] tempData;
     protected int m_tempKey;
+    protected float m_timeSaved;
 
     void init() {
         m_runnable = false;
@@ -200,7 +201,7 @@ public class GameAgent : MonoBehaviour {
 
         if (m_saveGameFile != null && m_saveGameFile.IsOpen) {
             System.TimeSpan _timePlayed = m_saveGameFile.TotalTimePlayed;
-            _timePlayed = _timePlayed.Add(System.TimeSpan.FromSeconds(Time.realtimeSinceStartup));
+            _timePlayed = _timePlayed.Add(System.TimeSpan.FromSeconds(Time.realtimeSinceStartup - m_timeSaved));
             SaveGame(m_saveGameFile, tempData, _timePlayed);
             tempData = null;
         } else {
@@ -240,7 +241,7 @@ public class GameAgent : MonoBehaviour {
         if (status == SavedGameRequestStatus.Success) {
             m_saveGameFile = game;
             System.TimeSpan _timePlayed = m_saveGameFile.TotalTimePlayed;
-            _timePlayed = _timePlayed.Add(System.TimeSpan.FromSeconds(Time.realtimeSinceStartup));
+            _timePlayed = _timePlayed.Add(System.TimeSpan.FromSeconds(Time.realtimeSinceStartup - m_timeSaved));
             SaveGame(m_saveGameFile, tempData, _timePlayed);
             tempData = null;
         } else {
@@ -264,15 +265,19 @@ public class GameAgent : MonoBehaviour {
                 if (m_logging) {
                     Debug.Log("State Loaded Success! : " + _state);
                 }
-                m_onCloudReturn(success, slot, _state);
-            } else {
+                if (m_onCloudReturn != null) {
+                    m_onCloudReturn(success, slot, _state);
+                }
+            } else if (m_onCloudReturn != null) {
                 m_onCloudReturn(success, slot, null);
             }
         } else {
             if (m_logging) {
                 Debug.Log("State Loaded Fail!");
             }
-            m_onCloudReturn(success, slot, null);
+            if (m_onCloudReturn != null) {
+                m_onCloudReturn(success, slot, null);
+            }
         }
     }
 
@@ -280,6 +285,7 @@ public class GameAgent : MonoBehaviour {
         if (m_logging) {
             Debug.Log("SaveGameNow Data Length :" +  savedData.Length);
         }
+        m_timeSaved = Time.realtimeSinceStartup;
 
         ISavedGameClient _savedGame = PlayGamesPlatform.Instance.SavedGame;
         SavedGameMetadataUpdate _update = new SavedGameMetadataUpdate.Builder()
@@ -329,7 +335,9 @@ public class GameAgent : MonoBehaviour {
         if (m_logging) {
             Debug.Log("on Time Out!");
         }
-        m_onCloudReturn(false, -1, null);
+        if (m_onCloudReturn != null) {
+            m_onCloudReturn(false, -1, null);
+        }
     }
 
     void OnSavedGameOpened(SavedGameRequestStatus status, ISavedGameMetadata game) {
@@ -343,7 +351,9 @@ public class GameAgent : MonoBehaviour {
             _savedGame.ReadBinaryData(m_saveGameFile, onReadDataDone);
         } else {
             m_saveGameFile = null;
-            m_onCloudReturn(false, -1, null);
+            if (m_onCloudReturn != null) {
+                m_onCloudReturn(false, -1, null);
+            }
             if (m_logging) {
                 Debug.Log("error happens : " + status.ToString());
             }

@@ -217,6 +217,11 @@ public class PlayerMetaData {
 	
 	
 	protected void processMetaData(string _alienStructStr, string _alienHash, string _achieveStr, string _achieveHash) {
+		if (!Util.verifyMd5Hash(_alienStructStr, _alienHash) || !Util.verifyMd5Hash(_achieveStr, _achieveHash)) {
+			Debug.LogError("Player Meta Data founded changed! Meta Data Version: " + m_version);
+			this.reset();
+			return;
+		}
 		
 		// Deal with MAX alien data first
 		string[] _maxComponent = _alienStructStr.Split (',');
