@@ -249,33 +249,18 @@ namespace UnityEngine
 			return _c;
 		}
 
-		public void StopCoroutine(string _methodName)
-		{
-			foreach (Coroutine _c in EngineHost.s_routines)
-			{
-				if (_c.m_owner == (object)this && _c.m_name == _methodName)
-				{
-					_c.m_done = true;
-				}
-			}
-		}
+		public void StopCoroutine(string _methodName) => stopWhere(_c => _c.m_name == _methodName);
 
-		public void StopCoroutine(IEnumerator _routine)
-		{
-			foreach (Coroutine _c in EngineHost.s_routines)
-			{
-				if (_c.m_owner == (object)this && _c.m_routine == _routine)
-				{
-					_c.m_done = true;
-				}
-			}
-		}
+		public void StopCoroutine(IEnumerator _routine) => stopWhere(_c => _c.m_routine == _routine);
 
-		public void StopAllCoroutines()
+		public void StopAllCoroutines() => stopWhere(_c => true);
+
+		// ends this behaviour's coroutines that _which picks
+		void stopWhere(Predicate<Coroutine> _which)
 		{
 			foreach (Coroutine _c in EngineHost.s_routines)
 			{
-				if (_c.m_owner == (object)this)
+				if (_c.m_owner == (object)this && _which(_c))
 				{
 					_c.m_done = true;
 				}
