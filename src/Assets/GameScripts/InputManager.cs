@@ -7,9 +7,9 @@ public class InputManager : MonoBehaviour
 	public GameObject m_boardSystem;
 	private bool m_inputEnabled = true;
 	
-	public void setInputEnable(bool _true)
+	public void setInputEnable(bool _enable)
 	{
-		m_inputEnabled = _true;
+		m_inputEnabled = _enable;
 	}
 	
 	public void resetScene()
@@ -18,9 +18,9 @@ public class InputManager : MonoBehaviour
 		m_boardSystem = null;
 	}
 	
-	public void setBoard(GameObject _temp)
+	public void setBoard(GameObject _board)
 	{
-		m_boardSystem = _temp;
+		m_boardSystem = _board;
 	}
 	
 	// Use this for initialization
@@ -203,7 +203,7 @@ public class InputManager : MonoBehaviour
 	{
 		if(_onYes)
 		{
-			GameSystem.scheduleNotTime();
+			GameSystem.scheduleNotificationTime();
 			Application.Quit();
 		}
 	}

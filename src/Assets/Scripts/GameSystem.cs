@@ -201,9 +201,9 @@ public class GameSystem : MonoBehaviour
 		m_instance.gameObject.GetComponent<InputManager>().resetScene();
 	}
 
-	public void setInputManagerBoard(GameObject _temp)
+	public void setInputManagerBoard(GameObject _board)
 	{
-		m_instance.gameObject.GetComponent<InputManager>().setBoard(_temp);
+		m_instance.gameObject.GetComponent<InputManager>().setBoard(_board);
 	}
 	
 	private void onScreenShotSaved(string _filePath)
@@ -220,12 +220,12 @@ public class GameSystem : MonoBehaviour
 		if(m_instance == null)
 		{
 			var obj = Resources.Load("Prefab/GameSystem") as GameObject;
-			GameObject monoBehaviour = (GameObject)GameObject.Instantiate(obj);
-			monoBehaviour.name = "GameSystem";
-			DontDestroyOnLoad(monoBehaviour);
+			GameObject gameSystemObject = (GameObject)GameObject.Instantiate(obj);
+			gameSystemObject.name = "GameSystem";
+			DontDestroyOnLoad(gameSystemObject);
 
 			// Grab the singleton 
-			m_instance = monoBehaviour.GetComponent<GameSystem>();
+			m_instance = gameSystemObject.GetComponent<GameSystem>();
 
 			// Initialize the singleton
 			m_instance.init();
@@ -265,7 +265,7 @@ public class GameSystem : MonoBehaviour
 	{
 		if(_pause)
 		{
-			scheduleNotTime();
+			scheduleNotificationTime();
 		}
 		else
 		{
@@ -276,11 +276,11 @@ public class GameSystem : MonoBehaviour
 	
 	public static void initMainMenu()
 	{
-		checkNotMoney();
+		checkNotificationMoney();
 		initAdvertisement();
 	}
 	
-	public static void scheduleNotTime()
+	public static void scheduleNotificationTime()
 	{
 		System.DateTime _time = System.DateTime.Now;
 		_time = _time.AddSeconds(2 * 24 * 60 * 60);
@@ -293,7 +293,7 @@ public class GameSystem : MonoBehaviour
 		
 	}
 	
-	public static void checkNotMoney()
+	public static void checkNotificationMoney()
 	{
 		
 		if(	PluginAgent.Instance.hasNotificationAction("ah_Not"))

@@ -289,9 +289,9 @@ public class PopUpManager : MonoBehaviour
 		m_wormholeMask.SetActive(true);
 		m_wormholeMask.renderer.material.color = new Color(1, 1, 1, 0);
 		
-		Vector3 wormHoleScale = m_wormholeMask.transform.position;
-		wormHoleScale.z = 80;
-		m_wormholeMask.transform.position = wormHoleScale;
+		Vector3 wormholePos = m_wormholeMask.transform.position;
+		wormholePos.z = 80;
+		m_wormholeMask.transform.position = wormholePos;
 
 		iTween.FadeTo(m_wormholeMask, 0.5f, 0.5f);
 	}
