@@ -1,4 +1,4 @@
-// namespaces that first-commit files import but nothing declares
+// namespaces that some files import but nothing declares
 namespace GameData {}
 namespace GameModule {}
 namespace SystemInterface {}

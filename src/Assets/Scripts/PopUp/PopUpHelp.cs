@@ -46,7 +46,7 @@ public class PopUpHelp : PopUpBase {
 		if ( GameSystem.CurrentScene == GlobalDefination.Scene.FASTPACE_MODE || 
 			GameSystem.CurrentScene == GlobalDefination.Scene.FASTPACE_SELECTION ) {
 			if ( m_pageSelection == 0 )
-				m_pageSelection = 6;
+				m_pageSelection = FASTPACE_DEFAULT_PAGE;
 		}
 	}
 

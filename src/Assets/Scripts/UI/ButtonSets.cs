@@ -494,7 +494,7 @@ public class ButtonTab : ButtonBasic
 			currentButtonTexture = Util.getTextureByName(m_tabOffTex);
 		}
 		
-		(base.gameObject.GetComponent(typeof(MeshRenderer)) as MeshRenderer).material.mainTexture = currentButtonTexture;
+		gameObject.GetComponent<MeshRenderer>().material.mainTexture = currentButtonTexture;
 	}
 }
 

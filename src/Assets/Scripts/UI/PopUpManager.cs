@@ -214,9 +214,7 @@ public class PopUpManager : MonoBehaviour
 
 	private void createMaskTexture()
 	{
-		Texture2D texture = null;
-
-		texture = new Texture2D(1, 1);
+		Texture2D texture = new Texture2D(1, 1);
 		texture.SetPixel(0, 0, Color.black);
 		texture.Apply();
 		m_mask.renderer.material.mainTexture=texture;
