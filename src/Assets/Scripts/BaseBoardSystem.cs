@@ -89,7 +89,7 @@ public class BaseBoardSystem : MonoBehaviour
 
 	public static bool m_emergencyClickStatus;
 
-	// the live board (null before it is made), for the host to show
+	// the live board (null before it is made)
 	public TileData[,] TileDataMap
 	{
 		get { return m_tileData; }

@@ -646,7 +646,7 @@ public class BoardSystem : BaseBoardSystem
 				 
 				 PopUpConfirmation confirmationPop = PopUpManager.getInstance ().openPop (GlobalDefination.PopType.POP_CONFIRMATION, GlobalDefination.PopInsertType.QUEUE)as PopUpConfirmation;
 		confirmationPop.setTextMessage (string.Format(StringTable.getString (225).ToUpper (),	5000,
-		                               50));
+		                               PlayerInGameState.SECOND_CHANCE_ENERGY));
 				confirmationPop.setTheCallback (on2ndChanceCallback);
 		}
 
@@ -1389,43 +1389,43 @@ public class BoardSystem : BaseBoardSystem
 						m_boardStatus = GlobalDefination.BoardStatus.WAITING_FOR_INPUT;
 						return;
 				}
-				List<Pos> findMagnetCount = new List<Pos> ();
+				List<Pos> sameTypeTiles = new List<Pos> ();
 				TileScript.CELL_TYPE magnetTargetType = m_tileData [m_magnetTargetPos.x, m_magnetTargetPos.y].type;
-				bool[,] tempBools = new bool[6,6];
+				bool[,] checkedTiles = new bool[6,6];
 				for (int j=0; j<6; j++) {
 						for (int i=0; i<6; i++) {
 								
 								if (m_tileData [i, j].type == magnetTargetType) {
-										findMagnetCount.Add (new Pos(i,j));
+										sameTypeTiles.Add (new Pos(i,j));
 								}
-								tempBools [i, j] = false;
+								checkedTiles [i, j] = false;
 						}
 				}
-				if (findMagnetCount.Count > 1) {
+				if (sameTypeTiles.Count > 1) {
 						List<Pos> targetTopPosToBeCombine = new List<Pos>();
 						targetTopPosToBeCombine.Add(m_magnetTargetPos);
-				targetTopPosToBeCombine.AddRange(getNearbyTile(m_magnetTargetPos, tempBools, magnetTargetType, findMagnetCount.Count));
-						for (int i=0; i<findMagnetCount.Count;) {
+				targetTopPosToBeCombine.AddRange(getNearbyTile(m_magnetTargetPos, checkedTiles, magnetTargetType, sameTypeTiles.Count));
+						for (int i=0; i<sameTypeTiles.Count;) {
 								bool reject=false;
 								int targetTileIndex = -1;
 								for(int j=0; j<targetTopPosToBeCombine.Count; j++){
-										if(findMagnetCount[i].isTheSame(targetTopPosToBeCombine[j])){
+										if(sameTypeTiles[i].isTheSame(targetTopPosToBeCombine[j])){
 												targetTileIndex=j;
 												reject=true;
 												break;
 										}	
 								}
 								if (reject == true) {
-										findMagnetCount.RemoveAt (i);
+										sameTypeTiles.RemoveAt (i);
 										targetTopPosToBeCombine.RemoveAt (targetTileIndex);
 								} else {
 										i++;	
 								}
 						}
 			
-						if (findMagnetCount.Count > 0) {
-								for (int i=0; i<findMagnetCount.Count; i++) {
-										swapTile (findMagnetCount [i], targetTopPosToBeCombine [i]);
+						if (sameTypeTiles.Count > 0) {
+								for (int i=0; i<sameTypeTiles.Count; i++) {
+										swapTile (sameTypeTiles [i], targetTopPosToBeCombine [i]);
 										m_tileData [targetTopPosToBeCombine [i].x, targetTopPosToBeCombine [i].y].status = GlobalDefination.TileDataStatus.NONE;
 								}
                 MonoSingleton<AudioManager>.Instance.PlaySoundEffect(Audio.FP_MIGHTYBOT);

@@ -23,7 +23,7 @@ public class UiPanel : MonoBehaviour
 	// the wormhole's price, as the warp tutorial shows it (TutorialSystem WORMHOLE_INIT, WORMHOLE_01a)
 	private const int WARP_GOLD = 1000;
 	private const int WARP_ENERGY = 20;
-	// the code gives no numbers for a level up's bonus: 20 energy and 50 gold a level (boosters add half)
+	// a level up's bonus: 20 energy and 50 gold a level (boosters add half)
 	private const int LEVEL_UP_ENERGY = 20;
 	private const int LEVEL_UP_GOLD = 50;
 

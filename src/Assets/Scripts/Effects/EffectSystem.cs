@@ -117,13 +117,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_collectItemPrefab) as GameObject;
-        hPrefab.name = "collectEff";
-        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_collectItemPrefab) as GameObject;
+        hObject.name = "collectEff";
+        hObject.transform.position = new Vector3(_position.x, _position.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addMaxAlienEffect(Vector3 _position)
@@ -133,13 +133,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_maxAlienHenShinPrefab) as GameObject;
-        hPrefab.name = "henshinEff";
-        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_maxAlienHenShinPrefab) as GameObject;
+        hObject.name = "henshinEff";
+        hObject.transform.position = new Vector3(_position.x, _position.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addMaxAlienFlyEffect(Vector3 _position)
@@ -149,13 +149,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_maxAlienFlyTailPrefab) as GameObject;
-        hPrefab.name = "flyEff";
-        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_maxAlienFlyTailPrefab) as GameObject;
+        hObject.name = "flyEff";
+        hObject.transform.position = new Vector3(_position.x, _position.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFastPaceEnergyEffect(Vector3 _startPos, Vector3 _endPos)
@@ -165,16 +165,16 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabEnergyTail) as GameObject;
-        hPrefab.name = "fpEnergyEff";
-        hPrefab.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_fastPacePrefabEnergyTail) as GameObject;
+        hObject.name = "fpEnergyEff";
+        hObject.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
         _endPos.z = 45.0f;
-        iTween.MoveTo(hPrefab, _endPos, 1.0f);
+        iTween.MoveTo(hObject, _endPos, 1.0f);
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFastPaceScoreEffect(Vector3 _startPos, Vector3 _endPos)
@@ -184,16 +184,16 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabScore) as GameObject;
-        hPrefab.name = "fpScoreEff";
-        hPrefab.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_fastPacePrefabScore) as GameObject;
+        hObject.name = "fpScoreEff";
+        hObject.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
         _endPos.z = 45.0f;
-        iTween.MoveTo(hPrefab, _endPos, 1.0f);
+        iTween.MoveTo(hObject, _endPos, 1.0f);
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFastPaceGoldEffect(Vector3 _startPos, Vector3 _endPos)
@@ -203,16 +203,16 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabGold) as GameObject;
-        hPrefab.name = "fpGoldEff";
-        hPrefab.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_fastPacePrefabGold) as GameObject;
+        hObject.name = "fpGoldEff";
+        hObject.transform.position = new Vector3(_startPos.x, _startPos.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
         _endPos.z = 45.0f;
-        iTween.MoveTo(hPrefab, _endPos, 0.6f);
+        iTween.MoveTo(hObject, _endPos, 0.6f);
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFastPaceMaxAlienWordingEffect(Vector3 _position)
@@ -222,13 +222,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabMaxAlienWording) as GameObject;
-        hPrefab.name = "fpMaxAlienEff";
-        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_fastPacePrefabMaxAlienWording) as GameObject;
+        hObject.name = "fpMaxAlienEff";
+        hObject.transform.position = new Vector3(_position.x, _position.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addWarpEnableEffect(Vector3 _position)
@@ -238,13 +238,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_warpEnablePrefab) as GameObject;
-        hPrefab.name = "WarpEnableEff";
-        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_warpEnablePrefab) as GameObject;
+        hObject.name = "WarpEnableEff";
+        hObject.transform.position = new Vector3(_position.x, _position.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addWarpEnableXEffect(Vector3 _position)
@@ -254,13 +254,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_warpEnableXPrefab) as GameObject;
-        hPrefab.name = "WarpEnableXEff";
-        hPrefab.transform.position = new Vector3(_position.x, _position.y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_warpEnableXPrefab) as GameObject;
+        hObject.name = "WarpEnableXEff";
+        hObject.transform.position = new Vector3(_position.x, _position.y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFertilizerPowerUpEffect(int x, int y)
@@ -270,13 +270,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabFertilizer) as GameObject;
-        hPrefab.name = "fertEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_powerUpEffPrefabFertilizer) as GameObject;
+        hObject.name = "fertEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addMagicFruitPowerUpEffect(int x, int y)
@@ -286,11 +286,11 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabFruit) as GameObject;
-        hPrefab.name = "fruitEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_powerUpEffPrefabFruit) as GameObject;
+        hObject.name = "fruitEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFastPaceMagicFruitPowerUpEffect(int x, int y)
@@ -300,11 +300,11 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPacePowerUpEffPrefabFruit) as GameObject;
-        hPrefab.name = "magicEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_fastPacePowerUpEffPrefabFruit) as GameObject;
+        hObject.name = "magicEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addConverterPowerUpEffect(int x, int y)
@@ -314,13 +314,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabConverter) as GameObject;
-        hPrefab.name = "convertEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_powerUpEffPrefabConverter) as GameObject;
+        hObject.name = "convertEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addBlasterEffect(int x, int y)
@@ -330,13 +330,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabBlaster) as GameObject;
-        hPrefab.name = "blasterEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_powerUpEffPrefabBlaster) as GameObject;
+        hObject.name = "blasterEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFPBreakStoneEffect(int x, int y)
@@ -346,13 +346,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPacePrefabBreakStone) as GameObject;
-        hPrefab.name = "fpBreakStoneEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_fastPacePrefabBreakStone) as GameObject;
+        hObject.name = "fpBreakStoneEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addBotsKillerEffect(int x, int y)
@@ -362,13 +362,13 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_powerUpEffPrefabBotsKiller) as GameObject;
-        hPrefab.name = "botsKillEff";
-        hPrefab.transform.position = Util.getTilePosAt(x, y, 45.0f);
+        GameObject hObject = Instantiate(m_instance.m_powerUpEffPrefabBotsKiller) as GameObject;
+        hObject.name = "botsKillEff";
+        hObject.transform.position = Util.getTilePosAt(x, y, 45.0f);
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addCombineEffect(TileScript.CELL_TYPE _type, Vector3 _position)
@@ -378,14 +378,14 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.getUpgradeTileCombinedPrefab(_type)) as GameObject;
-        hPrefab.name = "combineEff";
+        GameObject hObject = Instantiate(m_instance.getUpgradeTileCombinedPrefab(_type)) as GameObject;
+        hObject.name = "combineEff";
         _position.z = _position.z - 1.0f;
-        hPrefab.transform.position = _position;
+        hObject.transform.position = _position;
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     public static GameObject addFastPaceLevelUpEffect(Vector3 _position)
@@ -395,21 +395,21 @@ public class EffectSystem : MonoBehaviour
             return null;
         }
 
-        GameObject hPrefab = Instantiate(m_instance.m_fastPaceLevelUp) as GameObject;
-        hPrefab.name = "lvlUpEff";
+        GameObject hObject = Instantiate(m_instance.m_fastPaceLevelUp) as GameObject;
+        hObject.name = "lvlUpEff";
         _position.z = 45.0f;
-        hPrefab.transform.position = _position;
+        hObject.transform.position = _position;
 
-        hPrefab.transform.parent = m_instance.transform;
+        hObject.transform.parent = m_instance.transform;
 
-        return hPrefab;
+        return hObject;
     }
 
     protected void addEndGameSparklesEffects()
     {
-        GameObject hPrefab = Instantiate(this.m_endGamePrefab) as GameObject;
-        hPrefab.name = "endGameSparklesEff";
-        hPrefab.transform.parent = m_instance.transform;
+        GameObject hObject = Instantiate(this.m_endGamePrefab) as GameObject;
+        hObject.name = "endGameSparklesEff";
+        hObject.transform.parent = m_instance.transform;
     }
 
     protected GameObject getUpgradeTileCombinedPrefab(TileScript.CELL_TYPE _type)

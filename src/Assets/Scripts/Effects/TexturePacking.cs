@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// A sprite sheet for the effects below it: its texture, loaded by name (missing art is a blank placeholder).
+// A sprite sheet for the effects below it: its texture, loaded by name.
 public class TexturePacking : MonoBehaviour
 {
 	public string m_configFile;

@@ -408,7 +408,7 @@ public class TileScript : MonoBehaviour
 
 	private bool isTypeAnimatorType()
 	{
-		return(  (int)m_type >= (int)CELL_TYPE.ALIEN_03 && (int)m_type <= (int)CELL_TYPE.ALIEN_07) ||
+		return(  m_type >= CELL_TYPE.ALIEN_03 && m_type <= CELL_TYPE.ALIEN_07) ||
 			  m_type == CELL_TYPE.BUG_DAY_FROZE;
 	}
 
@@ -439,14 +439,14 @@ public class TileScript : MonoBehaviour
 		bool _isUpgradeable = false;
 		_cellType = m_type;
 
-		if( (int)_cellType >= (int)CELL_TYPE.ALIEN_01 && (int)_cellType < (int)CELL_TYPE.ALIEN_08 )
+		if( _cellType >= CELL_TYPE.ALIEN_01 && _cellType < CELL_TYPE.ALIEN_08 )
 		{
 			_isUpgradeable = true;
 
 			_cellType = _cellType + 1;		
 		}
 		else
-			if( (int)_cellType >= (int)CELL_TYPE.BUG_DAY_UP && (int)_cellType <= (int)CELL_TYPE.BUG_DAY_FROZE )
+			if( _cellType >= CELL_TYPE.BUG_DAY_UP && _cellType <= CELL_TYPE.BUG_DAY_FROZE )
 		{
 			_isUpgradeable = true;
 			if( _cellType == CELL_TYPE.BUG_DAY_FROZE)
@@ -455,14 +455,14 @@ public class TileScript : MonoBehaviour
 				_cellType = CELL_TYPE.BUG_DAY_FROZE;
 		}
 		else
-			if( (int)_cellType >= (int)CELL_TYPE.FRUIT_01 && (int)_cellType <= (int)CELL_TYPE.FRUIT_05 )
+			if( _cellType >= CELL_TYPE.FRUIT_01 && _cellType <= CELL_TYPE.FRUIT_05 )
 		{
 			_isUpgradeable = true;
 			
 			_cellType = _cellType + 1;
 		}
 		else
-			if( (int)_cellType >= (int)CELL_TYPE.MINE_DAY )
+			if( _cellType >= CELL_TYPE.MINE_DAY )
 		{
 			_cellType = CELL_TYPE.COMBINED_MINED;
 		}
@@ -482,15 +482,15 @@ public class TileScript : MonoBehaviour
 
 	public Audio combineSoundId()
 	{
-		if( (int)m_type >= (int)CELL_TYPE.ALIEN_01 && (int)m_type <= (int)CELL_TYPE.ALIEN_08 )
+		if( m_type >= CELL_TYPE.ALIEN_01 && m_type <= CELL_TYPE.ALIEN_08 )
 		{
             return Audio.MATCH_ALIEN;
 		}
-		if( (int)m_type >= (int)CELL_TYPE.BUG_DAY_UP && (int)m_type <= (int)CELL_TYPE.BUG_DAY_FROZE )
+		if( m_type >= CELL_TYPE.BUG_DAY_UP && m_type <= CELL_TYPE.BUG_DAY_FROZE )
 		{
 			return Audio.MATCH_ROBOT;
 		}
-		if( (int)m_type >= (int)CELL_TYPE.FRUIT_01 && (int)m_type <= (int)CELL_TYPE.FRUIT_05 )
+		if( m_type >= CELL_TYPE.FRUIT_01 && m_type <= CELL_TYPE.FRUIT_05 )
 		{
 			return Audio.MATCH_PLANT;
 		}
@@ -555,7 +555,7 @@ public class TileScript : MonoBehaviour
 				m_freezedObj.name += "(freezed)";
 				Destroy(m_freezedObj.collider);	
 
-                TileScript _tileScript = (TileScript)m_freezedObj.GetComponent(typeof(TileScript));
+                TileScript _tileScript = m_freezedObj.GetComponent<TileScript>();
                 _tileScript.setupTile(CELL_TYPE.BUG_FREEZE, _rotation);
 				_tileScript.StartAnimateBugFreezePower();
 			}
@@ -585,7 +585,7 @@ public class TileScript : MonoBehaviour
 				Destroy(m_freezedObj.collider);	
 			}
 		
-			TileScript _tileScript = (TileScript)m_freezedObj.GetComponent(typeof(TileScript));
+			TileScript _tileScript = m_freezedObj.GetComponent<TileScript>();
 			_tileScript.setupTile( _mulType);
 		}
 		else
@@ -699,20 +699,20 @@ public class TileScript : MonoBehaviour
 
 	public bool isAlienType()
 	{
-		return (int)m_type >= (int)CELL_TYPE.ALIEN_01 && 
-			(int)m_type <= (int)CELL_TYPE.ALIEN_08;	
+		return m_type >= CELL_TYPE.ALIEN_01 && 
+			m_type <= CELL_TYPE.ALIEN_08;	
 	}
 
 	public static bool checkIsAlienType(CELL_TYPE _type)
 	{
-		return (int)_type >= (int)CELL_TYPE.ALIEN_01 && 
-			(int)_type <= (int)CELL_TYPE.ALIEN_08;	
+		return _type >= CELL_TYPE.ALIEN_01 && 
+			_type <= CELL_TYPE.ALIEN_08;	
 	}
 
 	public static bool checkIsPlantType(CELL_TYPE _type)
 	{
-		return (int)_type >= (int)CELL_TYPE.FRUIT_01 && 
-			(int)_type <= (int)CELL_TYPE.FRUIT_05;	
+		return _type >= CELL_TYPE.FRUIT_01 && 
+			_type <= CELL_TYPE.FRUIT_05;	
 	}
 }
 #endregion

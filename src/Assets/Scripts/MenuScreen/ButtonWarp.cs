@@ -107,7 +107,7 @@ public class ButtonWarp : ButtonBasic
 		{
 			if(!BaseBoardSystem.isTargettingMagnet)
 			{
-				if(messagee != null && (int)message != 0)
+				if(messagee != null && message != GlobalDefination.ControllerAction.NONE)
 				{
 					messagee.SendMessage(message.ToString());
 					AudioManager.Instance.PlaySoundEffect(m_clickId);

@@ -46,10 +46,10 @@ public class ExpScript : MonoBehaviour
 
 	public void updateExpAmount ()
 	{
-		int _tmp = PlayerSystem.getInstance ().getGameData ().getExpValue ();
+		int _exp = PlayerSystem.getInstance ().getGameData ().getExpValue ();
 		int _next = PlayerSystem.getInstance ().getGameData ().getNextLevelExpRequirement ();
-		float _amount = (float)_tmp / (float)_next;
-		m_tx.text = _tmp + "/" + _next;
+		float _amount = (float)_exp / (float)_next;
+		m_tx.text = _exp + "/" + _next;
 		updateBar (_amount);
 	}
 

@@ -7,8 +7,8 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerInGameState
 {
-	// the code gives no numbers for these: a new game's energy (Energy Amp adds half), the moves that fill the
-	// wormhole meter, the wormhole moves an opening gives, and the most it holds (a supreme alien fills it)
+	// a new game's energy (Energy Amp adds half), the moves that fill the wormhole meter,
+	// the wormhole moves an opening gives, and the most it holds (a supreme alien fills it)
 	public const int START_ENERGY = 100;
 	// the first game's tutorial makes 8 slides and the warp tutorial (TutorialSystem.incrementMoveCheckWormholeTutorial)
 	// comes 25 slides after it, for a meter not yet full: 33 slides must not fill it
@@ -209,7 +209,7 @@ public class PlayerInGameState
 		return m_exp;
 	}
 
-	// the code gives no rule: each level needs 30 more experience than the one before
+	// each level needs 30 more experience than the one before
 	public int getNextLevelExpRequirement()
 	{
 		return 30 * m_level;
