@@ -44,7 +44,7 @@ public class PopUpTutorialSmallPrompt : PopUpBase
 
 	public void setTextMessage(string _str)
 	{
-		if ((bool)m_textMesh)
+		if (m_textMesh)
 		{
 			m_textMesh.text = _str;
 		}
@@ -52,7 +52,7 @@ public class PopUpTutorialSmallPrompt : PopUpBase
 
 	public void setPos(Vector3 _pos)
 	{
-		base.gameObject.transform.position = _pos;
+		gameObject.transform.position = _pos;
 	}
 
 	public void changeTutorialBgPic(Texture2D _bgTex)
@@ -64,14 +64,14 @@ public class PopUpTutorialSmallPrompt : PopUpBase
 
 	public void rePositionContinueButton()
 	{
-		GameObject gameObject = base.gameObject.transform.Find("Btn_continue").gameObject;
-		gameObject.transform.position = new Vector3(0f, 0f - m_popBg.transform.localScale.y / 2f + gameObject.transform.localScale.y / 2f + 10f, -1f);
+		GameObject continueButton = gameObject.transform.Find("Btn_continue").gameObject;
+		continueButton.transform.position = new Vector3(0f, 0f - m_popBg.transform.localScale.y / 2f + continueButton.transform.localScale.y / 2f + 10f, -1f);
 	}
 
 	public void destroyContinueButton()
 	{
-		GameObject gameObject = base.gameObject.transform.Find("Btn_continue").gameObject;
-		Object.Destroy(gameObject);
+		GameObject continueButton = gameObject.transform.Find("Btn_continue").gameObject;
+		Object.Destroy(continueButton);
 	}
 
 	protected override void onAppearingDone()

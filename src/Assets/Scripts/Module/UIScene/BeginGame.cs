@@ -7,7 +7,7 @@ using GlobalDefination;
 /// </summary>
 public class BeginGame : MonoBehaviour
 {
-	// the code gives no numbers: pictures on a reel, seconds a reel spins (the next one 0.3 s more)
+	// pictures on a reel, seconds a reel spins (the next one 0.3 s more)
 	private const int REEL_PICTURES = 6;
 	private const float SPIN_TIME = 1f;
 

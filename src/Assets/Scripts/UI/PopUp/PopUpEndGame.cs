@@ -127,13 +127,13 @@ public class PopUpEndGame: PopUpBase
 		}
 		
 		//report analytic
-		int segment = (int)(m_finalizeScore / 10000);
+		int segment = m_finalizeScore / 10000;
 		GAAgent.Instance.sendEvent("HiveMode_EndGame", "Score", string.Format("{0}-{1}", segment * 10000, (segment + 1) * 10000),1);
 		
-		segment = (int)(m_goldReward / 1000);
+		segment = m_goldReward / 1000;
 		GAAgent.Instance.sendEvent("HiveMode_EndGame", "Gold", string.Format("{0}-{1}", segment * 1000, (segment + 1) * 1000), 1);
 		
-		segment = (int)(PlayerSystem.getInstance().getGameData().getEnergyUsedValue() / 100);
+		segment = PlayerSystem.getInstance().getGameData().getEnergyUsedValue() / 100;
 		GAAgent.Instance.sendEvent("HiveMode_EndGame", "EnergyUsed", string.Format("{0}-{1}", segment * 100, (segment + 1) * 100), 1);
 		
 		GAAgent.Instance.sendEvent("HiveMode_EndGame", "Level", curHiveLvl.ToString(), 1);
@@ -301,12 +301,12 @@ public class PopUpEndGame: PopUpBase
 	
 	protected void updateHiveLevel(int _level)
 	{
-		int level = (_level) * 100;
+		int levelReward = _level * 100;
 		
-		m_goldReward += level;
+		m_goldReward += levelReward;
 		
 		m_hiveLevel.text = _level.ToString();
-		m_hiveLevelReward.text = level.ToString("N0");
+		m_hiveLevelReward.text = levelReward.ToString("N0");
 	}
 	
 	protected void updateExtraPowerUp()
@@ -525,7 +525,7 @@ public class PopUpEndGame: PopUpBase
 	
 	private void onSlidingDown()
 	{
-		ButtonBasic tempMaskButton = PopUpManager.getInstance().m_mask.AddComponent<ButtonBasic>() as ButtonBasic;
+		ButtonBasic tempMaskButton = PopUpManager.getInstance().m_mask.AddComponent<ButtonBasic>();
 		
 		tempMaskButton.setButtonNoMouseOver();
 		tempMaskButton.messagee = gameObject;
