@@ -112,7 +112,7 @@ public class FastPaceSelection : BeginGame
 				PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.FP_ENTRY, generatedEntry);
 				PlayerSystem.getInstance().getInventory().Save();
 
-				entryTime = entryTime.AddSeconds((double)(generatedEntry * 1200));
+				entryTime = entryTime.AddSeconds(generatedEntry * 1200);
 				PlayerSystem.getInstance().getSetting().setFPEntryTimer(entryTime.Ticks);
 				PlayerSystem.getInstance().getSetting().Save();
 
@@ -285,7 +285,7 @@ public class FastPaceSelection : BeginGame
 				m_selectedActivePowerUp.gameObject.SetActive(true);
 				m_selectedActivePowerUp.setTextureByName(m_powerSelections[_index].m_powerTexStr);
 				m_selectedActivePowerUp.m_powerSelectionId = m_selectedActivePowerId;
-				m_goldAmount += m_powerSelections[(int)_index].m_priceAmount;
+				m_goldAmount += m_powerSelections[_index].m_priceAmount;
 			}
 			else
 			{
@@ -309,7 +309,7 @@ public class FastPaceSelection : BeginGame
 					m_selectedPowerUps[i].gameObject.SetActive(true);
 					m_selectedPowerUps[i].setTextureByName(m_powerSelections[_index].m_powerTexStr);
 					m_selectedPowerUps[i].m_powerSelectionId = m_selectedPowerIds[i];
-					m_goldAmount += m_powerSelections[(int)_index].m_priceAmount;
+					m_goldAmount += m_powerSelections[_index].m_priceAmount;
 				}
 				else
 				{
@@ -528,8 +528,8 @@ public class FastPaceSelection : BeginGame
 	IEnumerator fadeOutLastSpark()
 	{
 		int newEntryCount = PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.FP_ENTRY);
-		iTween.FadeTo(m_entryTickets[(int)newEntryCount].gameObject, 0.0f, 0.5f);
-		iTween.ScaleTo(m_entryTickets[(int)newEntryCount].gameObject, m_entryTickets[(int)newEntryCount].gameObject.transform.localScale * 1.2f, 0.5f);
+		iTween.FadeTo(m_entryTickets[newEntryCount].gameObject, 0.0f, 0.5f);
+		iTween.ScaleTo(m_entryTickets[newEntryCount].gameObject, m_entryTickets[newEntryCount].gameObject.transform.localScale * 1.2f, 0.5f);
 
 		yield return new WaitForSeconds(0.5f);
 

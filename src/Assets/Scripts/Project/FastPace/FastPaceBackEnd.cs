@@ -5,12 +5,12 @@ using UnityEngine;
 /// </summary>
 public class FastPaceBackEnd : MonoBehaviour
 {
-	// Numbers the code does not give, chosen here:
+	// Blitz numbers:
 	private const float GAME_TIME = 60f;			// seconds at the start; the timer bar is full at this
 	private const float TIME_BOOSTER_TIME = 15f;	// Time Booster: a longer game and bar
 	private const float WARNING_TIME = 10f;			// the warning background below this
 	private const float LEVEL_UP_TIME = 5f;			// seconds added at each level up
-	private const float REVIVE_TIME = 30f;			// second chance (string 226 offers 30 s for 2000 gold)
+	public const float REVIVE_TIME = 30f;			// second chance (string 226 offers 30 s for 2000 gold)
 	private const int LEVEL_EXP = 500;				// score to go from level L to L+1 is L * 500
 	private const int LEVEL_GOLD = 50;				// gold per level at the end
 	private const int MULTIPLIER_GOLD = 10;			// gold per multiplier point left on the board at the end
@@ -21,7 +21,7 @@ public class FastPaceBackEnd : MonoBehaviour
 	private const float SUPREME_TIME = 10f, AMAZING_SUPREME_TIME = 15f;
 	private const int SUPREME_MULTIPLIER = 2, AMAZING_SUPREME_MULTIPLIER = 3;
 	private const float COMBO_STEP = 0.5f, JUMBO_COMBO_STEP = 1f;	// score x (1 + (combo - 1) * step)
-	private const int ADS_GAME_PERIOD = 3;			// an interstitial every 3 Blitz games of a session
+	public const int ADS_GAME_PERIOD = 3;			// an interstitial every 3 Blitz games of a session
 	private const string SHARE_PIC_PATH = "http://share.example/blitz_share.png";
 
 	public static int m_adsCount = ADS_GAME_PERIOD;

@@ -1238,7 +1238,7 @@ public class FastPaceBoard : BaseBoardSystem
 
 		PopUpConfirmation _popUpComp = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_CONFIRMATION, 
 		                                                                  GlobalDefination.PopInsertType.QUEUE) as PopUpConfirmation;
-		_popUpComp.setTextMessage(string.Format(StringTable.getString(226).ToUpper(), 2000, 30.0f, PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.GOLD).ToString("N0")));
+		_popUpComp.setTextMessage(string.Format(StringTable.getString(226).ToUpper(), 2000, FastPaceBackEnd.REVIVE_TIME, PlayerSystem.getInstance().getInventory().getItemAmount(ItemID.GOLD).ToString("N0")));
 		
 		_popUpComp.setTheCallback(this.on2ndChanceCallback);
 

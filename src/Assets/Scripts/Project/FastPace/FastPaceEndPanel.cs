@@ -82,7 +82,7 @@ public class FastPaceEndPanel : MonoBehaviour
 		if(FastPaceBackEnd.m_adsCount <= 0)
 		{
 			GameSystem.startAdvertisementInterstitialPeriod(true);
-			FastPaceBackEnd.m_adsCount = 3;
+			FastPaceBackEnd.m_adsCount = FastPaceBackEnd.ADS_GAME_PERIOD;
 		}
 		FastPaceBackEnd.Instance.selfDestroy();
 		GameSystem.changeScene(GlobalDefination.Scene.MAIN_MENU, .5f, .5f);
@@ -94,7 +94,7 @@ public class FastPaceEndPanel : MonoBehaviour
 		if(FastPaceBackEnd.m_adsCount <= 0)
 		{
 			GameSystem.startAdvertisementInterstitialPeriod(true);
-			FastPaceBackEnd.m_adsCount = 3;
+			FastPaceBackEnd.m_adsCount = FastPaceBackEnd.ADS_GAME_PERIOD;
 		}
 		GameSystem.changeScene(GlobalDefination.Scene.FASTPACE_SELECTION, 0.5f, 0.5f);
 		MonoSingleton<AudioManager>.Instance.ChangeBGM(Music.FASTPACE_SELECTION, 1.5f, .5f);
@@ -239,11 +239,11 @@ public class FastPaceEndPanel : MonoBehaviour
 		int _count = PlayerSystem.getInstance().getMetaData().getAchievementCounter(GlobalDefination.AchievementType.FP_GAMECOUNT, string.Empty);
 		if ( _count == 1 )
 		{
-			PopUpTutorialBigPrompt _popUpPlayerVolume = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP, GlobalDefination.PopInsertType.QUEUE) as PopUpTutorialBigPrompt;
-			_popUpPlayerVolume.setTitle(string.Empty);
-			_popUpPlayerVolume.setTextMessage(StringTable.getString(171));
-			_popUpPlayerVolume.setTutorialPic(Util.getTextureByName("blitz_unlock_01"));
-			_popUpPlayerVolume.setTheCallback(this.onRefreshYourGold);
+			PopUpTutorialBigPrompt _popUpTutorial = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP, GlobalDefination.PopInsertType.QUEUE) as PopUpTutorialBigPrompt;
+			_popUpTutorial.setTitle(string.Empty);
+			_popUpTutorial.setTextMessage(StringTable.getString(171));
+			_popUpTutorial.setTutorialPic(Util.getTextureByName("blitz_unlock_01"));
+			_popUpTutorial.setTheCallback(this.onRefreshYourGold);
 			PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, 2000);
 			PlayerSystem.getInstance().getInventory().Save();
 			PlayerSaveSystem.getInstance().Save();
@@ -251,11 +251,11 @@ public class FastPaceEndPanel : MonoBehaviour
 		}
 		else if ( _count == 2 )
 		{
-			PopUpTutorialBigPrompt _popUpPlayerVolume = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP, GlobalDefination.PopInsertType.QUEUE) as PopUpTutorialBigPrompt;
-			_popUpPlayerVolume.setTitle(string.Empty);
-			_popUpPlayerVolume.setTextMessage(StringTable.getString(172));
-			_popUpPlayerVolume.setTutorialPic(Util.getTextureByName("blitz_unlock_02"));
-			_popUpPlayerVolume.setTheCallback(this.onRefreshYourGold);
+			PopUpTutorialBigPrompt _popUpTutorial = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_TUTORIAL_BIG_POP, GlobalDefination.PopInsertType.QUEUE) as PopUpTutorialBigPrompt;
+			_popUpTutorial.setTitle(string.Empty);
+			_popUpTutorial.setTextMessage(StringTable.getString(172));
+			_popUpTutorial.setTutorialPic(Util.getTextureByName("blitz_unlock_02"));
+			_popUpTutorial.setTheCallback(this.onRefreshYourGold);
 			PlayerSystem.getInstance().getInventory().addItemAmount(ItemID.GOLD, 5000);
 			PlayerSystem.getInstance().getInventory().Save();
 			PlayerSaveSystem.getInstance().Save();

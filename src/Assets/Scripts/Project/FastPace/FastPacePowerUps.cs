@@ -130,7 +130,7 @@ public class FastPacePowerUps
 
 
 
-		#region LETS O
+		#region Powers locked in the second game
 
 		m_fpSecondGameLockedPower = new List<PowerSelection>();
 
