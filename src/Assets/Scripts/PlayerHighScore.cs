@@ -42,13 +42,13 @@ public class PlayerHighScore
 		m_fpBestTime = 0f;
 		m_fpBestScore = 0f;
 
-		bool _loadSuccess = true;
+		bool _needReset = true;
 		// Load data from PlayerPrefs
 		string _highScoreString = PlayerSaveSystem.getInstance().getStringData( PlayerSystem.CurrentPlayer + "_hSS", string.Empty );
 
 		LogUtil.Log("Load High Scores Data: " + _highScoreString);
 		
-		m_version = 1;
+		m_version = IO_VERSION_1;
 		if(_highScoreString != string.Empty)
 		{
 			var delimiter = IO_DELIMITER;
@@ -58,21 +58,21 @@ public class PlayerHighScore
 			switch (_version)
 			{				
 				case IO_VERSION_ORG :
-					_loadSuccess = ! processHighScoreString_0(tokens[1]);
-					if (!_loadSuccess)
+					_needReset = ! processHighScoreString_0(tokens[1]);
+					if (!_needReset)
 					{
 						Save();
 					}
 					break;
 				case IO_VERSION_1 :
 				default:
-					_loadSuccess = ! processHighScoreString(tokens[1]);
+					_needReset = ! processHighScoreString(tokens[1]);
 					break;
 			}
 		}
 		
 
-		if(_loadSuccess)
+		if(_needReset)
 		{
 			reset();
 		}

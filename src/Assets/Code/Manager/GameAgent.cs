@@ -159,9 +159,9 @@ public class GameAgent : MonoBehaviour {
         });
     }
 
-    public void submitIncrementAchievement(string _achievementId, float _var1) {
+    public void submitIncrementAchievement(string _achievementId, float _steps) {
         if (!m_runnable) { return; }
-        int _value = (int) _var1;
+        int _value = (int) _steps;
         if (_value > 0) {
             PlayGamesPlatform.Instance.IncrementAchievement(_achievementId, _value, (bool success) => {
                 if (m_achievementCallback == null) { return; }

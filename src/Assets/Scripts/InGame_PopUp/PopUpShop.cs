@@ -437,17 +437,17 @@ public class PopUpShop : PopUpBase
 	public void checkServicesButtons()
 	{
 		ButtonShopEntry buttonShopEntry = getShopButtonWithId(ShopId.ITEM_ENERGYAMP);
-		if ((bool)buttonShopEntry)
+		if (buttonShopEntry)
 		{
 			buttonShopEntry.showDisabledLayer(PlayerSystem.getInstance().getSetting().isEnergyBoosterOn(), m_currentType == GlobalDefination.ShopTabType.ITEM);
 		}
 		buttonShopEntry = getShopButtonWithId(ShopId.ITEM_MAGNET);
-		if ((bool)buttonShopEntry)
+		if (buttonShopEntry)
 		{
 			buttonShopEntry.showDisabledLayer(PlayerSystem.getInstance().getSetting().isMagnetOn, m_currentType == GlobalDefination.ShopTabType.ITEM);
 		}
 		buttonShopEntry = getShopButtonWithId(ShopId.ITEM_GOLDBOOST);
-		if ((bool)buttonShopEntry)
+		if (buttonShopEntry)
 		{
 			buttonShopEntry.showDisabledLayer(PlayerSystem.getInstance().getSetting().isGoldBoosterOn(), m_currentType == GlobalDefination.ShopTabType.ITEM);
 		}
@@ -460,13 +460,13 @@ public class PopUpShop : PopUpBase
 	protected void onShopCoreWormholeInfoClick()
 	{
 		PopUpHelp popUpHelp = PopUpManager.getInstance().openPop(GlobalDefination.PopType.POP_HELP, GlobalDefination.PopInsertType.IMMEDIATE) as PopUpHelp;
-		popUpHelp.setPageNum(5);
+		popUpHelp.setPageNum(PopUpHelp.CORE_WORMHOLE_PAGE);
 		popUpHelp.setFlipPage(false);
 	}
 
 	public void setTxtMsg(string _txt)
 	{
-		if ((bool)m_txtMsg)
+		if (m_txtMsg)
 		{
 			m_txtMsg.text = _txt;
 		}

@@ -275,16 +275,16 @@ public class PlayerMetaData {
 	protected string getMetaDataString(){
 		// Transfer the MAX Alien data
 		string _data = string.Empty;
-		string _maxAlienMd5 = string.Empty;
+		string _maxAlienStr = string.Empty;
 		
 		string _achievementStr = string.Empty;
 		
 		int i,j;
 		
 		for (i=0; i<m_maxAlienList.Count; i++) {
-			_maxAlienMd5 += ((int) m_maxAlienList[i].m_alienType).ToString() + ':' + m_maxAlienList[i].m_counter.ToString();
+			_maxAlienStr += ((int) m_maxAlienList[i].m_alienType).ToString() + ':' + m_maxAlienList[i].m_counter.ToString();
 			if (i != m_maxAlienList.Count -1){
-				_maxAlienMd5 += ',';
+				_maxAlienStr += ',';
 			}
 		}
 		
@@ -300,8 +300,8 @@ public class PlayerMetaData {
 		// Construct the Data
 		_data = string.Format("{0}|{1}|{2}|{3}|{4}", 
 			3, 
-			_maxAlienMd5, 
-			Util.getMd5Hash(_maxAlienMd5), 
+			_maxAlienStr, 
+			Util.getMd5Hash(_maxAlienStr), 
 			_achievementStr,
 			Util.getMd5Hash(_achievementStr));
 			
